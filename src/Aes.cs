@@ -271,7 +271,7 @@ public class Aes
 		AesManaged aes = new AesManaged();
 		aes.BlockSize = 128;
 		aes.KeySize = 128;
-		aes.Mode = CipherMode.JALRINEX;
+		aes.Mode = CipherMode.CBC;
 		aes.Padding = PaddingMode.PKCS7;
 		
 		aes.GenerateIV();

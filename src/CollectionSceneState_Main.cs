@@ -8,7 +8,7 @@ public class CollectionSceneState_Main : StateBase {
 	public CollectionSceneState_Main() {}
 
 	protected override IEnumerator stateAction() {
-		Menu_Collection collection = (CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.eMenu.Main, true) as Menu_Collection);
+		Menu_Collection collection = (CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.ePanel.Collection, true) as Menu_Collection);
 		while (FadeSystem.Instance.isFade(FadeSystem.eType.Global)) yield return null;
 		while (SceneBase.IsTransitScene) yield return null;
 
@@ -76,7 +76,7 @@ public class CollectionSceneState_Main : StateBase {
 	}
 
 	protected override void endAction() {
-		if (CollectionSceneManager.Instance != null) CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.eMenu.Main, false);
+		if (CollectionSceneManager.Instance != null) CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.ePanel.Collection, false);
 
 		base.endAction();
 	}

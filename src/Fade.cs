@@ -227,14 +227,16 @@ public class Fade : MonoBehaviour
 		Color startColor = startColor_;
 		Color now = startColor;
 		if( IsUseUITexture ){
-			// If the color already equals the target, the fade ends at once and bFade_ stays true.
+			// すでに変化がないならば処理しない
 			if(tex_.color == MMath.lerpColor(startColor, FadeColor, toAlpha_)){
+				bFade_ = false;
 				yield break;
 			}
 		}else
 		{
 			// すでに変化がないならば処理しない
 			if(fadeMaterial_.color == MMath.lerpColor(startColor, FadeColor, toAlpha_)){
+				bFade_ = false;
 				yield break;
 			}
 		}

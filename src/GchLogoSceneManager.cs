@@ -75,7 +75,7 @@ public class GchLogoSceneManager : SceneManagerBase<GchLogoSceneManager>
 	{
 		// Input stays off for one frame so the state change does not see a tap from the previous
 		// scene.
-		Input.enable = false;
+		Main.Instance.setEnableInput(false);
 		
 		// The wait is a single frame, which some devices need before the state change works.
 		yield return null; // 待たないとデバイスによりうまく行かない場合がある
@@ -83,6 +83,6 @@ public class GchLogoSceneManager : SceneManagerBase<GchLogoSceneManager>
 		// ステートチェンジ
 		changeState((int)eState.Main);
 		
-		Input.enable = true;
+		Main.Instance.setEnableInput(true);
 	}
 }

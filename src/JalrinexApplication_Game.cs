@@ -13,6 +13,9 @@ using Jalrinex;
 //------------------------------------------------------------------------------
 public class JalrinexApplication_Game : JalrinexApplication
 {
+	// ノベル管理
+	JalrinexNovelManager_Game novel_mng_;
+
 	// 初期化
 	public override void initialize()
 	{
@@ -24,11 +27,20 @@ public class JalrinexApplication_Game : JalrinexApplication
 		system_.registerCommandsHolder( new JalrinexCommandsHolder2D() );
 		system_.registerCommandsHolder( new JalrinexCommandsHolderSound() );
 		system_.registerCommandsHolder( new CommandsHolderGame() );
+
+		// ノベル管理の生成
+		novel_mng_ = new JalrinexNovelManager_Game();
+		novel_mng_.initialize();
 	}
 
 	// 終了
 	public override void release()
 	{
+		if( novel_mng_ != null )
+		{
+			novel_mng_.destroy();
+			novel_mng_ = null;
+		}
 		base.release();
 	}
 
@@ -40,6 +52,12 @@ public class JalrinexApplication_Game : JalrinexApplication
 
 		// 親の更新処理
 		base.update();
+
+		// ノベルの更新
+		if( novel_mng_ != null )
+		{
+			novel_mng_.update( last_delta_ );
+		}
 
 	}
 }

@@ -72,7 +72,7 @@ public class LogoSceneManager : SceneManagerBase<LogoSceneManager>
 	
 	public IEnumerator setup()
 	{
-		Input.enable = false;
+		Main.Instance.setEnableInput(false);
 		
 		// The wait is a single frame, which some devices need before the state change works.
 		yield return null; // 待たないとデバイスによりうまく行かない場合がある
@@ -80,6 +80,6 @@ public class LogoSceneManager : SceneManagerBase<LogoSceneManager>
 		// ステートチェンジ
 		changeState((int)eState.Main);
 		
-		Input.enable = true;
+		Main.Instance.setEnableInput(true);
 	}
 }

@@ -22,14 +22,14 @@ public class Menu_EvaluationLink : MenuBase {
 			GP.Instance.setIsEvaluation(true);
 		
 			Application.OpenURL ("https://play.google.com/store/apps/details?id=com.lanrimex.showatrendy");
-			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.eMenu.Evaluation, false);
+			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.ePanel.EvaluationLink, false);
 		}
 		);
 
 		// Cancel only hides the panel and leaves the flag unset, so the prompt can appear again.
 		UGUILibs.attachButtonCB(t, "Cancel/cancelButton", null, (o, arg) =>
 		              {
-			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.eMenu.Evaluation, false);
+			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.ePanel.EvaluationLink, false);
 		}
 		);
 
@@ -37,13 +37,13 @@ public class Menu_EvaluationLink : MenuBase {
 		              {
 			// Declining also sets the flag, the same as rating.
 			GP.Instance.setIsEvaluation(true);
-			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.eMenu.Evaluation, false);
+			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.ePanel.EvaluationLink, false);
 		}
 		);
 		UGUILibs.attachButtonCB (t, "BugReport/bugReportButton", null, (o, arg) =>
 		                         {
 			GP.Instance.OpenMailer();
-			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.eMenu.Evaluation, false);
+			CollectionSceneManager.Instance.setActivePanel((int)CollectionSceneManager.ePanel.EvaluationLink, false);
 		}
 		);
 	}

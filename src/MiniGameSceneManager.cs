@@ -307,7 +307,7 @@ public class MiniGameSceneManager : SceneManagerBase<MiniGameSceneManager>
         yield return new WaitForSeconds(0.5f);
 
         // 次シーンへ遷移する.
-        startNextScene(SceneBase.eScene.Gacha, FadeSystem.eType.Global);
+        SceneBase.startNextScene(SceneBase.eScene.Gacha, FadeSystem.eType.Global);
     }
 
     public IEnumerator startLightRotate()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RPGMaker.Codebase.CoreSystem.Helper;
 
 [AddComponentMenu("Game/Event/Window SE")]
 public class PlayWindowSE : PlayEventBase

@@ -1398,7 +1398,7 @@ public class ResourceManager : MonoBehaviour {
 		sprites = Resources.LoadAll<Sprite>(path);
 		foreach (Sprite sprite in sprites)
 		{
-			cache_sprites_.Add(path + "/" + sprite.name, sprite);
+			cache_sprites_[path + "/" + sprite.name] = sprite;
 		}
 	}
 

@@ -16,6 +16,7 @@ public abstract class SceneBase : LoadObjectsHolder {
 		Gacha, // ガチャ
 		Collection,//コレクション
 		MiniGame,//ミニゲーム
+		Test,//テスト
 		MAX,
 	};
 

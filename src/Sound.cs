@@ -11,6 +11,15 @@ public class Sound : MonoBehaviour
 {
 
 	/// <summary>
+	/// Sound category of a Jalrinex sound actor; the values are eJalrinexSoundCategory's.
+	/// </summary>
+	public enum eCategory
+	{
+		SE = (int)Jalrinex.eJalrinexSoundCategory.SE,
+		BGM = (int)Jalrinex.eJalrinexSoundCategory.BGM,
+	};
+
+	/// <summary>
 	/// Member names are looked up by ToString against clip names; getBGMData also indexes bgm_clip
 	/// by the numeric value.
 	/// </summary>

@@ -78,11 +78,11 @@ public class TestSceneManager : SceneManagerBase<TestSceneManager>
 	public IEnumerator setup()
 	{
 		// Input stays off for one frame so nothing gets in before the main state takes over.
-		Input.enable = false;
+		Main.Instance.setEnableInput(false);
 		yield return null;
 		// メインステートに遷移.
 		changeState((int)eState.Main);
 
-		Input.enable = true;
+		Main.Instance.setEnableInput(true);
 	}
 }

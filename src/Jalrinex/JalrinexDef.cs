@@ -7,6 +7,7 @@ namespace Jalrinex
 	{
 		Text = 0,
 		Image2D = 1,
+		Jalrinex2D = Image2D,	// 2Dアクター(Image2Dの別名).
 		Sound = 2,
 
 		// 終端.
@@ -26,6 +27,17 @@ namespace Jalrinex
 		/// Fixed at 1000; base commands take the values 0 to 5 below it.
 		/// </summary>
 		END_BaseCommand = 1000,
+	}
+
+	// アクターコマンド(JalrinexActorCommandArgが書き込むコード).
+	public enum eJalrinexActorCommands
+	{
+		MOVE_POS = (int)eJalrinexActorBaseCommand.Translate,		// 移動.
+		ROTATE = (int)eJalrinexActorBaseCommand.RotateZ,			// Z回転.
+		SCALE_MAG = (int)eJalrinexActorBaseCommand.Scale,		// 拡縮(倍率).
+		SCALE = (int)eJalrinexActorBaseCommand.ScalePixel,		// 拡縮(ピクセル).
+		COLOR = (int)eJalrinexActorBaseCommand.Color,			// 色.
+		COLOR_A = (int)eJalrinexActorBaseCommand.Alpha,			// アルファ.
 	}
 
 	public enum eJalrinexResourceType
@@ -78,12 +90,27 @@ namespace Jalrinex
 		Wait,
 		Yield,
 		End,
-		Skip
+		Skip,
+
+		// JalrinexRoutineが使う別名.
+		Running = Idle,		// 実行中.
+		Pausing = Wait,		// 停止中(再開待ち).
+		YIELD = Yield,		// 時間待ち.
+		Released = End,		// 終了.
 	}
 
 	public enum eJalrinexRoutineType
 	{
 		Function = 0,
 		Coroutine
+	}
+
+	// データ型(JalrinexVariable.type).
+	public class JalrinexData
+	{
+		public static class eDataType
+		{
+			public const int INT = (int)eJalrinexVariableType.Int;	// 整数.
+		}
 	}
 }

@@ -120,18 +120,26 @@ namespace Jalrinex {
 			mouse_point_buffer_ = new MousePointBuffer[ JalrinexConfigs.MOUSE_POINT_BUFFER_SIZE ];
 			mouse_move_point_buffer_ = new MousePointBuffer[ JalrinexConfigs.MOUSE_POINT_BUFFER_SIZE ];
 		}
+		/// <summary>
+		/// isRepeatKey等に渡すアプリケーションキーコード.
+		/// </summary>
+		public static class Key
+		{
+			public const int A = (int)JalrinexConfigs.eInputAppCode.Next;
+			public const int Circle = (int)JalrinexConfigs.eInputAppCode.OK;
+		}
 		private static JalrinexInput instance_ = null;
 		public static JalrinexInput Instance()
 		{
 			return instance_;
 		}
 		/// <summary>
-		/// The finalizer clears the static instance even if a newer object replaced it.
+		/// The finalizer clears the static instance only while it is still this object.
 		/// </summary>
 		~JalrinexInput()
 		{
 			destroy();
-			instance_ = null;
+			if( instance_ == this ) instance_ = null;
 		}
 		public void setEnable( bool is_enable )
 		{

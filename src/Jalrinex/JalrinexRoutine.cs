@@ -8,6 +8,22 @@ namespace Jalrinex
 	/// </summary>
 	public class JalrinexRoutine
 	{
+		// ルーチン種別.
+		public const int COMMAND = (int)eJalrinexRoutineType.Function;	// 呼び出し元は終了まで眠る
+		public const int SCRIPT = (int)eJalrinexRoutineType.Coroutine;	// 呼び出し元と並行して動く
+		
+		// ルーチン状態(updateが扱う状態のみ).
+		public const int SLEEP = (int)eJalrinexRoutineState.Pausing;		// 子ルーチンの終了待ち
+		public const int FINISH = (int)eJalrinexRoutineState.Running;	// 子ルーチン終了、再開
+		public const int STOP = (int)eJalrinexRoutineState.Released;		// 停止
+		
+		public static class eState
+		{
+			public const int ACTIVE = (int)eJalrinexRoutineState.Running;		// 実行中
+			public const int WAIT = (int)eJalrinexRoutineState.YIELD;			// 時間待ち
+			public const int WAIT_EXTEND = (int)eJalrinexRoutineState.Pausing;	// 外部からの再開待ち
+			public const int CANCEL = (int)eJalrinexRoutineState.Skip;			// 待ちを飛ばす
+		}
 		
 		/// <summary>
 		/// Initial size of the pool that holds pending jumps set by nextif.
@@ -295,6 +311,7 @@ namespace Jalrinex
 			// in the global table when it has no owner, otherwise in the owning routine.
 			if (exist == null)
 			{
+				val.owner = this;
 				variables_.Add(val.name, val);
 			}
 			else
@@ -400,6 +417,7 @@ namespace Jalrinex
 				}
 				
 				var val = sys._loadVariable(vs[i]);
+				val.owner = this;
 				variables_.Add(val.name, val);
 			}
 		}

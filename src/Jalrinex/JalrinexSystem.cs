@@ -182,12 +182,12 @@ namespace Jalrinex
 				return;
 			}
 
-			JalrinexDataCommandInfo cmd_info = null;
+			JalrinexDataCommandInfo cmd_info;
 			// Only the routine is resolved here; if the name is unknown, invoker is used for the
 			// error log and must not be null.
 			JalrinexRoutine invoker = cmd.caller as JalrinexRoutine;
 
-			if (command_infos_.TryGetValue (cmd.command_name, out cmd_info) == false) {
+			if (cmd.command_name == null || command_infos_.TryGetValue (cmd.command_name, out cmd_info) == false) {
 				invoker.corecmd_put_error_log ("[error] : invalid command : " + cmd.command_name + " : " + cmd.arg1);
 				// The command goes back to the pool on every path, including unknown names and
 				// commands with no handler.
@@ -427,9 +427,11 @@ namespace Jalrinex
 				string g_val = JalrinexLibs.base64Decode (datas [2]);
 				string[] g_vals = g_val.Split (JalrinexConfigs.SAVE_SEPARATOR);
 				for (int i = 0; i < g_vals.Length; i++) {
+					if (g_vals [i].Length <= 0) {
+						continue;
+					}
 					JalrinexVariable gval = _loadVariable (g_vals [i]);
-					// Add throws if the save holds the same global name twice, or on the empty
-					// trailing entry, for which _loadVariable gets too few fields.
+					// Add throws if the save holds the same global name twice.
 					global_variables_.Add (gval.name, gval);
 				}
 			}
@@ -697,6 +699,7 @@ namespace Jalrinex
 
 			JalrinexVariable ret = system.variable_pool_.Create ();
 			ret.name = name;
+			ret.owner = null;
 			ret.onDelete = _deleteVariable;		// 削除ハンドラ
 			ret.type = JalrinexVariable.DAT_TYPE_NULL;
 			// Parses in order int, then float, then the configured true and false words, then
@@ -777,9 +780,9 @@ namespace Jalrinex
 			if (to == null) {
 				before_ban = true;
 				// An undefined target is typed from its own name, so "5 + 1" uses 5 as the left
-				// value. The original is still null in this case, so the arithmetic and comparison
-				// branches dereference null and only the string paths avoid that.
+				// value.
 				to = _createVariable (target_val_name, target_val_name);
+				to_tmp = to;
 			}
 		
 			// Bools count as strings here, so arithmetic on them is rejected and only "+"
@@ -982,11 +985,11 @@ namespace Jalrinex
 		public string _saveVariable (JalrinexVariable val)
 		{
 			JalrinexStringBuilder ret_val = new JalrinexStringBuilder ();
-			// Save record: owner routine name, or empty when global, then the name and the raw
-			// text value, so reload types the value again through _createVariable.
+			// Save record: owner routine name, or empty when global, then the name and the value
+			// as text, so reload types the value again through _createVariable.
 			ret_val.Append (val.owner != null ? val.owner.getNode ().name : string.Empty).Append (JalrinexConfigs.SAVE_SEPARATOR);
 			ret_val.Append (val.name).Append (JalrinexConfigs.SAVE_SEPARATOR);
-			ret_val.Append (val.org).Append (JalrinexConfigs.SAVE_SEPARATOR);
+			ret_val.Append (val.toString ()).Append (JalrinexConfigs.SAVE_SEPARATOR);
 			return JalrinexLibs.base64Encode (ret_val.ToString ());
 		}
 

@@ -8,6 +8,13 @@ namespace Jalrinex
     /// </summary>
     public class JalrinexVariable
     {
+        // 型(eJalrinexVariableType).
+        public const int DAT_TYPE_NULL = (int)eJalrinexVariableType.Invalid;
+        public const int DAT_TYPE_FLOAT = (int)eJalrinexVariableType.Float;
+        public const int DAT_TYPE_INT = (int)eJalrinexVariableType.Int;
+        public const int DAT_TYPE_BOOL = (int)eJalrinexVariableType.Bool;
+        public const int DAT_TYPE_STR = (int)eJalrinexVariableType.String;
+
         public int dat_i;
         public float dat_f;
         public string dat_s;
@@ -42,7 +49,8 @@ namespace Jalrinex
 			
 		/// <summary>
 		/// Resets dest and copies only the field matching src.type. The name and owner are not
-		/// copied, but the onDelete callback is shared.
+		/// copied (dest keeps its owner, so an assigned variable stays in its scope), but the
+		/// onDelete callback is shared.
 		/// </summary>
 		public static void copy(JalrinexVariable src, ref JalrinexVariable dest)
 		{
@@ -51,7 +59,6 @@ namespace Jalrinex
 			dest.dat_s = null;
 			dest.dat_b = false;
 			dest.name = string.Empty;
-			dest.owner = null;
 			dest.type = src.type;
 			dest.org = src.org;
 			dest.onDelete = src.onDelete;

@@ -1,0 +1,7 @@
+/// <summary>
+/// JsonParamBase が読む整数値の入れ物
+/// </summary>
+public class EntangledInt
+{
+	public int Value { get; set; }
+}

@@ -1,0 +1,260 @@
+// Part of the stand-in for Unity's uGUI (UnityEngine.EventSystems): UIBehaviour, the event system, event data, handler
+// interfaces and ExecuteEvents. There is no raycasting or input module: a host sends pointer events straight to an object
+// with EventSystem.Click / Press / Release. Not the real engine.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+	/// <summary>Base of the uGUI components: the lifecycle messages as overridable methods.</summary>
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake() { }
+		protected virtual void OnEnable() { }
+		protected virtual void Start() { }
+		protected virtual void OnDisable() { }
+		protected virtual void OnDestroy() { }
+		protected virtual void OnValidate() { }
+		protected virtual void Reset() { }
+		protected virtual void OnRectTransformDimensionsChange() { }
+		protected virtual void OnBeforeTransformParentChanged() { }
+		protected virtual void OnTransformParentChanged() { }
+		protected virtual void OnDidApplyAnimationProperties() { }
+		protected virtual void OnCanvasGroupChanged() { }
+		protected virtual void OnCanvasHierarchyChanged() { }
+		public virtual bool IsActive() { return isActiveAndEnabled; }
+		public bool IsDestroyed() { return this == null; }
+	}
+
+	public interface IEventSystemHandler { }
+	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+
+	public abstract class AbstractEventData
+	{
+		protected bool m_Used;
+		public virtual void Reset() { m_Used = false; }
+		public virtual void Use() { m_Used = true; }
+		public virtual bool used { get { return m_Used; } }
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		readonly EventSystem eventSystem_;
+		public BaseEventData(EventSystem eventSystem) { eventSystem_ = eventSystem; }
+		public GameObject selectedObject
+		{
+			get { return eventSystem_ != null ? eventSystem_.currentSelectedGameObject : null; }
+			set { if (eventSystem_ != null) eventSystem_.SetSelectedGameObject(value, this); }
+		}
+	}
+
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+		GameObject pointerPress_;
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public GameObject pointerEnter { get; set; }
+		public GameObject lastPress { get; private set; }
+		public GameObject rawPointerPress { get; set; }
+		public GameObject pointerDrag { get; set; }
+		public List<GameObject> hovered = new List<GameObject>();
+		public bool eligibleForClick { get; set; }
+		public int pointerId { get; set; } = -1;
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public Vector2 scrollDelta { get; set; }
+		public float clickTime { get; set; }
+		public int clickCount { get; set; }
+		public bool useDragThreshold { get; set; } = true;
+		public bool dragging { get; set; }
+		public InputButton button { get; set; }
+		public GameObject pointerPress { get { return pointerPress_; } set { if (pointerPress_ == value) return; lastPress = pointerPress_; pointerPress_ = value; } }
+		public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
+		public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
+	}
+
+	/// <summary>Sends an event to the handlers on an object, as Unity does: only enabled behaviours on active objects receive
+	/// it, and an exception in a handler is logged, not thrown.</summary>
+	public static class ExecuteEvents
+	{
+		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+		public static T ValidateEventData<T>(BaseEventData data) where T : class
+		{
+			if (!(data is T t)) throw new ArgumentException(string.Format("Invalid type: {0} passed to event expecting {1}", data?.GetType(), typeof(T)));
+			return t;
+		}
+		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
+		public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
+		public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
+		public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
+
+		static List<T> handlers<T>(GameObject go) where T : IEventSystemHandler
+		{
+			if (go == null || !go.activeInHierarchy) return new List<T>();
+			return go.GetComponents<Component>().Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
+		}
+		/// <summary>Calls the handlers of type T on the object; true when there was one.</summary>
+		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+		{
+			List<T> list = handlers<T>(target);
+			foreach (T h in list)
+			{
+				try { functor(h, eventData); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+			return list.Count > 0;
+		}
+		/// <summary>Sends the event to the object or its nearest parent that handles it; returns that object, or null.</summary>
+		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+		{
+			for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
+			return null;
+		}
+		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler { return handlers<T>(go).Count > 0; }
+		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+		{
+			for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+				if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
+			return null;
+		}
+	}
+
+	public abstract class BaseRaycaster : UIBehaviour
+	{
+		public abstract Camera eventCamera { get; }
+		public virtual int sortOrderPriority { get { return int.MinValue; } }
+		public virtual int renderOrderPriority { get { return int.MinValue; } }
+	}
+
+	/// <summary>
+	/// The selection holder (current is the first enabled EventSystem). Host entry points: Click, Press and Release send
+	/// pointer events to an object as a tap on it would, without raycasting.
+	/// </summary>
+	[DisallowMultipleComponent]
+	public class EventSystem : UIBehaviour
+	{
+		static readonly List<EventSystem> systems_ = new List<EventSystem>();
+		public static EventSystem current
+		{
+			get { systems_.RemoveAll(s => s == null); return systems_.Count > 0 ? systems_[0] : null; }
+			set { if (systems_.Remove(value)) systems_.Insert(0, value); }
+		}
+		[SerializeField] GameObject m_FirstSelected;
+		[NonSerialized] GameObject selected_;
+		[NonSerialized] bool selecting_;
+		public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
+		public GameObject currentSelectedGameObject { get { return selected_; } }
+		public bool alreadySelecting { get { return selecting_; } }
+		public bool sendNavigationEvents { get; set; } = true;
+		public int pixelDragThreshold { get; set; } = 10;
+		public bool isFocused { get { return true; } }
+
+		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+		{
+			if (selecting_) { Debug.LogError("Attempting to select " + selected + "while already selecting an object."); return; }
+			if (selected == selected_) return;
+			selecting_ = true;
+			ExecuteEvents.Execute(selected_, pointer, ExecuteEvents.deselectHandler);
+			selected_ = selected;
+			ExecuteEvents.Execute(selected_, pointer, ExecuteEvents.selectHandler);
+			selecting_ = false;
+		}
+		/// <summary>True while a host Click is being delivered or between Press and Release.</summary>
+		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+		public bool IsPointerOverGameObject(int pointerId) { return over_ != null && over_.activeInHierarchy; }
+
+		protected override void OnEnable() { base.OnEnable(); if (!systems_.Contains(this)) systems_.Add(this); }
+		protected override void OnDisable() { systems_.Remove(this); base.OnDisable(); }
+		protected override void Start() { base.Start(); if (selected_ == null && m_FirstSelected != null) SetSelectedGameObject(m_FirstSelected); }
+
+		//------------------------------------------------------------------ host input
+
+		static GameObject over_, pressed_;
+		static PointerEventData pressData_;
+
+		/// <summary>
+		/// Host: a tap on the object. If it is active in the hierarchy, sends pointer down, then pointer up, then pointer
+		/// click (one PointerEventData: pointerPress = target, button Left, clickCount 1) to its enabled IPointerDownHandler,
+		/// IPointerUpHandler and IPointerClickHandler components. As in Unity, an event the object does not handle goes to its
+		/// nearest parent that does (a tap on a button's child image reaches the button). True when any handler got an event.
+		/// </summary>
+		public static bool Click(GameObject target)
+		{
+			if (target == null || !target.activeInHierarchy) return false;
+			PointerEventData data = pointerData(target);
+			over_ = target;
+			try
+			{
+				bool any = down(target, data);
+				any |= ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler) != null;
+				any |= ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler) != null;
+				return any;
+			}
+			finally { over_ = null; }
+		}
+		/// <summary>Host: the pointer goes down on the object and stays down (pointer down only) until Release.</summary>
+		public static bool Press(GameObject target)
+		{
+			if (target == null || !target.activeInHierarchy) return false;
+			pressData_ = pointerData(target);
+			over_ = pressed_ = target;
+			return down(target, pressData_);
+		}
+		/// <summary>Host: the pointer comes up on the object (pointer up only, no click).</summary>
+		public static bool Release(GameObject target)
+		{
+			PointerEventData data = pressed_ == target && pressData_ != null ? pressData_ : (target != null ? pointerData(target) : null);
+			over_ = pressed_ = null;
+			pressData_ = null;
+			if (target == null || !target.activeInHierarchy) return false;
+			data.eligibleForClick = false;
+			return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler) != null;
+		}
+
+		static bool down(GameObject target, PointerEventData data)
+		{
+			EventSystem es = current;
+			if (es != null && ExecuteEvents.GetEventHandler<ISelectHandler>(target) != es.currentSelectedGameObject) es.SetSelectedGameObject(null, data);
+			return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler) != null;
+		}
+		static PointerEventData pointerData(GameObject target)
+		{
+			Canvas canvas = target.GetComponentInParent<Canvas>();
+			Camera cam = canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null;
+			Vector2 pos = RectTransformUtility.WorldToScreenPoint(cam, target.transform.position);
+			var data = new PointerEventData(current)
+			{
+				button = PointerEventData.InputButton.Left, clickCount = 1, clickTime = Time.unscaledTime, eligibleForClick = true,
+				position = pos, pressPosition = pos, pointerEnter = target, rawPointerPress = target, pointerPress = target,
+			};
+			data.hovered.Add(target);
+			return data;
+		}
+	}
+}
