@@ -55,6 +55,9 @@ public static class GameScene
 		ugui.SetActive(true);
 
 		new GameObject("ResourceManager").AddComponent<ResourceManager>();
+
+		// The banner that selects AdManager.SelectedAdInfo (read by Title, Gacha, Collection, MiniGame).
+		new GameObject("AdBigBannerTop").AddComponent<AdBigBannerTop>();
 	}
 
 	static List<Sound.Data> clips(string folder, IEnumerable<string> names)
