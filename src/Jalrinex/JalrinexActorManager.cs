@@ -281,15 +281,13 @@ namespace Jalrinex {
 		 * @param [in] routine ルーチン.
 		 */
 		public void deleteActorOfRoutine(JalrinexRoutine routine) {
-			// Removes at most one matching actor per call, and breaks immediately so the
-			// enumerator is not used after Remove.
-			foreach(string key in actors_.Keys) {
+			// Walks a copy of the keys, so every matching actor can be removed.
+			foreach(string key in new List<string>(actors_.Keys)) {
 				if(actors_[key].getParent() != routine) {
 					continue;
 				}
 				actors_[key].release();
 				actors_.Remove(key);
-				break;
 			}
 		}
 
