@@ -58,6 +58,17 @@ public static class GameScene
 
 		// The banner that selects AdManager.SelectedAdInfo (read by Title, Gacha, Collection, MiniGame).
 		new GameObject("AdBigBannerTop").AddComponent<AdBigBannerTop>();
+
+		// The debug menu (it removes itself unless Configs.IsDebug), and in a debug build the log and info overlays.
+		new GameObject("DebugMenuManager").AddComponent<DebugMenuManager>();
+		if (Configs.IsDebug)
+		{
+			new GameObject("DebugLogDrower").AddComponent<DebugLogDrower>();
+			GameObject infos = new GameObject("GameInfos");
+			new GameObject("GameInfo_FPS").AddComponent<GameInfo_FPS>().transform.SetParent(infos.transform);
+			new GameObject("GameInfo_Server").AddComponent<GameInfo_Server>().transform.SetParent(infos.transform);
+			infos.AddComponent<GameInfos>().TextSize = 20f;
+		}
 	}
 
 	static List<Sound.Data> clips(string folder, IEnumerable<string> names)

@@ -11,8 +11,10 @@ public class DebugMenu_Common : DebugMenuBase {
 		//ガチャ画面ムービー強制ON
 		button("動画視聴確認", (value) => {
 			//ガチャ、又はミニゲーム画面の時だけムービー流せる
-			if (SceneBase.Next.ToString() == "Gacha" || SceneBase.Next.ToString() == "MiniGame") {
+			if (SceneBase.Next.ToString() == "Gacha") {
 				StartCoroutine(Singleton<GachaSceneManager>.Instance.SetActiveMoviePopup());
+			} else if (SceneBase.Next.ToString() == "MiniGame") {
+				StartCoroutine(Singleton<MiniGameSceneManager>.Instance.SetActiveMoviePopup());
 			}
 		});
 

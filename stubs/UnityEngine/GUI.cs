@@ -40,7 +40,7 @@ namespace UnityEngine
 	public static class GUI
 	{
 		/// <summary>One thing drawn in the last OnGUI pass.</summary>
-		public struct Item { public string kind; public string text; public Rect rect; public override string ToString() { return kind + " \"" + text + "\""; } }
+		public struct Item { public string kind; public string text; public Rect rect; public override string ToString() { return kind + " \"" + text.Replace("\n", "\\n") + "\""; } }
 		static readonly List<Item> drawing_ = new List<Item>();
 		static List<Item> drawn_ = new List<Item>();
 		static readonly HashSet<string> press_ = new HashSet<string>();

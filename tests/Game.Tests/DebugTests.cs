@@ -1,0 +1,68 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The debug menu (top-left then top-right tap in a debug build), its rows, and the log overlay.</summary>
+public class DebugTests
+{
+	static bool drawn(string text) { return GUI.Drawn.Any(i => i.text.Contains(text)); }
+
+	/// <summary>Boots a debug build (Configs.IsDebug, as `--debug` sets it) and opens the menu with the two corner taps.</summary>
+	static void openMenu(SceneBase.eScene scene)
+	{
+		Configs.IsDebug = true;
+		Run.Boot(scene);
+		Engine.Run(1f);
+		Input.Click(new Vector2(20f, Screen.height - 20f));
+		Engine.Run(0.1f);
+		Input.Click(new Vector2(Screen.width - 20f, Screen.height - 20f));
+		Engine.Run(0.1f);
+		Assert.True(drawn("デバッグメニュー : Common"));
+	}
+
+	static void press(string label) { GUI.Press(label); Engine.Run(0.1f); }
+
+	[Fact]
+	public void WithoutDebugTheCornerTapsOpenNothing()
+	{
+		Run.Boot(SceneBase.eScene.Title);
+		Engine.Run(1f);
+		Input.Click(new Vector2(20f, Screen.height - 20f));
+		Engine.Run(0.1f);
+		Input.Click(new Vector2(Screen.width - 20f, Screen.height - 20f));
+		Engine.Run(0.1f);
+		Assert.Null(DebugMenuManager.Instance);
+		Assert.Empty(GUI.Drawn);
+	}
+
+	[Fact]
+	public void CoinCounterChangesTheSavedCoins()
+	{
+		try
+		{
+			openMenu(SceneBase.eScene.Title);
+			int before = GP.Instance.getCoin();
+			press(">>");
+			Assert.Equal(before + 1000, GP.Instance.getCoin());
+			Assert.True(drawn("コイン(1000枚) : " + (before + 1000)));
+			press("閉じる");
+			Assert.False(drawn("デバッグメニュー"));
+		}
+		finally { Configs.IsDebug = false; }
+	}
+
+	[Fact]
+	public void LogOverlayListsLogLines()
+	{
+		try
+		{
+			Configs.IsDebug = true;
+			Run.Boot(SceneBase.eScene.Title);
+			DebugLogDrower.isDraw = true;
+			DebugLogDrower.Log("overlay line");
+			Engine.Run(0.1f);
+			Assert.True(drawn("overlay line"));
+		}
+		finally { Configs.IsDebug = false; DebugLogDrower.isDraw = false; }
+	}
+}
