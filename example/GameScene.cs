@@ -58,6 +58,12 @@ public static class GameScene
 
 		// The banner that selects AdManager.SelectedAdInfo (read by Title, Gacha, Collection, MiniGame).
 		new GameObject("AdBigBannerTop").AddComponent<AdBigBannerTop>();
+
+		// Text by message id (MessageSystem.Instance, GP.getMsg, UGUILabel.MsgID, UGUITMProControl.MessageID).
+		new GameObject("MessageSystem").AddComponent<MessageSystem>();
+
+		// Achievement values and enabled flags, from GP's achievement tables.
+		new GameObject("AchievementManager").AddComponent<AchievementManager>();
 	}
 
 	static List<Sound.Data> clips(string folder, IEnumerable<string> names)
