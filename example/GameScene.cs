@@ -59,6 +59,12 @@ public static class GameScene
 		// The banner that selects AdManager.SelectedAdInfo (read by Title, Gacha, Collection, MiniGame).
 		new GameObject("AdBigBannerTop").AddComponent<AdBigBannerTop>();
 
+		// Text by message id (MessageSystem.Instance, GP.getMsg, UGUILabel.MsgID, UGUITMProControl.MessageID).
+		new GameObject("MessageSystem").AddComponent<MessageSystem>();
+
+		// Achievement values and enabled flags, from GP's achievement tables.
+		new GameObject("AchievementManager").AddComponent<AchievementManager>();
+
 		// The debug menu (it removes itself unless Configs.IsDebug), and in a debug build the log and info overlays.
 		new GameObject("DebugMenuManager").AddComponent<DebugMenuManager>();
 		if (Configs.IsDebug)
