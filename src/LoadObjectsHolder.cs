@@ -110,7 +110,7 @@ public class LoadObjectsHolder : MonoBehaviour {
 
 		if (load_obj == null) {
 			Debug.LogWarning("[loadObject] can't load : "+name);
-			return ret;
+			return -1;
 		}
 
 		LoadedObject val = new LoadedObject();

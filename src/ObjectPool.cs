@@ -40,7 +40,7 @@ public class ObjectPool<Type> where Type:Component
 		//有効オブジェクト
 		if( actives_ != null ){
 			for( int j = 0 ; j < actives_.Count ; j++ ){
-				GameObject.Destroy( actives_[ j ] );
+				GameObject.Destroy( actives_[ j ].gameObject );
 			}
 			actives_ = null;
 		}
@@ -48,7 +48,7 @@ public class ObjectPool<Type> where Type:Component
 		//無効オブジェクト
 		if( inactives_ != null ){
 			for( int j = 0 ; j < inactives_.Count ; j++ ){
-				GameObject.Destroy( inactives_[ j ] );
+				GameObject.Destroy( inactives_[ j ].gameObject );
 			}
 			inactives_ = null;
 		}
@@ -86,6 +86,7 @@ public class ObjectPool<Type> where Type:Component
 	public void Clear(){
 		while( actives_.Count > 0 ){
 			inactives_.Add(actives_[0]);
+			Libs.SetActive( actives_[0].gameObject, false );
 			actives_.RemoveAt(0);
 		}
 	}

@@ -33,7 +33,7 @@ public class Pincher : MonoBehaviour
 			// When either finger lands, reset to the current distance so the first delta is zero.
 			if( Input.touches[ 0 ].phase == TouchPhase.Began || Input.touches[ 1 ].phase == TouchPhase.Began ){
 				interval_ = getInterval();
-				center_ = Input.touches[ 0 ].position - Input.touches[ 1 ].position;
+				center_ = Input.touches[ 1 ].position - Input.touches[ 0 ].position;
 				center_ = Input.touches[ 0 ].position + center_ * 0.5f;
 			}
 			

@@ -1,6 +1,7 @@
 // Stand-in for the third-party uGUI control InfiniteScroll (a recycling scroll list); not the real package.
-// A small working replacement: on Start it makes a pool of items from its prototype under itself, calls
-// OnPostSetupItems of the IInfiniteScrollSetup components beside it, then reports every item through onUpdateItem,
+// A small working replacement: on Start it makes a pool of items from its prototype under itself, handing each to
+// OnUpdateItem of the IInfiniteScrollSetup components beside it, calls their OnPostSetupItems, then reports every item
+// through onUpdateItem,
 // and again for each item it moves to the other end as the content (this object's RectTransform) scrolls.
 using System;
 using System.Collections.Generic;
@@ -52,20 +53,22 @@ public class InfiniteScroll : MonoBehaviour
 			item.gameObject.SetActive(true);
 			place(item, i);
 			items_.Add(item);
+			setup("OnUpdateItem", i, item.gameObject);
 		}
-		postSetup();
+		setup("OnPostSetupItems");
 		for (int i = 0; i < items_.Count; i++) onUpdateItem.Invoke(i, items_[i].gameObject);
 	}
 
-	/// <summary>Calls OnPostSetupItems of each component on this object that implements the game's IInfiniteScrollSetup.</summary>
-	void postSetup()
+	/// <summary>Calls the method of IInfiniteScrollSetup (OnUpdateItem or OnPostSetupItems) on each component of this
+	/// object that implements the game's interface.</summary>
+	void setup(string method, params object[] args)
 	{
 		foreach (MonoBehaviour c in GetComponents<MonoBehaviour>())
 		{
 			Type setup = c.GetType().GetInterface("IInfiniteScrollSetup");
-			MethodInfo m = setup?.GetMethod("OnPostSetupItems", Type.EmptyTypes);
+			MethodInfo m = setup?.GetMethod(method);
 			if (m == null) continue;
-			try { m.Invoke(c, null); }
+			try { m.Invoke(c, args); }
 			catch (TargetInvocationException e) { UnityEngine.Debug.LogException(e.InnerException); }
 		}
 	}

@@ -41,6 +41,9 @@ namespace UnityEngine
 			touchesNext_.Add(new Touch { fingerId = 0, position = position, phase = TouchPhase.Began, tapCount = 1 });
 		}
 
+		/// <summary>Host: the touches (fingers, positions, phases) of the next frame, in place of any set before.</summary>
+		public static void SetTouches(params Touch[] touches) { touchesNext_.Clear(); touchesNext_.AddRange(touches); }
+
 		internal static void beginFrame()
 		{
 			down_.Clear(); up_.Clear();
