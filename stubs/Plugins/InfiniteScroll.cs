@@ -1,8 +1,8 @@
 // Stand-in for the third-party uGUI control InfiniteScroll (a recycling scroll list); not the real package.
 // A small working replacement: on Start it makes a pool of items from its prototype under itself, handing each to
 // OnUpdateItem of the IInfiniteScrollSetup components beside it, calls their OnPostSetupItems, then reports every item
-// through onUpdateItem,
-// and again for each item it moves to the other end as the content (this object's RectTransform) scrolls.
+// through onUpdateItem, and again for each item it moves to the other end as the content (this object's RectTransform)
+// scrolls.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
