@@ -58,6 +58,9 @@ public static class GameScene
 
 		// The banner that selects AdManager.SelectedAdInfo (read by Title, Gacha, Collection, MiniGame).
 		new GameObject("AdBigBannerTop").AddComponent<AdBigBannerTop>();
+
+		// Reached only through PostEffectManager.Instance (set in its Awake; nothing in the code adds it).
+		new GameObject("PostEffectManager").AddComponent<PostEffectManager>();
 	}
 
 	static List<Sound.Data> clips(string folder, IEnumerable<string> names)
