@@ -65,6 +65,9 @@ public static class GameScene
 		// Achievement values and enabled flags, from GP's achievement tables.
 		new GameObject("AchievementManager").AddComponent<AchievementManager>();
 
+		// Reached only through PostEffectManager.Instance (set in its Awake; nothing in the code adds it).
+		new GameObject("PostEffectManager").AddComponent<PostEffectManager>();
+
 		// The debug menu (it removes itself unless Configs.IsDebug), and in a debug build the log and info overlays.
 		new GameObject("DebugMenuManager").AddComponent<DebugMenuManager>();
 		if (Configs.IsDebug)
