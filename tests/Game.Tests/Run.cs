@@ -1,6 +1,7 @@
 // Starts the game the way the example does, in a fresh stand-in world with its own save folder, and drives frames.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -22,8 +23,9 @@ public static class Run
 	/// <summary>A new process would start with these statics unset; the world is reset within one process here.</summary>
 	static void ResetStatics()
 	{
-		// Plain singletons (a static field of the class's own type): GP, the Jalrinex managers…
-		foreach (Type type in typeof(SceneBase).Assembly.GetTypes())
+		// Plain singletons made on first use (a static field of the class's own type): GP, the Jalrinex managers…
+		// AdManager's is made once with the type, as in a new process, so it stays.
+		foreach (Type type in typeof(SceneBase).Assembly.GetTypes().Where(t => t != typeof(AdManager)))
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
 				if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral && !type.IsValueType) field.SetValue(null, null);
 		typeof(SaveLoad).GetField("doc_path_", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
