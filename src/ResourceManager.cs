@@ -856,7 +856,7 @@ public class ResourceManager : MonoBehaviour {
 			{
 				yield return 0;
 			}
-			t.Abort();
+			t.Join();
 			// Frees the worker slot that downloadAll waits on.
 			save_thread_pool_.Remove(t);
 
