@@ -164,13 +164,14 @@ namespace UnityEngine
 		internal readonly List<State> states_ = new List<State>();
 		internal readonly List<Transition> transitions_ = new List<Transition>();
 		internal string default_;
+		internal readonly Dictionary<string, float> defaults_ = new Dictionary<string, float>();
 		public AnimationClip[] animationClips { get { return states_.Select(s => new AnimationClip { name = s.name, length = s.length }).ToArray(); } }
 	}
 
 	/// <summary>
 	/// Reads "*.controller.txt": "default NAME"; "state NAME LENGTH [loop]"; "FROM -> TO" (at the end of FROM) or
 	/// "FROM -> TO when COND [and COND]" with FROM "*" for any state and COND "p" (bool true or trigger), "!p", "p=N",
-	/// "p!=N", "p>N", "p<N". Lines starting with # are comments.
+	/// "p!=N", "p>N", "p<N"; "param NAME VALUE" for a parameter's default value (else 0). Lines starting with # are comments.
 	/// </summary>
 	internal static class AnimatorControllerFile
 	{
@@ -183,6 +184,7 @@ namespace UnityEngine
 				if (line.Length == 0 || line.StartsWith("#")) continue;
 				string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 				if (w[0] == "default") c.default_ = w[1];
+				else if (w[0] == "param") c.defaults_[w[1]] = float.Parse(w[2], CultureInfo.InvariantCulture);
 				else if (w[0] == "state") c.states_.Add(new RuntimeAnimatorController.State { name = w[1], length = float.Parse(w[2], CultureInfo.InvariantCulture), loop = w.Length > 3 && w[3] == "loop" });
 				else if (w.Length >= 3 && w[1] == "->")
 				{
@@ -234,7 +236,11 @@ namespace UnityEngine
 		RuntimeAnimatorController.State current()
 		{
 			if (runtimeAnimatorController == null) return null;
-			if (state_ == null) state_ = runtimeAnimatorController.default_;
+			if (state_ == null)
+			{
+				state_ = runtimeAnimatorController.default_;
+				foreach (var d in runtimeAnimatorController.defaults_) if (!params_.ContainsKey(d.Key)) params_[d.Key] = d.Value;
+			}
 			return runtimeAnimatorController.states_.FirstOrDefault(s => s.name == state_);
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -26,6 +26,8 @@ public static class Run
 		foreach (Type type in typeof(SceneBase).Assembly.GetTypes())
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
 				if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral && !type.IsValueType) field.SetValue(null, null);
+		// AdManager's instance is set once by its static initializer: a new one, as a new process would have.
+		typeof(AdManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(AdManager), true));
 		typeof(SaveLoad).GetField("doc_path_", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
 		Type t = typeof(SceneBase);
 		const BindingFlags f = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
