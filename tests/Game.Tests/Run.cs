@@ -1,7 +1,6 @@
 // Starts the game the way the example does, in a fresh stand-in world with its own save folder, and drives frames.
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -24,8 +23,7 @@ public static class Run
 	static void ResetStatics()
 	{
 		// Plain singletons made on first use (a static field of the class's own type): GP, the Jalrinex managers…
-		// AdManager's is made once with the type, as in a new process, so it stays.
-		foreach (Type type in typeof(SceneBase).Assembly.GetTypes().Where(t => t != typeof(AdManager)))
+		foreach (Type type in typeof(SceneBase).Assembly.GetTypes())
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
 				if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral && !type.IsValueType) field.SetValue(null, null);
 		// AdManager's instance is set once by its static initializer: a new one, as a new process would have.
