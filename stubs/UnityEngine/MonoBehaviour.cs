@@ -66,7 +66,7 @@ namespace UnityEngine
 			switch (wait_)
 			{
 				case null: return Engine.frame_ > waitFrame_;
-				case WaitForSeconds _: return Time.time >= waitUntil_;
+				case WaitForSeconds _: return Engine.frame_ > waitFrame_ && Time.time >= waitUntil_;
 				case WaitForEndOfFrame _: return false;
 				case Coroutine c: return c.done_;
 				case AsyncOperation op: return op.isDone;

@@ -19,13 +19,20 @@ public static class Run
 		GameScene.Start(scene);
 	}
 
+	static readonly System.Collections.Generic.Dictionary<FieldInfo, bool> initialized_ = new System.Collections.Generic.Dictionary<FieldInfo, bool>();
+
 	/// <summary>A new process would start with these statics unset; the world is reset within one process here.</summary>
 	static void ResetStatics()
 	{
 		// Plain singletons (a static field of the class's own type): GP, the Jalrinex managers…
+		// One its static initializer sets (AdManager's instance = new AdManager()) gets a new instance instead.
 		foreach (Type type in typeof(SceneBase).Assembly.GetTypes())
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
-				if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral && !type.IsValueType) field.SetValue(null, null);
+				if (field.FieldType == type && !field.IsInitOnly && !field.IsLiteral && !type.IsValueType)
+				{
+					if (!initialized_.ContainsKey(field)) initialized_[field] = field.GetValue(null) != null;
+					field.SetValue(null, initialized_[field] ? Activator.CreateInstance(type, true) : null);
+				}
 		typeof(SaveLoad).GetField("doc_path_", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
 		Type t = typeof(SceneBase);
 		const BindingFlags f = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
