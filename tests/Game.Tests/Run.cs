@@ -19,6 +19,7 @@ public static class Run
 		GameScene.Start(scene);
 	}
 
+
 	/// <summary>A new process would start with these statics unset; the world is reset within one process here.</summary>
 	static void ResetStatics()
 	{
