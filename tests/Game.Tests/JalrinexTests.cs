@@ -1,0 +1,207 @@
+using Jalrinex;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The Jalrinex script engine through the application Main creates: flow, text, selector, images, sound, input, save.</summary>
+public class JalrinexTests
+{
+	static string rname;
+	static JalrinexSystem sys { get { return JalrinexSystem.Instance(); } }
+	static JalrinexRoutine routine() { return sys.getRoutine(rname); }
+
+	/// <summary>Boots Title and lets it settle (its BGM playing, input given back), as a script caller finds it.</summary>
+	static void boot()
+	{
+		// ~JalrinexSystem clears the shared instance: earlier worlds' systems are finalized now, the last one never.
+		System.GC.Collect();
+		System.GC.WaitForPendingFinalizers();
+		if (JalrinexApplication.Instance() != null)
+			System.GC.SuppressFinalize(typeof(JalrinexApplication).GetField("system_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(JalrinexApplication.Instance()));
+		Run.Boot(SceneBase.eScene.Title);
+		Run.Until(() => Run.Panel<Menu_Title>() != null && !SceneBase.IsTransitScene && Sound.Instance.isPlayingBGM("bgm_001"), 10f, "Title with its BGM");
+		UnityEngine.Debug.Lines.Clear();
+	}
+
+	/// <summary>Loads and runs the script as a caller of the engine does.</summary>
+	static void start(string script, string name = "t") { rname = sys.run(sys.load(script, name)); }
+
+	static void play(string script) { boot(); start(script); }
+
+	static string text(string actor = JalrinexNovelManager.MAIN_TEXT_ACTOR_NAME)
+	{
+		var a = JalrinexActorManager.Instance().getActor(routine(), actor) as JalrinexTextActor;
+		return a == null ? null : a.label.text;
+	}
+
+	static string plain() { return text() == null ? null : System.Text.RegularExpressions.Regex.Replace(text(), "<[^>]*>", ""); }
+
+	static string var(string name) { return show(routine().getVariable(name)); }
+	static string show(JalrinexVariable v) { return v == null ? null : (eJalrinexVariableType)v.type + ":" + v.toString(); }
+
+	/// <summary>Held at a page/button wait (a call's wait for its child reads the same) showing this text, tags aside.</summary>
+	static void untilWaitShows(string shown)
+	{
+		Run.Until(() => routine() != null && routine().getRoutineState() == JalrinexRoutine.eState.WAIT_EXTEND && plain() == shown, 3f, "a wait showing " + shown);
+	}
+
+	static void next()
+	{
+		Input.Tap(KeyCode.Return);
+		Engine.Run(0.1f);
+	}
+
+	[Fact]
+	public void SampleFromTheTableShowsTextCharByCharHoldsAtThePageAndJumps()
+	{
+		boot();
+		string ended = null;
+		sys.setEndScriptCB(n => ended = n);
+		JalrinexResourceManager.Instance().loadRequestNoSync("sample");
+		start(JalrinexResourceManager.Instance().getResource("sample").res as string, "sample");
+
+		Run.Until(() => !string.IsNullOrEmpty(text()), 1f, "the first character");
+		Assert.Equal("S", text());
+		untilWaitShows("Sample");
+		Engine.Run(0.5f);
+		Assert.Equal("Sample", text());
+
+		next();
+		untilWaitShows("End");
+		next();
+		Run.Until(() => ended == "sample", 1f, "the end callback");
+		Assert.Null(routine());
+	}
+
+	[Fact]
+	public void FlowLoopsBranchesJumpsAndKeepsVariablesInTheirScopes()
+	{
+		boot();
+		sys.setGlobalVariable("g", "7");
+		start(@"[v,i,=,0]
+[lb,loop][v,i,+,1]
+[if,i,<,3][jmp,loop][elif,i,==,3][v,hit,=,yes][else][v,hit,=,no][endif]
+[ifj,i,==,3,over]NG[lb,over]
+[v,f,=,1.5][v,f,*,2][v,s,=,a][v,s,+,b][v,g,+,1]
+[call,sub][ccall,co,c1][wt,0.2]
+Done[p][exit]
+[lb,sub][v,i,+,10][v,own,=,1][return]
+[lb,co][v,x,=,5][return]");
+		untilWaitShows("Done");
+
+		Assert.Equal("Int:13", var("i"));
+		Assert.Equal("Bool:true", var("hit"));
+		Assert.Equal("Float:3", var("f"));
+		Assert.Equal("String:ab", var("s"));
+		Assert.Equal("Int:8", show(sys.getGlobalVariable("g")));
+		Assert.Null(var("own"));
+		Assert.Null(var("x"));
+		Assert.Null(sys.getRoutine("c1"));
+	}
+
+	[Fact]
+	public void TextTagsAndButtonWaitsFollowTheNextKey()
+	{
+		play("[spd,0.01]A[n]B[c,1]C[c,d][b]D[bn]E[p][cl][t,SUB]sub[t]F[p]");
+		Run.Until(() => routine().getRoutineState() == JalrinexRoutine.eState.WAIT_EXTEND, 2f, "the button wait");
+		Assert.StartsWith("A\nB<color=#dc143cff>C</color>", text());
+		Engine.Run(0.3f);
+		Assert.DoesNotContain("D", text());
+
+		next();
+		untilWaitShows("A\nBCD");
+		next();
+		untilWaitShows("A\nBCD\nE");
+		next();
+		untilWaitShows("F");
+		Assert.Equal("sub", text("SUB"));
+	}
+
+	[Fact]
+	public void SelectorJumpsToTheChosenLabel()
+	{
+		play("[sels,ch][sel,Left,left][sel,Right,right][sele][lb,left]L[p][exit][lb,right]R[p]");
+		Run.Until(() => text("ch") != null && text("ch").Contains("Right"), 2f, "the selector");
+		Assert.StartsWith("> Left", text("ch"));
+		Input.Tap(KeyCode.DownArrow);
+		Engine.Run(0.1f);
+		Assert.Contains("> Right", text("ch"));
+		next();
+		untilWaitShows("R");
+	}
+
+	[Fact]
+	public void ImageActorShowsATableTextureAndAnimatesOverTime()
+	{
+		play("[im,pic,cover][at,pic,100,200,0.5][ac,pic,255,0,0,128,0.5][wt,0.8][del,pic][p]");
+		Run.Until(() => JalrinexActorManager.Instance().getActor(routine(), "pic") != null, 1f, "the image actor");
+		var pic = (Jalrinex2DActor)JalrinexActorManager.Instance().getActor(routine(), "pic");
+		Assert.NotNull(pic.getUnityPanelGameObject());
+		Assert.True(pic.getX() < 100, "moved at once");
+		Run.Until(() => pic.getX() == 100, 1f, "the move's end");
+		Engine.Run(0.1f);
+		Assert.Equal(new[] { 100, 200 }, new[] { pic.getX(), pic.getY() });
+		Assert.Equal(new byte[] { 255, 0, 0, 128 }, pic.getColor());
+		untilWaitShows("");
+		Assert.Null(JalrinexActorManager.Instance().getActor(routine(), "pic"));
+	}
+
+	[Fact]
+	public void SoundCommandsReachTheGamesSound()
+	{
+		play("[snd_bgm,bgm_002][snd_se,se_0001][p][snd_bgm_stop][p]");
+		untilWaitShows("");
+		Assert.True(Sound.Instance.isPlayingBGM("bgm_002"));
+		Assert.True(Sound.Instance.isPlayingSE("se_0001"));
+		next();
+		Run.Until(() => !Sound.Instance.isPlayingBGM("bgm_002"), 1f, "the BGM to stop");
+	}
+
+	[Fact]
+	public void InputCommandTurnsTheNextKeyOffAndOn()
+	{
+		play("[ccall,on,c][input,0]A[p]B[p][exit][lb,on][wt,0.6][input,1][return]");
+		untilWaitShows("A");
+		next();
+		Engine.Run(0.1f);
+		Assert.Equal("A", text());
+		Run.Until(() => sys.getRoutine("c") == null, 1f, "input,1");
+		next();
+		untilWaitShows("B");
+	}
+
+	[Fact]
+	public void SaveMidScriptRestoresToTheSamePlace()
+	{
+		boot();
+		JalrinexResourceManager.Instance().loadRequestNoSync("sample");
+		start(JalrinexResourceManager.Instance().getResource("sample").res as string, "sample");
+		untilWaitShows("Sample");
+		next();
+		Run.Until(() => text() == "E", 1f, "the second page's first character");
+		sys.setGlobalVariable("gv", "7");
+		string save = sys.saveNormalizeData();
+		int index = routine().getCurrentIndex();
+		sys.setGlobalVariable("gv", "9");
+		untilWaitShows("End");
+
+		sys.loadNormalizeData(save);
+		Assert.Equal(index, routine().getCurrentIndex());
+		Assert.Equal("E", text());
+		Assert.Equal("Int:7", show(sys.getGlobalVariable("gv")));
+		untilWaitShows("End");
+	}
+
+	[Theory]
+	[InlineData("A[foo,1]B", "invalid command : foo")]
+	[InlineData("AB[p", "invalid command :  :")]
+	public void ParserErrorsAreLoggedAndTheScriptRunsToItsEnd(string script, string log)
+	{
+		boot();
+		string ended = null;
+		sys.setEndScriptCB(n => ended = n);
+		start(script, "bad");
+		Run.Until(() => ended == "bad", 2f, "the end of the script");
+		Assert.Contains(UnityEngine.Debug.Lines, l => l.Contains(log));
+		Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));
+	}
+}
