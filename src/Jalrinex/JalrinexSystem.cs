@@ -64,9 +64,10 @@ namespace Jalrinex
 		// デストラクタ
 		~JalrinexSystem ()
 		{
-			// Clears the shared instance when any system is finalized, even one that never became
-			// the instance.
-			instance_ = null;
+			// Clears the shared instance only when this system is it.
+			if (instance_ == this) {
+				instance_ = null;
+			}
 		}
 
 		//-----------------------------------------------------------------------

@@ -12,11 +12,6 @@ public class JalrinexTests
 	/// <summary>Boots Title and lets it settle (its BGM playing, input given back), as a script caller finds it.</summary>
 	static void boot()
 	{
-		// ~JalrinexSystem clears the shared instance: earlier worlds' systems are finalized now, the last one never.
-		System.GC.Collect();
-		System.GC.WaitForPendingFinalizers();
-		if (JalrinexApplication.Instance() != null)
-			System.GC.SuppressFinalize(typeof(JalrinexApplication).GetField("system_", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(JalrinexApplication.Instance()));
 		Run.Boot(SceneBase.eScene.Title);
 		Run.Until(() => Run.Panel<Menu_Title>() != null && !SceneBase.IsTransitScene && Sound.Instance.isPlayingBGM("bgm_001"), 10f, "Title with its BGM");
 		UnityEngine.Debug.Lines.Clear();
