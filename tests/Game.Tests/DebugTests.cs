@@ -65,4 +65,39 @@ public class DebugTests
 		}
 		finally { Configs.IsDebug = false; DebugLogDrower.isDraw = false; }
 	}
+
+	[Fact]
+	public void ForcedLoginBonusShowsOnTheNextGachaEntry()
+	{
+		try
+		{
+			openMenu(SceneBase.eScene.Title);
+			GP.Instance.checkShowLoginBonus();
+			Assert.False(GP.Instance.checkShowLoginBonus());
+			press("強制ログインボーナス");
+			press("閉じる");
+			Run.Until(() => Run.Panel<Menu_Title>()?.OnDecideCB != null, 3f, "the title panel");
+			Run.Click("Buttons/StartButton");
+			Run.Until(() => Run.Panel<Menu_LoginBonus>() != null, 8f, "the login bonus on Gacha");
+		}
+		finally { Configs.IsDebug = false; }
+	}
+
+	[Fact]
+	public void AllCardsOwnedShowInCollection()
+	{
+		try
+		{
+			openMenu(SceneBase.eScene.Collection);
+			ResourceManager.LoadSprites();
+			press("カードフルコンプ");
+			press("閉じる");
+			Assert.Equal(GP.Instance.getCardDataAll().Count, GP.Instance.getCardIds().Count);
+			Run.Until(() => Run.Panel<Menu_Collection>()?.OnDecideCB != null && Run.Panel<Menu_NowLoading>() == null, 6f, "the loaded grid");
+			Run.Click("Buttons/List/rea2");
+			Engine.Run(0.3f);
+			Assert.True(Program.FindPath("content_root/List0/2").GetComponent<UGUIButton>().enabled);
+		}
+		finally { Configs.IsDebug = false; }
+	}
 }
