@@ -92,7 +92,7 @@ public static class Program
 	{
 		foreach (Transform c in t)
 		{
-			if (!c.gameObject.activeInHierarchy) continue;
+			if (!c.gameObject.activeInHierarchy || c.name.StartsWith("____")) continue;
 			string text = (c.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text ut && ut.enabled ? ut.text : null)
 				?? (c.GetComponent<TMPro.TextMeshProUGUI>() is TMPro.TextMeshProUGUI tm && tm.enabled ? tm.text : null);
 			bool button = c.GetComponents<Component>().Any(x => x is IPointerClickHandler || x is IPointerDownHandler);
