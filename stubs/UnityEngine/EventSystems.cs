@@ -15,52 +15,26 @@ namespace UnityEngine.EventSystems
 		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
-		protected virtual void OnValidate() { }
-		protected virtual void Reset() { }
-		protected virtual void OnRectTransformDimensionsChange() { }
-		protected virtual void OnBeforeTransformParentChanged() { }
-		protected virtual void OnTransformParentChanged() { }
-		protected virtual void OnDidApplyAnimationProperties() { }
-		protected virtual void OnCanvasGroupChanged() { }
-		protected virtual void OnCanvasHierarchyChanged() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
 	}
 
 	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
 	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-	public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
 	public abstract class AbstractEventData
 	{
 		protected bool m_Used;
-		public virtual void Reset() { m_Used = false; }
-		public virtual void Use() { m_Used = true; }
-		public virtual bool used { get { return m_Used; } }
 	}
 
 	public class BaseEventData : AbstractEventData
 	{
 		readonly EventSystem eventSystem_;
 		public BaseEventData(EventSystem eventSystem) { eventSystem_ = eventSystem; }
-		public GameObject selectedObject
-		{
-			get { return eventSystem_ != null ? eventSystem_.currentSelectedGameObject : null; }
-			set { if (eventSystem_ != null) eventSystem_.SetSelectedGameObject(value, this); }
-		}
 	}
 
 	public class PointerEventData : BaseEventData
@@ -71,22 +45,14 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerEnter { get; set; }
 		public GameObject lastPress { get; private set; }
 		public GameObject rawPointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
 		public List<GameObject> hovered = new List<GameObject>();
 		public bool eligibleForClick { get; set; }
-		public int pointerId { get; set; } = -1;
 		public Vector2 position { get; set; }
-		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public Vector2 scrollDelta { get; set; }
 		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public bool useDragThreshold { get; set; } = true;
-		public bool dragging { get; set; }
 		public InputButton button { get; set; }
 		public GameObject pointerPress { get { return pointerPress_; } set { if (pointerPress_ == value) return; lastPress = pointerPress_; pointerPress_ = value; } }
-		public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-		public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
 	}
 
 	/// <summary>Sends an event to the handlers on an object, as Unity does: only enabled behaviours on active objects receive
@@ -99,18 +65,11 @@ namespace UnityEngine.EventSystems
 			if (!(data is T t)) throw new ArgumentException(string.Format("Invalid type: {0} passed to event expecting {1}", data?.GetType(), typeof(T)));
 			return t;
 		}
-		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
-		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
 		public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
 		public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-		public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
-		public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
 
 		static List<T> handlers<T>(GameObject go) where T : IEventSystemHandler
 		{
@@ -146,9 +105,6 @@ namespace UnityEngine.EventSystems
 
 	public abstract class BaseRaycaster : UIBehaviour
 	{
-		public abstract Camera eventCamera { get; }
-		public virtual int sortOrderPriority { get { return int.MinValue; } }
-		public virtual int renderOrderPriority { get { return int.MinValue; } }
 	}
 
 	/// <summary>
@@ -167,12 +123,7 @@ namespace UnityEngine.EventSystems
 		[SerializeField] GameObject m_FirstSelected;
 		[NonSerialized] GameObject selected_;
 		[NonSerialized] bool selecting_;
-		public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
 		public GameObject currentSelectedGameObject { get { return selected_; } }
-		public bool alreadySelecting { get { return selecting_; } }
-		public bool sendNavigationEvents { get; set; } = true;
-		public int pixelDragThreshold { get; set; } = 10;
-		public bool isFocused { get { return true; } }
 
 		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
@@ -185,9 +136,6 @@ namespace UnityEngine.EventSystems
 			ExecuteEvents.Execute(selected_, pointer, ExecuteEvents.selectHandler);
 			selecting_ = false;
 		}
-		/// <summary>True while a host Click is being delivered or between Press and Release.</summary>
-		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-		public bool IsPointerOverGameObject(int pointerId) { return over_ != null && over_.activeInHierarchy; }
 
 		protected override void OnEnable() { base.OnEnable(); if (!systems_.Contains(this)) systems_.Add(this); }
 		protected override void OnDisable() { systems_.Remove(this); base.OnDisable(); }

@@ -12,7 +12,6 @@ namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 	public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
-	public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 
 	[RequireComponent(typeof(RectTransform)), DisallowMultipleComponent]
 	public sealed class Canvas : Behaviour
@@ -21,23 +20,8 @@ namespace UnityEngine
 		public Camera worldCamera { get; set; }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
 		public bool pixelPerfect { get; set; }
 		public float planeDistance { get; set; } = 100f;
-		public bool overrideSorting { get; set; }
-		public float scaleFactor { get; set; } = 1f;
-		public float referencePixelsPerUnit { get; set; } = 100f;
-		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-		public Canvas rootCanvas
-		{
-			get
-			{
-				Canvas root = this;
-				for (Transform t = transform.parent; t != null; t = t.parent) { Canvas c = t.GetComponent<Canvas>(); if (c != null) root = c; }
-				return root;
-			}
-		}
-		public static void ForceUpdateCanvases() { }
 	}
 
 	public sealed class CanvasGroup : Behaviour
@@ -52,12 +36,9 @@ namespace UnityEngine
 	public sealed class CanvasRenderer : Component
 	{
 		Color color_ = Color.white;
-		public bool cull { get; set; }
 		public void SetColor(Color color) { color_ = color; }
 		public Color GetColor() { return color_; }
 		public void SetAlpha(float alpha) { color_.a = alpha; }
-		public float GetAlpha() { return color_.a; }
-		public void Clear() { }
 	}
 
 	/// <summary>Orthographic screen/rect conversions; a null camera means a screen-space overlay (world = screen).</summary>
@@ -86,11 +67,6 @@ namespace UnityEngine
 			localPoint = rect.InverseTransformPoint(world);
 			return true;
 		}
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-		{
-			return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 local) && rect.rect.Contains(local);
-		}
 	}
 }
 
@@ -100,11 +76,6 @@ namespace UnityEngine.UI
 
 	public interface ICanvasElement
 	{
-		void Rebuild(CanvasUpdate executing);
-		Transform transform { get; }
-		void LayoutComplete();
-		void GraphicUpdateComplete();
-		bool IsDestroyed();
 	}
 
 	/// <summary>Collects what OnPopulateMesh adds; nothing draws it.</summary>
@@ -114,11 +85,7 @@ namespace UnityEngine.UI
 		readonly List<Color32> colors_ = new List<Color32>();
 		readonly List<Vector2> uvs_ = new List<Vector2>();
 		readonly List<int> indices_ = new List<int>();
-		public int currentVertCount { get { return positions_.Count; } }
-		public int currentIndexCount { get { return indices_.Count; } }
 		public void Clear() { positions_.Clear(); colors_.Clear(); uvs_.Clear(); indices_.Clear(); }
-		public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { positions_.Add(position); colors_.Add(color); uvs_.Add(uv0); }
-		public void AddTriangle(int idx0, int idx1, int idx2) { indices_.Add(idx0); indices_.Add(idx1); indices_.Add(idx2); }
 		public void Dispose() { Clear(); }
 	}
 
@@ -133,27 +100,12 @@ namespace UnityEngine.UI
 		[SerializeField] protected Material m_Material;
 		[SerializeField] Color m_Color = Color.white;
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual bool raycastTarget { get; set; } = true;
 		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
 		public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; } }
-		public virtual Material materialForRendering { get { return material; } }
-		public virtual Texture mainTexture { get { return whiteTexture_ ?? (whiteTexture_ = Texture2D.whiteTexture); } }
-		public int depth { get { return -1; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 		public CanvasRenderer canvasRenderer { get { CanvasRenderer r = GetComponent<CanvasRenderer>(); return r != null ? r : gameObject.AddComponent<CanvasRenderer>(); } }
-		public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
-		public virtual void SetLayoutDirty() { }
-		public virtual void SetVerticesDirty() { }
-		public virtual void SetMaterialDirty() { }
-		public virtual void Rebuild(CanvasUpdate update) { }
-		public virtual void LayoutComplete() { }
-		public virtual void GraphicUpdateComplete() { }
-		protected virtual void UpdateGeometry() { }
-		protected virtual void UpdateMaterial() { }
 		protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
-		public virtual void SetNativeSize() { }
-		public Rect GetPixelAdjustedRect() { return rectTransform.rect; }
 		/// <summary>Sets the CanvasRenderer's colour at once (Unity tweens it over the duration); the Graphic's color is left alone.</summary>
 		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true); }
 		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
@@ -167,17 +119,11 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		public bool maskable { get; set; } = true;
-		public bool isMaskingGraphic { get; set; }
-		public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
-		public virtual void RecalculateClipping() { }
-		public virtual void RecalculateMasking() { }
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-		public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
 		[SerializeField] Sprite m_Sprite;
 		[NonSerialized] Sprite m_OverrideSprite;
 		float fillAmount_ = 1f;
@@ -186,47 +132,13 @@ namespace UnityEngine.UI
 		public Sprite overrideSprite { get { return activeSprite; } set { m_OverrideSprite = value; } }
 		Sprite activeSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } }
 		public Type type { get; set; }
-		public bool preserveAspect { get; set; }
 		public bool fillCenter { get; set; } = true;
-		public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-		public float fillAmount { get { return fillAmount_; } set { fillAmount_ = Mathf.Clamp01(value); } }
-		public bool fillClockwise { get; set; } = true;
-		public int fillOrigin { get; set; }
-		public float pixelsPerUnitMultiplier { get; set; } = 1f;
-		public float alphaHitTestMinimumThreshold { get; set; }
-		public override Texture mainTexture { get { return activeSprite != null ? activeSprite.texture : base.mainTexture; } }
-		public float pixelsPerUnit
-		{
-			get
-			{
-				float spritePpu = activeSprite != null ? activeSprite.pixelsPerUnit : 100f;
-				Canvas c = canvas;
-				return spritePpu / (c != null ? c.referencePixelsPerUnit : 100f);
-			}
-		}
-		public float preferredWidth { get { return activeSprite != null ? activeSprite.rect.width / pixelsPerUnit : 0f; } }
-		public float preferredHeight { get { return activeSprite != null ? activeSprite.rect.height / pixelsPerUnit : 0f; } }
-		/// <summary>Sizes the rect to the sprite's pixels (anchors collapsed to anchorMin), as Unity does.</summary>
-		public override void SetNativeSize()
-		{
-			if (activeSprite == null) return;
-			rectTransform.anchorMax = rectTransform.anchorMin;
-			rectTransform.sizeDelta = new Vector2(preferredWidth, preferredHeight);
-		}
 	}
 
 	public class RawImage : MaskableGraphic
 	{
 		[SerializeField] Texture m_Texture;
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
-		public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-		public override Texture mainTexture { get { return m_Texture != null ? m_Texture : base.mainTexture; } }
-		public override void SetNativeSize()
-		{
-			if (m_Texture == null) return;
-			rectTransform.anchorMax = rectTransform.anchorMin;
-			rectTransform.sizeDelta = new Vector2(m_Texture.width * uvRect.width, m_Texture.height * uvRect.height);
-		}
 	}
 
 	/// <summary>Legacy uGUI text. preferredWidth/Height are estimates: half an em per narrow character, one per wide
@@ -237,17 +149,10 @@ namespace UnityEngine.UI
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; }
 		public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
-		public bool alignByGeometry { get; set; }
 		public float lineSpacing { get; set; } = 1f;
 		public bool supportRichText { get; set; } = true;
 		public HorizontalWrapMode horizontalOverflow { get; set; }
-		public VerticalWrapMode verticalOverflow { get; set; }
-		public bool resizeTextForBestFit { get; set; }
-		public int resizeTextMinSize { get; set; } = 10;
-		public int resizeTextMaxSize { get; set; } = 40;
-		public override Texture mainTexture { get { return font != null && font.material != null && font.material.mainTexture != null ? font.material.mainTexture : base.mainTexture; } }
 
 		static readonly Regex tags_ = new Regex("</?(b|i|size|color|material|quad)(=[^>]*)?>", RegexOptions.IgnoreCase);
 		float[] lineWidths()
@@ -278,15 +183,12 @@ namespace UnityEngine.UI
 
 	public abstract class BaseMeshEffect : UIBehaviour
 	{
-		protected Graphic graphic { get { return GetComponent<Graphic>(); } }
-		public abstract void ModifyMesh(VertexHelper vh);
 	}
 	public class Shadow : BaseMeshEffect
 	{
 		public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
 		public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
 		public bool useGraphicAlpha { get; set; } = true;
-		public override void ModifyMesh(VertexHelper vh) { }
 	}
 	public class Outline : Shadow { }
 
@@ -294,9 +196,6 @@ namespace UnityEngine.UI
 	public class Mask : UIBehaviour
 	{
 		public bool showMaskGraphic { get; set; } = true;
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
-		public Graphic graphic { get { return GetComponent<Graphic>(); } }
-		public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
 	}
 
 	//------------------------------------------------------------------ selectables
@@ -332,7 +231,7 @@ namespace UnityEngine.UI
 	/// SpriteSwap the Image's overrideSprite) done at once.
 	/// </summary>
 	[DisallowMultipleComponent]
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 		protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
@@ -378,8 +277,6 @@ namespace UnityEngine.UI
 		{
 			get { return !IsInteractable() ? SelectionState.Disabled : down_ ? SelectionState.Pressed : selected_ ? SelectionState.Selected : inside_ ? SelectionState.Highlighted : SelectionState.Normal; }
 		}
-		protected bool IsPressed() { return IsActive() && down_; }
-		protected bool IsHighlighted() { return IsActive() && inside_ && !down_; }
 
 		protected override void Awake() { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
 		protected override void OnEnable()
@@ -407,11 +304,6 @@ namespace UnityEngine.UI
 			if (m_Transition == Transition.ColorTint && m_TargetGraphic != null) m_TargetGraphic.CrossFadeColor(tint * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
 			else if (m_Transition == Transition.SpriteSwap && image != null) image.overrideSprite = sprite;
 		}
-		public virtual void Select()
-		{
-			if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
-			EventSystem.current.SetSelectedGameObject(gameObject);
-		}
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left) return;
@@ -425,14 +317,13 @@ namespace UnityEngine.UI
 			down_ = false;
 			OnSetProperty();
 		}
-		public virtual void OnPointerEnter(PointerEventData eventData) { inside_ = true; OnSetProperty(); }
 		public virtual void OnPointerExit(PointerEventData eventData) { inside_ = false; OnSetProperty(); }
 		public virtual void OnSelect(BaseEventData eventData) { selected_ = true; OnSetProperty(); }
 		public virtual void OnDeselect(BaseEventData eventData) { selected_ = false; OnSetProperty(); }
 	}
 
 	/// <summary>Invokes onClick on a left click while active and interactable.</summary>
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		/// <summary>Not [Serializable]: a cloned button starts with no listeners.</summary>
 		public class ButtonClickedEvent : UnityEvent { }
@@ -448,11 +339,10 @@ namespace UnityEngine.UI
 			if (eventData.button != PointerEventData.InputButton.Left) return;
 			Press();
 		}
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
 	/// <summary>Flips isOn on a click; in a group, turning one on turns the others off.</summary>
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, IPointerClickHandler
 	{
 		public enum ToggleTransition { None, Fade }
 		public class ToggleEvent : UnityEvent<bool> { }
@@ -461,7 +351,6 @@ namespace UnityEngine.UI
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		[SerializeField] ToggleGroup m_Group;
 		[SerializeField] bool m_IsOn;
-		public ToggleGroup group { get { return m_Group; } set { setGroup(value, true); playEffect(); } }
 		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
 		public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 		void Set(bool value, bool sendCallback)
@@ -488,7 +377,6 @@ namespace UnityEngine.UI
 		protected override void OnDisable() { setGroup(null, false); base.OnDisable(); }
 		void internalToggle() { if (IsActive() && IsInteractable()) isOn = !isOn; }
 		public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) internalToggle(); }
-		public virtual void OnSubmit(BaseEventData eventData) { internalToggle(); }
 	}
 
 	[DisallowMultipleComponent]
@@ -519,37 +407,19 @@ namespace UnityEngine.UI
 		/// <summary>The toggles that are on (lazily, as Unity's).</summary>
 		public IEnumerable<Toggle> ActiveToggles() { return toggles_.Where(t => t.isOn); }
 		public Toggle GetFirstActiveToggle() { return ActiveToggles().FirstOrDefault(); }
-		public void SetAllTogglesOff(bool sendCallback = true)
-		{
-			bool old = allowSwitchOff;
-			allowSwitchOff = true;
-			foreach (Toggle t in toggles_.ToList()) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
-			allowSwitchOff = old;
-		}
 	}
 
 	public class Slider : Selectable
 	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		public class SliderEvent : UnityEvent<float> { }
 		[SerializeField] float m_MinValue, m_MaxValue = 1f;
 		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] protected float m_Value;
 		SliderEvent m_OnValueChanged = new SliderEvent();
-		public RectTransform fillRect { get; set; }
-		public RectTransform handleRect { get; set; }
-		public Direction direction { get; set; }
 		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 		public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
-			set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-		}
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 		protected virtual void Set(float input, bool sendCallback = true)
 		{
 			float v = Mathf.Clamp(input, minValue, maxValue);
@@ -562,28 +432,10 @@ namespace UnityEngine.UI
 
 	public class Scrollbar : Selectable
 	{
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		public class ScrollEvent : UnityEvent<float> { }
 		[SerializeField] float m_Value;
 		[SerializeField] float m_Size = 0.2f;
 		ScrollEvent m_OnValueChanged = new ScrollEvent();
-		public RectTransform handleRect { get; set; }
-		public Direction direction { get; set; }
-		public int numberOfSteps { get; set; }
-		public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-		public float value
-		{
-			get { return numberOfSteps > 1 ? Mathf.Round(m_Value * (numberOfSteps - 1)) / (numberOfSteps - 1) : m_Value; }
-			set { Set(value); }
-		}
-		public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
-		void Set(float input, bool sendCallback = true)
-		{
-			float old = value;
-			m_Value = Mathf.Clamp01(input);
-			if (old != value && sendCallback) m_OnValueChanged.Invoke(value);
-		}
 	}
 
 	/// <summary>
@@ -594,7 +446,6 @@ namespace UnityEngine.UI
 	public class ScrollRect : UIBehaviour
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
-		public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 		ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 		[NonSerialized] Vector2 velocity_;
@@ -603,18 +454,8 @@ namespace UnityEngine.UI
 		public bool horizontal { get; set; } = true;
 		public bool vertical { get; set; } = true;
 		public MovementType movementType { get; set; } = MovementType.Elastic;
-		public float elasticity { get; set; } = 0.1f;
-		public bool inertia { get; set; } = true;
-		public float decelerationRate { get; set; } = 0.135f;
-		public float scrollSensitivity { get; set; } = 1f;
 		public Scrollbar horizontalScrollbar { get; set; }
 		public Scrollbar verticalScrollbar { get; set; }
-		public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-		public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
-		public float horizontalScrollbarSpacing { get; set; }
-		public float verticalScrollbarSpacing { get; set; }
-		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public Vector2 velocity { get { return velocity_; } set { velocity_ = value; } }
 		public void StopMovement() { velocity_ = Vector2.zero; }
 		protected RectTransform viewRect { get { return viewport != null ? viewport : (RectTransform)transform; } }
 
@@ -667,8 +508,6 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 		public class SubmitEvent : UnityEvent<string> { }
 		public class OnChangeEvent : UnityEvent<string> { }
 		[SerializeField] string m_Text = "";
@@ -676,18 +515,9 @@ namespace UnityEngine.UI
 		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[NonSerialized] bool focused_;
 		public Text textComponent { get; set; }
-		public Graphic placeholder { get; set; }
 		public int characterLimit { get; set; }
-		public ContentType contentType { get; set; }
-		public LineType lineType { get; set; }
-		public TouchScreenKeyboardType keyboardType { get; set; }
-		public bool readOnly { get; set; }
-		public bool isFocused { get { return focused_; } }
-		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		/// <summary>Sets the text (cut to characterLimit), shows it on textComponent and invokes onValueChanged.</summary>
 		public string text { get { return m_Text; } set { setText(value, true); } }
-		public void SetTextWithoutNotify(string input) { setText(input, false); }
 		void setText(string value, bool sendCallback)
 		{
 			value = value ?? "";
@@ -697,7 +527,6 @@ namespace UnityEngine.UI
 			if (textComponent != null) textComponent.text = value;
 			if (sendCallback) m_OnValueChanged.Invoke(value);
 		}
-		public void ActivateInputField() { if (IsActive() && IsInteractable()) focused_ = true; }
 		/// <summary>Ends editing: invokes onEndEdit with the text if the field was focused.</summary>
 		public void DeactivateInputField()
 		{
@@ -714,13 +543,8 @@ namespace UnityEngine.UI
 	public class LayoutElement : UIBehaviour
 	{
 		public virtual bool ignoreLayout { get; set; }
-		public virtual float minWidth { get; set; } = -1f;
-		public virtual float minHeight { get; set; } = -1f;
 		public virtual float preferredWidth { get; set; } = -1f;
 		public virtual float preferredHeight { get; set; } = -1f;
-		public virtual float flexibleWidth { get; set; } = -1f;
-		public virtual float flexibleHeight { get; set; } = -1f;
-		public virtual int layoutPriority { get; set; } = 1;
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -739,14 +563,8 @@ namespace UnityEngine.UI
 	}
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
 	{
-		public float spacing { get; set; }
 		public bool childForceExpandWidth { get; set; } = true;
 		public bool childForceExpandHeight { get; set; } = true;
-		public bool childControlWidth { get; set; } = true;
-		public bool childControlHeight { get; set; } = true;
-		public bool childScaleWidth { get; set; }
-		public bool childScaleHeight { get; set; }
-		public bool reverseArrangement { get; set; }
 	}
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -758,17 +576,10 @@ namespace UnityEngine.UI
 	{
 		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
 		public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
-		public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
 		public ScaleMode uiScaleMode { get; set; }
 		public float referencePixelsPerUnit { get; set; } = 100f;
-		public float scaleFactor { get; set; } = 1f;
 		public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
 		public ScreenMatchMode screenMatchMode { get; set; }
-		public float matchWidthOrHeight { get; set; }
-		public Unit physicalUnit { get; set; } = Unit.Points;
-		public float fallbackScreenDPI { get; set; } = 96f;
-		public float defaultSpriteDPI { get; set; } = 96f;
-		public float dynamicPixelsPerUnit { get; set; } = 1f;
 	}
 
 	[RequireComponent(typeof(Canvas))]
@@ -777,14 +588,5 @@ namespace UnityEngine.UI
 		public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
 		public bool ignoreReversedGraphics { get; set; } = true;
 		public BlockingObjects blockingObjects { get; set; } = BlockingObjects.None;
-		public override Camera eventCamera
-		{
-			get
-			{
-				Canvas c = GetComponent<Canvas>();
-				if (c == null || c.renderMode == RenderMode.ScreenSpaceOverlay || c.renderMode == RenderMode.ScreenSpaceCamera && c.worldCamera == null) return null;
-				return c.worldCamera != null ? c.worldCamera : Camera.main;
-			}
-		}
 	}
 }
