@@ -28,7 +28,7 @@ public static class Program
 			if (w.Length == 0 || w[0].StartsWith("#")) continue;
 			string arg = w.Length > 1 ? w[1].Trim() : "";
 			try { if (!Command(w[0], arg)) break; }
-			catch (Exception e) { Console.WriteLine("error: " + e); }
+			catch (Exception e) { Console.WriteLine("error: " + e.Message); }
 		}
 		return 0;
 	}

@@ -19,7 +19,6 @@ public static class Run
 		GameScene.Start(scene);
 	}
 
-
 	/// <summary>A new process would start with these statics unset; the world is reset within one process here.</summary>
 	static void ResetStatics()
 	{
@@ -34,7 +33,7 @@ public static class Run
 		const BindingFlags f = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 		t.GetField("next_", f).SetValue(null, SceneBase.eScene.MAX);
 		t.GetField("prev_", f).SetValue(null, SceneBase.eScene.MAX);
-		t.GetField("isTransitScene_", f)?.SetValue(null, false);
+		t.GetField("isTransitScene_", f).SetValue(null, false);
 		t.GetProperty("NowScene", f).SetValue(null, null);
 		foreach (FieldInfo d in t.GetFields(f)) if (typeof(Delegate).IsAssignableFrom(d.FieldType)) d.SetValue(null, null);
 	}
