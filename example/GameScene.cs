@@ -18,6 +18,8 @@ public static class GameScene
 		Engine.SceneBuilder = Build;
 		UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
 		Engine.Frame();
+		// A boot past Title skips what Title loads for the later scenes: the card atlas sprites (Scene_Title.load).
+		if (boot >= SceneBase.eScene.Gacha) ResourceManager.LoadSprites();
 	}
 
 	public static void Build(string sceneName)

@@ -1,5 +1,5 @@
 // Starts the game in the Unity stand-in and plays it from typed commands (standard input), printing what a player
-// would see. Commands: wait SECONDS | key KEY | hold KEY | release KEY | click PATH | tap X Y | gui LABEL | show |
+// would see. Commands: wait SECONDS | key KEY | hold KEY | release KEY | click PATH | tap X Y | gui LABEL [N] | show |
 // dialog yes|no | quit. Arguments: an optional scene name to boot into (Logo, GchLogo, Title, Test, …) and --debug
 // (a debug build: Configs.IsDebug on).
 using System;
@@ -51,7 +51,12 @@ public static class Program
 				float[] p = arg.Split(' ').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 				Input.Click(new Vector2(p[0], p[1]));
 				break;
-			case "gui": GUI.Press(arg); break;
+			case "gui":
+				// "LABEL N": the N-th button drawn with that label (1 by default).
+				int sp = arg.LastIndexOf(' ');
+				if (sp > 0 && int.TryParse(arg.Substring(sp + 1), out int nth)) GUI.Press(arg.Substring(0, sp), nth);
+				else GUI.Press(arg);
+				break;
 			case "dialog":
 				if (!DialogManager.Instance.Answer(arg == "yes")) Console.WriteLine("no dialog is open");
 				break;
@@ -93,9 +98,12 @@ public static class Program
 		foreach (Transform c in t)
 		{
 			if (!c.gameObject.activeInHierarchy || c.name.StartsWith("____")) continue;
+			// An object whose graphics and texts are all disabled is not seen; its children may be.
+			var graphics = c.GetComponents<UnityEngine.UI.Graphic>();
+			if (graphics.Length > 0 && !graphics.Any(g => g.enabled)) { describe(c, depth, sb); continue; }
 			string text = (c.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text ut && ut.enabled ? ut.text : null)
 				?? (c.GetComponent<TMPro.TextMeshProUGUI>() is TMPro.TextMeshProUGUI tm && tm.enabled ? tm.text : null);
-			bool button = c.GetComponents<Component>().Any(x => x is IPointerClickHandler || x is IPointerDownHandler);
+			bool button = c.GetComponents<Behaviour>().Any(x => x.enabled && (x is IPointerClickHandler || x is IPointerDownHandler));
 			sb.Append(new string(' ', depth * 2)).Append(c.name);
 			if (button) sb.Append(" [button]");
 			if (!string.IsNullOrEmpty(text)) sb.Append(": \"").Append(text.Replace("\n", "\\n")).Append('"');

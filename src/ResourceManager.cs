@@ -264,7 +264,7 @@ public class ResourceManager : MonoBehaviour {
 		stopThreads();
 	}
 	/// <summary>
-	/// Aborts the worker threads so none keeps writing files after the component is gone.
+	/// Waits for the worker threads to end so none keeps writing files after the component is gone.
 	/// </summary>
 	private void stopThreads()
 	{
@@ -272,7 +272,7 @@ public class ResourceManager : MonoBehaviour {
 		{
 			foreach(System.Threading.Thread itr in save_thread_pool_)
 			{
-				itr.Abort();
+				itr.Join();
 			}
 			save_thread_pool_.Clear();
 		}

@@ -35,8 +35,9 @@ namespace UnityEngine
 	{
 		/// <summary>The folder that holds Resources/ (the build output).</summary>
 		public static string dataPath { get; set; } = AppContext.BaseDirectory.TrimEnd('/', '\\');
-		/// <summary>Where save data goes; a host or test may point it elsewhere.</summary>
-		public static string persistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "persistent");
+		static string persistent_ = Path.Combine(AppContext.BaseDirectory, "persistent");
+		/// <summary>Where save data goes, made when it is read as Unity makes it; a host or test may point it elsewhere.</summary>
+		public static string persistentDataPath { get { Directory.CreateDirectory(persistent_); return persistent_; } set { persistent_ = value; } }
 		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;

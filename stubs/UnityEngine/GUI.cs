@@ -43,12 +43,12 @@ namespace UnityEngine
 		public struct Item { public string kind; public string text; public Rect rect; public override string ToString() { return kind + " \"" + text.Replace("\n", "\\n") + "\""; } }
 		static readonly List<Item> drawing_ = new List<Item>();
 		static List<Item> drawn_ = new List<Item>();
-		static readonly HashSet<string> press_ = new HashSet<string>();
-		static HashSet<string> pressing_ = new HashSet<string>();
+		static readonly Dictionary<string, int> press_ = new Dictionary<string, int>();
+		static Dictionary<string, int> pressing_ = new Dictionary<string, int>();
 		/// <summary>What the last frame's OnGUI calls drew.</summary>
 		public static IReadOnlyList<Item> Drawn { get { return drawn_; } }
-		/// <summary>Host: press the button (or repeat button) with this label in the next OnGUI pass.</summary>
-		public static void Press(string label) { press_.Add(label); }
+		/// <summary>Host: press the nth button (or repeat button) drawn with this label in the next OnGUI pass.</summary>
+		public static void Press(string label, int nth = 1) { press_[label] = nth; }
 
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
@@ -58,10 +58,15 @@ namespace UnityEngine
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static GUISkin skin { get; set; } = new GUISkin();
 
-		internal static void beginFrame() { drawing_.Clear(); pressing_ = new HashSet<string>(press_); press_.Clear(); }
+		internal static void beginFrame() { drawing_.Clear(); pressing_ = new Dictionary<string, int>(press_); press_.Clear(); }
 		internal static void endFrame() { drawn_ = drawing_.ToList(); }
 		static void add(string kind, string text, Rect r) { drawing_.Add(new Item { kind = kind, text = text ?? "", rect = r }); }
-		static bool pressed(string text) { return pressing_.Remove(text ?? ""); }
+		static bool pressed(string text)
+		{
+			if (!pressing_.TryGetValue(text ?? "", out int nth)) return false;
+			pressing_[text ?? ""] = nth - 1;
+			return nth == 1;
+		}
 
 		public static void Label(Rect r, string text) { add("Label", text, r); }
 		public static void Label(Rect r, string text, GUIStyle style) { add("Label", text, r); }

@@ -7,11 +7,10 @@ using Xunit;
 /// <summary>Collection: the loading bar, the grid of a rarity tab, the card popup, the review prompt, back to Gacha.</summary>
 public class CollectionTests
 {
-	/// <summary>Boots into Collection owning the given cards (set before the grid is built), with the card atlas that Title loads.</summary>
+	/// <summary>Boots into Collection owning the given cards (set before the grid is built).</summary>
 	static void boot(params int[] owned)
 	{
 		Run.Boot(SceneBase.eScene.Collection);
-		ResourceManager.LoadSprites();
 		foreach (int id in owned) GP.Instance.setCardIds(id);
 	}
 

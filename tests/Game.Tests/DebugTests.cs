@@ -42,6 +42,8 @@ public class DebugTests
 		{
 			openMenu(SceneBase.eScene.Title);
 			int before = GP.Instance.getCoin();
+			Program.Command("gui", ">> 2");
+			Assert.Equal(before + 20, GP.Instance.getCoin());
 			press(">>");
 			Assert.Equal(before + 1000, GP.Instance.getCoin());
 			Assert.True(drawn("コイン(1000枚) : " + (before + 1000)));
@@ -89,7 +91,6 @@ public class DebugTests
 		try
 		{
 			openMenu(SceneBase.eScene.Collection);
-			ResourceManager.LoadSprites();
 			press("カードフルコンプ");
 			press("閉じる");
 			Assert.Equal(GP.Instance.getCardDataAll().Count, GP.Instance.getCardIds().Count);

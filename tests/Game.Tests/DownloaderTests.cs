@@ -131,6 +131,17 @@ public class DownloaderTests : IDisposable
 	}
 
 	[Fact]
+	public void SceneRebuiltMidDownloadWaitsForItsWorkers()
+	{
+		rm_.StartCoroutine(rm_.downloadAll(true));
+		Run.Until(() => requestsFrom(0).Any(r => r.StartsWith("GET /pack/")), 10f, "a pack on a worker");
+		int logged = UnityEngine.Debug.Lines.Count;
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+		Engine.Frame();
+		Assert.DoesNotContain(UnityEngine.Debug.Lines.Skip(logged), l => l.StartsWith("[Exception]"));
+	}
+
+	[Fact]
 	public void BrokenSignedUrlReplyIsAskedAgain()
 	{
 		server_.BrokenSignedUrlReplies = 1;

@@ -13,7 +13,6 @@ public static class Run
 	public static void Boot(SceneBase.eScene scene)
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Application.persistentDataPath);
 		ResetStatics();
 		Engine.RealTime = true;
 		GameScene.Start(scene);
@@ -29,6 +28,7 @@ public static class Run
 		// AdManager's instance is set once by its static initializer: a new one, as a new process would have.
 		typeof(AdManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(AdManager), true));
 		typeof(SaveLoad).GetField("doc_path_", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
+		ResourceManager.clearSpriteCache();
 		Type t = typeof(SceneBase);
 		const BindingFlags f = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 		t.GetField("next_", f).SetValue(null, SceneBase.eScene.MAX);
