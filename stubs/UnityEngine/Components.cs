@@ -163,6 +163,8 @@ namespace UnityEngine
 		internal class Transition { public string from, to; public List<(string param, string op, float value)> conditions = new List<(string, string, float)>(); }
 		internal readonly List<State> states_ = new List<State>();
 		internal readonly List<Transition> transitions_ = new List<Transition>();
+		/// <summary>"show" lines, held as transitions: from the state, to the child shown.</summary>
+		internal readonly List<Transition> shows_ = new List<Transition>();
 		internal string default_;
 		internal readonly Dictionary<string, float> defaults_ = new Dictionary<string, float>();
 		public AnimationClip[] animationClips { get { return states_.Select(s => new AnimationClip { name = s.name, length = s.length }).ToArray(); } }
@@ -171,7 +173,9 @@ namespace UnityEngine
 	/// <summary>
 	/// Reads "*.controller.txt": "default NAME"; "state NAME LENGTH [loop]"; "FROM -> TO" (at the end of FROM) or
 	/// "FROM -> TO when COND [and COND]" with FROM "*" for any state and COND "p" (bool true or trigger), "!p", "p=N",
-	/// "p!=N", "p>N", "p<N"; "param NAME VALUE" for a parameter's default value (else 0). Lines starting with # are comments.
+	/// "p!=N", "p>N", "p<N"; "param NAME VALUE" for a parameter's default value (else 0); "show STATE CHILD [when COND
+	/// [and COND]]" for a clip's active-state curve: each child (a path under the animator) named in a show line is
+	/// active only while one of its lines holds (that state playing, its conditions true). Lines starting with # are comments.
 	/// </summary>
 	internal static class AnimatorControllerFile
 	{
@@ -186,9 +190,10 @@ namespace UnityEngine
 				if (w[0] == "default") c.default_ = w[1];
 				else if (w[0] == "param") c.defaults_[w[1]] = float.Parse(w[2], CultureInfo.InvariantCulture);
 				else if (w[0] == "state") c.states_.Add(new RuntimeAnimatorController.State { name = w[1], length = float.Parse(w[2], CultureInfo.InvariantCulture), loop = w.Length > 3 && w[3] == "loop" });
-				else if (w.Length >= 3 && w[1] == "->")
+				else if (w.Length >= 3 && (w[1] == "->" || w[0] == "show"))
 				{
-					var t = new RuntimeAnimatorController.Transition { from = w[0], to = w[2] };
+					bool show = w[0] == "show";
+					var t = new RuntimeAnimatorController.Transition { from = w[show ? 1 : 0], to = w[2] };
 					for (int i = 4; i < w.Length; i++)
 					{
 						if (w[i] == "and") continue;
@@ -197,7 +202,7 @@ namespace UnityEngine
 						if (op == null) t.conditions.Add(cond.StartsWith("!") ? (cond.Substring(1), "false", 0f) : (cond, "true", 0f));
 						else { int k = cond.IndexOf(op); t.conditions.Add((cond.Substring(0, k), op, float.Parse(cond.Substring(k + op.Length), CultureInfo.InvariantCulture))); }
 					}
-					c.transitions_.Add(t);
+					(show ? c.shows_ : c.transitions_).Add(t);
 				}
 				else throw new InvalidOperationException(file + ": can't read " + line);
 			}
@@ -313,6 +318,8 @@ namespace UnityEngine
 			}
 			var now = current();
 			if (now != null && now.loop && now.length > 0f && time_ >= now.length) time_ %= now.length;
+			foreach (var g in runtimeAnimatorController.shows_.GroupBy(x => x.to))
+				transform.Find(g.Key)?.gameObject.SetActive(g.Any(x => x.from == state_ && x.conditions.All(holds)));
 		}
 	}
 

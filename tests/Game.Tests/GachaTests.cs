@@ -73,6 +73,22 @@ public class GachaTests
 	}
 
 	[Fact]
+	public void TheIdleScreenHasNoCardPopupOrEffectColourSoOnlyShownDrawsAreCharged()
+	{
+		Run.Boot(SceneBase.eScene.Gacha);
+		waitIdle();
+		GP.Instance.setCoin(90);
+		Assert.Null(Program.FindPath("Card_Popup/Buttons/RetryBtn"));
+		Assert.All(new[] { "blue", "yellow", "red" }, c => Assert.Null(Program.FindPath("GachaAnime/bg/" + c)));
+		draw("Buttons/GachaStartButton");
+		draw("Card_Popup/Buttons/RetryBtn");
+		Run.Click("Card_Popup/Buttons/BackButton");
+		Run.Until(() => Program.FindPath("Buttons/GachaStartButton") != null, 5f, "the way back");
+		Assert.Null(Program.FindPath("Card_Popup"));
+		Assert.Equal(50, GP.Instance.getCoin());
+	}
+
+	[Fact]
 	public void TooFewCoinsOpenGetCoinAndTheMovieGivesEighty()
 	{
 		Run.Boot(SceneBase.eScene.Gacha);
