@@ -374,6 +374,25 @@ public class JalrinexNovelManager
     }
 
     /**
+     * ページ/ボタン待ちをセーブする（状態と待っているルーチン名）。
+     */
+    public virtual string save()
+    {
+        return (int)state_ + JalrinexConfigs.SAVE_SEPARATOR.ToString() + (now_routine_ != null ? now_routine_.getName() : string.Empty);
+    }
+
+    /**
+     * ページ/ボタン待ちをロードする。ルーチンを読み込んだ後に呼ぶ。
+     */
+    public virtual void load(string v)
+    {
+        // With no waiting routine (text, a selector) the manager goes back to Idle.
+        string[] vs = v.Split(JalrinexConfigs.SAVE_SEPARATOR);
+        now_routine_ = JalrinexSystem.Instance().getRoutine(vs[1]);
+        setState(now_routine_ != null ? (eNovelState)JalrinexLibs.sToI(vs[0]) : eNovelState.Idle);
+    }
+
+    /**
      * 更新処理。
      */
     public virtual void update(long delta)

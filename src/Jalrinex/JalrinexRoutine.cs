@@ -376,9 +376,9 @@ namespace Jalrinex
 		/// <returns>The save.</returns>
 		public string save()
 		{
-			// Field order is script name, node name, parent name, index, type, state, then
-			// variables. load reads the state at position 5 and variables from position 6, so the
-			// order must match.
+			// Field order is script name, node name, parent name, index, type, state, pending
+			// jumps (idx,jmp_idx pairs), then variables. load reads the state at position 5, the
+			// jumps at 6 and variables from position 7, so the order must match.
 			var save = new JalrinexStringBuilder();
 			var sys = JalrinexSystem.Instance();
 			
@@ -388,6 +388,11 @@ namespace Jalrinex
 			save.Append(current_index_).Append(JalrinexConfigs.SAVE_SEPARATOR);
 			save.Append(routine_type_).Append(JalrinexConfigs.SAVE_SEPARATOR);
 			save.Append(now_routine_state_).Append(JalrinexConfigs.SAVE_SEPARATOR);
+			for(var i = 0; i < reserve_jmp_.Count; i++)
+			{
+				save.Append(reserve_jmp_[i].idx).Append(',').Append(reserve_jmp_[i].jmp_idx).Append(',');
+			}
+			save.Append(JalrinexConfigs.SAVE_SEPARATOR);
 			
 			foreach(var v in variables_.Values)
 			{
@@ -406,10 +411,17 @@ namespace Jalrinex
 			JalrinexSystem sys = JalrinexSystem.Instance();
 			
 			now_routine_state_ = JalrinexLibs.sToI(vs[5]);
+			var jmps = vs[6].Split(',');
+			for(int i = 0; i + 1 < jmps.Length; i += 2)
+			{
+				var jmp = reserve_jmp_.Create();
+				jmp.idx = JalrinexLibs.sToI(jmps[i]);
+				jmp.jmp_idx = JalrinexLibs.sToI(jmps[i + 1]);
+			}
 			
 			// Empty fields, such as the one after the trailing separator, are skipped. A duplicate
 			// variable name throws, because Add is used.
-			for(int i = 6; i < vs.Length; i++)
+			for(int i = 7; i < vs.Length; i++)
 			{
 				if(vs[i].Length <= 0)
 				{

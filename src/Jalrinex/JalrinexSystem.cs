@@ -406,6 +406,9 @@ namespace Jalrinex
 				ret_val.Append (JalrinexLibs.base64Encode (tmp_strb.ToString ())).Append (JalrinexConfigs.SAVE_SEPARATOR);
 			}
 
+			// ノベルのページ/ボタン待ちの情報
+			ret_val.Append (JalrinexLibs.base64Encode (JalrinexNovelManager.Instance ().save ())).Append (JalrinexConfigs.SAVE_SEPARATOR);
+
 			return ret_val.ToString ();
 		}
 
@@ -483,6 +486,9 @@ namespace Jalrinex
 				// Actors are restored last because they refer to routines that must exist by then.
 				act_mgr.load (JalrinexLibs.base64Decode (datas [0]));
 			}
+
+			// ノベルの待ちの読み込み（待っているルーチンを新しいものに渡し直す）
+			JalrinexNovelManager.Instance ().load (JalrinexLibs.base64Decode (datas [3]));
 		}
 
 		//-----------------------------------------------------------------------

@@ -186,6 +186,52 @@ Done[p][exit]
 		untilWaitShows("End");
 	}
 
+	const string IF_SCRIPT = "[v,n,=,0][v,sum,=,0][lb,loop][v,n,+,1][v,sum,+,n][if,n,<,4][jmp,loop][endif]Hello[p][if,sum,==,10]Ten[elif,sum,==,6]Six[else]Other[endif]Sum[p]Bye[p]";
+
+	/// <summary>Runs the script from a table of its own, as a restore reloads a routine's script by its table name.</summary>
+	static void playFromTable(string script)
+	{
+		boot();
+		string dir = Application.persistentDataPath;
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "t.txt"), script);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "fat.txt"), "script\n{\nt," + System.IO.Path.Combine(dir, "t") + "\n}\n");
+		JalrinexResourceManager.Instance().initialize(System.IO.Path.Combine(dir, "fat.txt"));
+		JalrinexResourceManager.Instance().loadRequestNoSync("t");
+		start(JalrinexResourceManager.Instance().getResource("t").res as string);
+	}
+
+	[Fact]
+	public void SaveAtAPageWaitRestoresTheWaitThatNextResumes()
+	{
+		playFromTable(IF_SCRIPT);
+		untilWaitShows("Hello");
+		string save = sys.saveNormalizeData();
+		next();
+		Run.Until(() => plain() == "T", 1f, "the next page's first character");
+
+		sys.loadNormalizeData(save);
+		string ended = null;
+		sys.setEndScriptCB(n => ended = n);
+		untilWaitShows("Hello");
+		next();
+		untilWaitShows("TenSum");
+		next();
+		untilWaitShows("Bye");
+		next();
+		Run.Until(() => ended == "t", 1f, "the end callback");
+	}
+
+	[Fact]
+	public void SaveInsideATakenIfSkipsTheRestOfTheChainAfterTheRestore()
+	{
+		playFromTable(IF_SCRIPT);
+		untilWaitShows("Hello");
+		next();
+		Run.Until(() => plain() == "Te", 1f, "the taken branch's text");
+		sys.loadNormalizeData(sys.saveNormalizeData());
+		untilWaitShows("TenSum");
+	}
+
 	[Theory]
 	[InlineData("A[foo,1]B", "invalid command : foo")]
 	[InlineData("AB[p", "invalid command :  :")]
