@@ -19,10 +19,9 @@ namespace UnityEngine
 		public override string ToString() { return text; }
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9 }
+	public enum TextureFormat { RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
 	{
@@ -30,17 +29,15 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
 		Color[] pixels_;
-		public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
-			this.width = width; this.height = height; this.format = format;
+			this.width = width; this.height = height;
 			pixels_ = new Color[Math.Max(0, width * height)];
 		}
 		/// <summary>Reads the size from PNG or JPEG bytes; the pixels stay blank (nothing is drawn).</summary>
@@ -66,15 +63,9 @@ namespace UnityEngine
 			pixels_ = new Color[width * height];
 			return true;
 		}
-		public Color GetPixel(int x, int y) { return inside(x, y) ? pixels_[y * width + x] : Color.clear; }
 		public void SetPixel(int x, int y, Color c) { if (inside(x, y)) pixels_[y * width + x] = c; }
 		bool inside(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height; }
-		public Color[] GetPixels() { return (Color[])pixels_.Clone(); }
-		public void SetPixels(Color[] colors) { pixels_ = (Color[])colors.Clone(); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Resize(int w, int h) { width = w; height = h; pixels_ = new Color[w * h]; }
-		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		/// <summary>The pixels as an uncompressed PNG.</summary>
 		public byte[] EncodeToPNG()
@@ -94,7 +85,6 @@ namespace UnityEngine
 			return png.ToArray();
 		}
 		public byte[] EncodeToJPG() { return EncodeToPNG(); }
-		public byte[] EncodeToJPG(int quality) { return EncodeToPNG(); }
 		static byte[] be(int v) { return new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }; }
 		static void chunk(Stream s, string type, byte[] data)
 		{
@@ -105,39 +95,21 @@ namespace UnityEngine
 			s.Write(be((int)~crc));
 		}
 		static IEnumerable<byte> Concat(byte[] a, byte[] b) { foreach (byte x in a) yield return x; foreach (byte x in b) yield return x; }
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.pixels_[i] = Color.white; return t; } }
-		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); for (int i = 0; i < 16; i++) t.pixels_[i] = Color.black; return t; } }
 	}
 
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active { get; set; }
-		public int depth { get; set; }
-		public RenderTextureFormat format { get; set; }
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
-		public bool Create() { return true; }
-		public void Release() { }
-		public bool IsCreated() { return true; }
-		public void DiscardContents() { }
-		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-		public static RenderTexture GetTemporary(int width, int height, int depth) { return new RenderTexture(width, height, depth); }
-		public static RenderTexture GetTemporary(int width, int height, int depth, RenderTextureFormat format) { return new RenderTexture(width, height, depth, format); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 	}
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f, texture != null ? texture.name : ""); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot, pixelsPerUnit, texture != null ? texture.name : ""); }
 		internal static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, string name)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = name };
+			return new Sprite { name = name };
 		}
 	}
 
@@ -145,7 +117,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, int> ids_ = new Dictionary<string, int>();
 		public bool isSupported { get { return true; } }
-		public int maximumLOD { get; set; }
 		/// <summary>Every name is found: the stand-in has no shader files to miss.</summary>
 		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static int PropertyToID(string name)
@@ -154,55 +125,26 @@ namespace UnityEngine
 			return id;
 		}
 		internal static string nameOf(int id) { foreach (var kv in ids_) if (kv.Value == id) return kv.Key; return "#" + id; }
-		public static void SetGlobalFloat(string name, float value) { }
-		public static void SetGlobalColor(string name, Color value) { }
-		public static void SetGlobalTexture(string name, Texture value) { }
 	}
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> values_ = new Dictionary<string, object>();
-		public Shader shader { get; set; }
-		public int renderQueue { get; set; }
-		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-		public Material(Material source) { shader = source.shader; foreach (var kv in source.values_) values_[kv.Key] = kv.Value; name = source.name; }
+		public Material(Shader shader) { name = shader != null ? shader.name : ""; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; } = Vector2.one;
 		T get<T>(string n, T def) { return values_.TryGetValue(n, out object v) && v is T t ? t : def; }
-		public bool HasProperty(string name) { return true; }
-		public bool HasProperty(int id) { return true; }
 		public void SetFloat(string name, float v) { values_[name] = v; }
 		public void SetFloat(int id, float v) { SetFloat(Shader.nameOf(id), v); }
-		public float GetFloat(string name) { return get(name, 0f); }
-		public float GetFloat(int id) { return GetFloat(Shader.nameOf(id)); }
-		public void SetInt(string name, int v) { SetFloat(name, v); }
-		public void SetInt(int id, int v) { SetFloat(id, v); }
-		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetColor(string name, Color v) { values_[name] = v; }
 		public void SetColor(int id, Color v) { SetColor(Shader.nameOf(id), v); }
 		public Color GetColor(string name) { return get(name, Color.white); }
-		public Color GetColor(int id) { return GetColor(Shader.nameOf(id)); }
 		public void SetVector(string name, Vector4 v) { values_[name] = v; }
-		public void SetVector(int id, Vector4 v) { SetVector(Shader.nameOf(id), v); }
-		public Vector4 GetVector(string name) { return get(name, Vector4.zero); }
-		public Vector4 GetVector(int id) { return GetVector(Shader.nameOf(id)); }
 		public void SetTexture(string name, Texture v) { values_[name] = v; }
-		public void SetTexture(int id, Texture v) { SetTexture(Shader.nameOf(id), v); }
-		public Texture GetTexture(string name) { return get<Texture>(name, null); }
-		public Texture GetTexture(int id) { return GetTexture(Shader.nameOf(id)); }
-		public void SetPass(int pass) { }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
 	}
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
-		public static void Blit(Texture source, Material mat) { }
 	}
 
 	public class Font : Object
@@ -210,18 +152,11 @@ namespace UnityEngine
 		public Font() { }
 		public Font(string name) { this.name = name; fontNames = new[] { name }; }
 		public string[] fontNames { get; set; } = new string[0];
-		public Material material { get; set; }
-		public int fontSize { get { return 16; } }
-		public bool dynamic { get { return true; } }
 	}
 
 	public sealed class AudioClip : Object
 	{
 		public float length { get; private set; }
-		public int frequency { get; private set; } = 44100;
-		public int channels { get; private set; } = 1;
-		public int samples { get { return (int)(length * frequency); } }
-		public bool LoadAudioData() { return true; }
 		/// <summary>Reads the length from a WAV header; other formats count as one second.</summary>
 		internal static AudioClip fromFile(string path, string name)
 		{
@@ -229,26 +164,17 @@ namespace UnityEngine
 			byte[] b = File.ReadAllBytes(path);
 			if (b.Length >= 44 && Encoding.ASCII.GetString(b, 0, 4) == "RIFF")
 			{
-				clip.channels = BitConverter.ToInt16(b, 22);
-				clip.frequency = BitConverter.ToInt32(b, 24);
 				int byteRate = BitConverter.ToInt32(b, 28);
 				clip.length = byteRate > 0 ? (b.Length - 44) / (float)byteRate : 0f;
 			}
 			return clip;
-		}
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, channels = channels, frequency = frequency, length = lengthSamples / (float)frequency };
 		}
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
-		public bool legacy { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 }
 
 namespace UnityEngine
@@ -277,7 +203,6 @@ namespace UnityEngine
 			return b;
 		}
 		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { var r = new AssetBundleCreateRequest { assetBundle = LoadFromMemory(binary) }; r.finish(); return r; }
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
 		public Object LoadAsset(string name, System.Type type)
 		{
@@ -285,8 +210,6 @@ namespace UnityEngine
 			if (type == typeof(Texture2D)) { var t = new Texture2D(2, 2) { name = name }; t.LoadImage(data); return t; }
 			return new TextAsset(data) { name = name };
 		}
-		public string[] GetAllAssetNames() { return new System.Collections.Generic.List<string>(files_.Keys).ToArray(); }
-		public bool Contains(string name) { return files_.ContainsKey(name); }
 		public void Unload(bool unloadAllLoadedObjects) { files_.Clear(); }
 	}
 	public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }

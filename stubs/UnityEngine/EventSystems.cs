@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnEnable() { }
 		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
@@ -26,33 +25,17 @@ namespace UnityEngine.EventSystems
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
-	public abstract class AbstractEventData
+	public class BaseEventData
 	{
-		protected bool m_Used;
-	}
-
-	public class BaseEventData : AbstractEventData
-	{
-		readonly EventSystem eventSystem_;
-		public BaseEventData(EventSystem eventSystem) { eventSystem_ = eventSystem; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-		GameObject pointerPress_;
+		public enum InputButton { Left = 0 }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-		public GameObject pointerEnter { get; set; }
-		public GameObject lastPress { get; private set; }
-		public GameObject rawPointerPress { get; set; }
 		public List<GameObject> hovered = new List<GameObject>();
-		public bool eligibleForClick { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
-		public int clickCount { get; set; }
 		public InputButton button { get; set; }
-		public GameObject pointerPress { get { return pointerPress_; } set { if (pointerPress_ == value) return; lastPress = pointerPress_; pointerPress_ = value; } }
 	}
 
 	/// <summary>Sends an event to the handlers on an object, as Unity does: only enabled behaviours on active objects receive
@@ -111,7 +94,6 @@ namespace UnityEngine.EventSystems
 	/// The selection holder (current is the first enabled EventSystem). Host entry points: Click, Press and Release send
 	/// pointer events to an object as a tap on it would, without raycasting.
 	/// </summary>
-	[DisallowMultipleComponent]
 	public class EventSystem : UIBehaviour
 	{
 		static readonly List<EventSystem> systems_ = new List<EventSystem>();
@@ -143,12 +125,12 @@ namespace UnityEngine.EventSystems
 
 		//------------------------------------------------------------------ host input
 
-		static GameObject over_, pressed_;
+		static GameObject pressed_;
 		static PointerEventData pressData_;
 
 		/// <summary>
 		/// Host: a tap on the object. If it is active in the hierarchy, sends pointer down, then pointer up, then pointer
-		/// click (one PointerEventData: pointerPress = target, button Left, clickCount 1) to its enabled IPointerDownHandler,
+		/// click (one PointerEventData: button Left) to its enabled IPointerDownHandler,
 		/// IPointerUpHandler and IPointerClickHandler components. As in Unity, an event the object does not handle goes to its
 		/// nearest parent that does (a tap on a button's child image reaches the button). True when any handler got an event.
 		/// </summary>
@@ -156,32 +138,26 @@ namespace UnityEngine.EventSystems
 		{
 			if (target == null || !target.activeInHierarchy) return false;
 			PointerEventData data = pointerData(target);
-			over_ = target;
-			try
-			{
-				bool any = down(target, data);
-				any |= ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler) != null;
-				any |= ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler) != null;
-				return any;
-			}
-			finally { over_ = null; }
+			bool any = down(target, data);
+			any |= ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler) != null;
+			any |= ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler) != null;
+			return any;
 		}
 		/// <summary>Host: the pointer goes down on the object and stays down (pointer down only) until Release.</summary>
 		public static bool Press(GameObject target)
 		{
 			if (target == null || !target.activeInHierarchy) return false;
 			pressData_ = pointerData(target);
-			over_ = pressed_ = target;
+			pressed_ = target;
 			return down(target, pressData_);
 		}
 		/// <summary>Host: the pointer comes up on the object (pointer up only, no click).</summary>
 		public static bool Release(GameObject target)
 		{
 			PointerEventData data = pressed_ == target && pressData_ != null ? pressData_ : (target != null ? pointerData(target) : null);
-			over_ = pressed_ = null;
+			pressed_ = null;
 			pressData_ = null;
 			if (target == null || !target.activeInHierarchy) return false;
-			data.eligibleForClick = false;
 			return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler) != null;
 		}
 
@@ -193,14 +169,7 @@ namespace UnityEngine.EventSystems
 		}
 		static PointerEventData pointerData(GameObject target)
 		{
-			Canvas canvas = target.GetComponentInParent<Canvas>();
-			Camera cam = canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null;
-			Vector2 pos = RectTransformUtility.WorldToScreenPoint(cam, target.transform.position);
-			var data = new PointerEventData(current)
-			{
-				button = PointerEventData.InputButton.Left, clickCount = 1, clickTime = Time.unscaledTime, eligibleForClick = true,
-				position = pos, pressPosition = pos, pointerEnter = target, rawPointerPress = target, pointerPress = target,
-			};
+			var data = new PointerEventData(current) { button = PointerEventData.InputButton.Left };
 			data.hovered.Add(target);
 			return data;
 		}

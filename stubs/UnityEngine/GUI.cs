@@ -6,7 +6,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Bold = 1 }
 
 	public class GUIContent
 	{
@@ -15,32 +15,25 @@ namespace UnityEngine
 		public GUIContent() : this("") { }
 		public GUIContent(string text) { this.text = text ?? ""; }
 	}
-	public class GUIStyleState { public Color textColor = Color.black; public Texture2D background; }
+	public class GUIStyleState { public Color textColor = Color.black; }
 	public class GUIStyle
 	{
-		public string name = "";
 		public int fontSize;
 		public FontStyle fontStyle;
 		public TextAnchor alignment;
-		public bool wordWrap;
-		public bool richText = true;
-		public RectOffset padding = new RectOffset();
-		public RectOffset margin = new RectOffset();
 		public GUIStyleState normal = new GUIStyleState();
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { name = other.name; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment; wordWrap = other.wordWrap; normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background }; }
-		public static GUIStyle none { get { return new GUIStyle(); } }
 	}
 	public sealed class GUISkin : Object
 	{
-		public GUIStyle box = new GUIStyle { name = "box" }, label = new GUIStyle { name = "label" }, button = new GUIStyle { name = "button" };
+		public GUIStyle box = new GUIStyle(), label = new GUIStyle(), button = new GUIStyle();
 		public GUIStyle GetStyle(string styleName) { return styleName.ToLowerInvariant() == "label" ? label : styleName.ToLowerInvariant() == "button" ? button : box; }
 	}
 
 	public static class GUI
 	{
 		/// <summary>One thing drawn in the last OnGUI pass.</summary>
-		public struct Item { public string kind; public string text; public Rect rect; public override string ToString() { return kind + " \"" + text.Replace("\n", "\\n") + "\""; } }
+		public struct Item { public string kind; public string text; public override string ToString() { return kind + " \"" + text.Replace("\n", "\\n") + "\""; } }
 		static readonly List<Item> drawing_ = new List<Item>();
 		static List<Item> drawn_ = new List<Item>();
 		static readonly Dictionary<string, int> press_ = new Dictionary<string, int>();
@@ -51,16 +44,11 @@ namespace UnityEngine
 		public static void Press(string label, int nth = 1) { press_[label] = nth; }
 
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
-		public static bool enabled { get; set; } = true;
-		public static int depth { get; set; }
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static GUISkin skin { get; set; } = new GUISkin();
 
 		internal static void beginFrame() { drawing_.Clear(); pressing_ = new Dictionary<string, int>(press_); press_.Clear(); }
 		internal static void endFrame() { drawn_ = drawing_.ToList(); }
-		static void add(string kind, string text, Rect r) { drawing_.Add(new Item { kind = kind, text = text ?? "", rect = r }); }
+		static void add(string kind, string text) { drawing_.Add(new Item { kind = kind, text = text ?? "" }); }
 		static bool pressed(string text)
 		{
 			if (!pressing_.TryGetValue(text ?? "", out int nth)) return false;
@@ -68,22 +56,14 @@ namespace UnityEngine
 			return nth == 1;
 		}
 
-		public static void Label(Rect r, string text) { add("Label", text, r); }
-		public static void Label(Rect r, string text, GUIStyle style) { add("Label", text, r); }
-		public static void Label(Rect r, GUIContent content) { add("Label", content.text, r); }
-		public static void Label(Rect r, Texture image) { add("Label", image != null ? image.name : "", r); }
-		public static void Box(Rect r, string text) { add("Box", text, r); }
-		public static void Box(Rect r, string text, GUIStyle style) { add("Box", text, r); }
-		public static void Box(Rect r, GUIContent content) { add("Box", content.text, r); }
-		public static void Box(Rect r, GUIContent content, GUIStyle style) { add("Box", content.text, r); }
-		public static bool Button(Rect r, string text) { add("Button", text, r); return pressed(text); }
-		public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, text); }
-		public static bool Button(Rect r, GUIContent content) { return Button(r, content.text); }
-		public static bool RepeatButton(Rect r, string text) { add("RepeatButton", text, r); return pressed(text); }
-		public static bool RepeatButton(Rect r, string text, GUIStyle style) { return RepeatButton(r, text); }
-		public static float HorizontalSlider(Rect r, float value, float left, float right) { add("HorizontalSlider", value.ToString(), r); return value; }
-		public static void DrawTexture(Rect r, Texture image) { add("Texture", image != null ? image.name : "", r); }
-		public static string TextField(Rect r, string text) { add("TextField", text, r); return text; }
+		public static void Label(Rect r, string text) { add("Label", text); }
+		public static void Label(Rect r, string text, GUIStyle style) { add("Label", text); }
+		public static void Box(Rect r, string text) { add("Box", text); }
+		public static void Box(Rect r, string text, GUIStyle style) { add("Box", text); }
+		public static void Box(Rect r, GUIContent content) { add("Box", content.text); }
+		public static bool Button(Rect r, string text) { add("Button", text); return pressed(text); }
+		public static bool RepeatButton(Rect r, string text) { add("RepeatButton", text); return pressed(text); }
+		public static float HorizontalSlider(Rect r, float value, float left, float right) { add("HorizontalSlider", value.ToString()); return value; }
 	}
 
 	/// <summary>Legacy screen text.</summary>
@@ -91,7 +71,5 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Material material = new Material(Shader.Find("GUI/Text Shader"));
-		public Color color = Color.white;
-		public int fontSize;
 	}
 }

@@ -1,4 +1,4 @@
-// Part of the plain stand-in for Unity's UnityEngine math types (not the real engine): vectors, quaternions, colours, rects, bounds, Mathf, Random, Matrix4x4, RectOffset, LayerMask.
+// Part of the plain stand-in for Unity's UnityEngine math types (not the real engine): vectors, quaternions, colours, rects, bounds, Mathf, Random, RectOffset, LayerMask.
 using System;
 using System.Globalization;
 
@@ -44,7 +44,6 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Vector2 v && Equals(v);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { if (string.IsNullOrEmpty(format)) format = "F2"; return "(" + MathFmt.F(x, format, p) + ", " + MathFmt.F(y, format, p) + ")"; }
 	}
 
@@ -95,7 +94,6 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Vector3 v && Equals(v);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { if (string.IsNullOrEmpty(format)) format = "F2"; return "(" + MathFmt.F(x, format, p) + ", " + MathFmt.F(y, format, p) + ", " + MathFmt.F(z, format, p) + ")"; }
 	}
 
@@ -106,15 +104,12 @@ namespace UnityEngine
 
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
-
 		public static implicit operator Vector4(Vector2 v) => new Vector4(v.x, v.y, 0f, 0f);
 
 		public bool Equals(Vector4 other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
 		public override bool Equals(object other) => other is Vector4 v && Equals(v);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { if (string.IsNullOrEmpty(format)) format = "F2"; return "(" + MathFmt.F(x, format, p) + ", " + MathFmt.F(y, format, p) + ", " + MathFmt.F(z, format, p) + ", " + MathFmt.F(w, format, p) + ")"; }
 	}
 
@@ -225,7 +220,6 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Quaternion q && Equals(q);
 		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { if (string.IsNullOrEmpty(format)) format = "F5"; return "(" + MathFmt.F(x, format, p) + ", " + MathFmt.F(y, format, p) + ", " + MathFmt.F(z, format, p) + ", " + MathFmt.F(w, format, p) + ")"; }
 	}
 
@@ -257,7 +251,6 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Color c && Equals(c);
 		public override int GetHashCode() => ((Vector4)this).GetHashCode();
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { if (string.IsNullOrEmpty(format)) format = "F3"; return "RGBA(" + MathFmt.F(r, format, p) + ", " + MathFmt.F(g, format, p) + ", " + MathFmt.F(b, format, p) + ", " + MathFmt.F(a, format, p) + ")"; }
 	}
 
@@ -272,7 +265,6 @@ namespace UnityEngine
 		public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
 
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { p = MathFmt.P(p); return "RGBA(" + r.ToString(format, p) + ", " + g.ToString(format, p) + ", " + b.ToString(format, p) + ", " + a.ToString(format, p) + ")"; }
 	}
 
@@ -288,7 +280,6 @@ namespace UnityEngine
 		public float y { get => m_Y; set => m_Y = value; }
 		public float width { get => m_Width; set => m_Width = value; }
 		public float height { get => m_Height; set => m_Height = value; }
-		public Vector2 position { get => new Vector2(m_X, m_Y); set { m_X = value.x; m_Y = value.y; } }
 		public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
 		public Vector2 center { get => new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; } }
 		public float xMin { get => Math.Min(m_X, m_X + m_Width); set { float xmax = xMax; m_X = value; m_Width = xmax - m_X; } }
@@ -302,7 +293,6 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Rect r && Equals(r);
 		public override int GetHashCode() => m_X.GetHashCode() ^ (m_Width.GetHashCode() << 2) ^ (m_Y.GetHashCode() >> 2) ^ (m_Height.GetHashCode() >> 1);
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { if (string.IsNullOrEmpty(format)) format = "F2"; return "(x:" + MathFmt.F(m_X, format, p) + ", y:" + MathFmt.F(m_Y, format, p) + ", width:" + MathFmt.F(m_Width, format, p) + ", height:" + MathFmt.F(m_Height, format, p) + ")"; }
 	}
 
@@ -325,7 +315,6 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Bounds b && Equals(b);
 		public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
 		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
 		public string ToString(string format, IFormatProvider p) { if (string.IsNullOrEmpty(format)) format = "F2"; return "Center: " + m_Center.ToString(format, p) + ", Extents: " + m_Extents.ToString(format, p); }
 	}
 
@@ -341,7 +330,6 @@ namespace UnityEngine
 		public static float Log10(float f) => (float)Math.Log10(f);
 		public static float Ceil(float f) => (float)Math.Ceiling(f);
 		public static float Floor(float f) => (float)Math.Floor(f);
-		public static float Round(float f) => (float)Math.Round(f);
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
@@ -349,9 +337,7 @@ namespace UnityEngine
 		public static float Min(float a, float b) => a < b ? a : b;
 		public static int Min(int a, int b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
-		public static float Max(params float[] values) { if (values == null || values.Length == 0) return 0f; float m = values[0]; for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i]; return m; }
 		public static int Max(int a, int b) => a > b ? a : b;
-		public static int Max(params int[] values) { if (values == null || values.Length == 0) return 0; int m = values[0]; for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i]; return m; }
 
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 		public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
@@ -380,102 +366,6 @@ namespace UnityEngine
 			}
 		}
 		public static float Range(float minInclusive, float maxInclusive) => minInclusive + (maxInclusive - minInclusive) * Unit();
-	}
-
-	[Serializable]
-	public struct Matrix4x4 : IEquatable<Matrix4x4>, IFormattable
-	{
-		// Named mRowCol; storage order (for the single-index indexer) is column-major like Unity.
-		public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
-
-		public float this[int row, int column] { get => this[row + column * 4]; set => this[row + column * 4] = value; }
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-		}
-
-		public static Matrix4x4 zero => new Matrix4x4();
-		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
-		public Vector4 GetColumn(int i) => new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
-
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			float xx = q.x * q.x, yy = q.y * q.y, zz = q.z * q.z, xy = q.x * q.y, xz = q.x * q.z, yz = q.y * q.z, wx = q.w * q.x, wy = q.w * q.y, wz = q.w * q.z;
-			Matrix4x4 m;
-			m.m00 = (1f - 2f * (yy + zz)) * s.x; m.m01 = 2f * (xy - wz) * s.y; m.m02 = 2f * (xz + wy) * s.z; m.m03 = pos.x;
-			m.m10 = 2f * (xy + wz) * s.x; m.m11 = (1f - 2f * (xx + zz)) * s.y; m.m12 = 2f * (yz - wx) * s.z; m.m13 = pos.y;
-			m.m20 = 2f * (xz - wy) * s.x; m.m21 = 2f * (yz + wx) * s.y; m.m22 = (1f - 2f * (xx + yy)) * s.z; m.m23 = pos.z;
-			m.m30 = 0f; m.m31 = 0f; m.m32 = 0f; m.m33 = 1f;
-			return m;
-		}
-
-		public Matrix4x4 inverse => Inverse(this);
-		public static Matrix4x4 Inverse(Matrix4x4 m)
-		{
-			Cofactors(m, out float[] inv);
-			float det = m.m00 * inv[0] + m.m10 * inv[4] + m.m20 * inv[8] + m.m30 * inv[12];
-			if (det == 0f) return zero;
-			Matrix4x4 r = zero; float id = 1f / det;
-			for (int i = 0; i < 16; i++) r[i] = inv[i] * id;
-			return r;
-		}
-		// Adjugate of m in column-major order (classic cofactor expansion).
-		static void Cofactors(Matrix4x4 mm, out float[] inv)
-		{
-			float[] m = new float[16]; for (int i = 0; i < 16; i++) m[i] = mm[i];
-			inv = new float[16];
-			inv[0] = m[5] * m[10] * m[15] - m[5] * m[11] * m[14] - m[9] * m[6] * m[15] + m[9] * m[7] * m[14] + m[13] * m[6] * m[11] - m[13] * m[7] * m[10];
-			inv[4] = -m[4] * m[10] * m[15] + m[4] * m[11] * m[14] + m[8] * m[6] * m[15] - m[8] * m[7] * m[14] - m[12] * m[6] * m[11] + m[12] * m[7] * m[10];
-			inv[8] = m[4] * m[9] * m[15] - m[4] * m[11] * m[13] - m[8] * m[5] * m[15] + m[8] * m[7] * m[13] + m[12] * m[5] * m[11] - m[12] * m[7] * m[9];
-			inv[12] = -m[4] * m[9] * m[14] + m[4] * m[10] * m[13] + m[8] * m[5] * m[14] - m[8] * m[6] * m[13] - m[12] * m[5] * m[10] + m[12] * m[6] * m[9];
-			inv[1] = -m[1] * m[10] * m[15] + m[1] * m[11] * m[14] + m[9] * m[2] * m[15] - m[9] * m[3] * m[14] - m[13] * m[2] * m[11] + m[13] * m[3] * m[10];
-			inv[5] = m[0] * m[10] * m[15] - m[0] * m[11] * m[14] - m[8] * m[2] * m[15] + m[8] * m[3] * m[14] + m[12] * m[2] * m[11] - m[12] * m[3] * m[10];
-			inv[9] = -m[0] * m[9] * m[15] + m[0] * m[11] * m[13] + m[8] * m[1] * m[15] - m[8] * m[3] * m[13] - m[12] * m[1] * m[11] + m[12] * m[3] * m[9];
-			inv[13] = m[0] * m[9] * m[14] - m[0] * m[10] * m[13] - m[8] * m[1] * m[14] + m[8] * m[2] * m[13] + m[12] * m[1] * m[10] - m[12] * m[2] * m[9];
-			inv[2] = m[1] * m[6] * m[15] - m[1] * m[7] * m[14] - m[5] * m[2] * m[15] + m[5] * m[3] * m[14] + m[13] * m[2] * m[7] - m[13] * m[3] * m[6];
-			inv[6] = -m[0] * m[6] * m[15] + m[0] * m[7] * m[14] + m[4] * m[2] * m[15] - m[4] * m[3] * m[14] - m[12] * m[2] * m[7] + m[12] * m[3] * m[6];
-			inv[10] = m[0] * m[5] * m[15] - m[0] * m[7] * m[13] - m[4] * m[1] * m[15] + m[4] * m[3] * m[13] + m[12] * m[1] * m[7] - m[12] * m[3] * m[5];
-			inv[14] = -m[0] * m[5] * m[14] + m[0] * m[6] * m[13] + m[4] * m[1] * m[14] - m[4] * m[2] * m[13] - m[12] * m[1] * m[6] + m[12] * m[2] * m[5];
-			inv[3] = -m[1] * m[6] * m[11] + m[1] * m[7] * m[10] + m[5] * m[2] * m[11] - m[5] * m[3] * m[10] - m[9] * m[2] * m[7] + m[9] * m[3] * m[6];
-			inv[7] = m[0] * m[6] * m[11] - m[0] * m[7] * m[10] - m[4] * m[2] * m[11] + m[4] * m[3] * m[10] + m[8] * m[2] * m[7] - m[8] * m[3] * m[6];
-			inv[11] = -m[0] * m[5] * m[11] + m[0] * m[7] * m[9] + m[4] * m[1] * m[11] - m[4] * m[3] * m[9] - m[8] * m[1] * m[7] + m[8] * m[3] * m[5];
-			inv[15] = m[0] * m[5] * m[10] - m[0] * m[6] * m[9] - m[4] * m[1] * m[10] + m[4] * m[2] * m[9] + m[8] * m[1] * m[6] - m[8] * m[2] * m[5];
-		}
-
-		public bool Equals(Matrix4x4 other) { for (int i = 0; i < 16; i++) if (!this[i].Equals(other[i])) return false; return true; }
-		public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
-		public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
-		public override string ToString() => ToString(null, null);
-		public string ToString(string format) => ToString(format, null);
-		public string ToString(string format, IFormatProvider p)
-		{
-			if (string.IsNullOrEmpty(format)) format = "F5";
-			var sb = new System.Text.StringBuilder();
-			for (int r = 0; r < 4; r++) sb.Append(MathFmt.F(this[r, 0], format, p)).Append('\t').Append(MathFmt.F(this[r, 1], format, p)).Append('\t').Append(MathFmt.F(this[r, 2], format, p)).Append('\t').Append(MathFmt.F(this[r, 3], format, p)).Append('\n');
-			return sb.ToString();
-		}
 	}
 
 	[Serializable]

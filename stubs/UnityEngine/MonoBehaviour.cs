@@ -10,45 +10,15 @@ namespace UnityEngine
 {
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal float seconds_;
 		public WaitForSeconds(float seconds) { seconds_ = seconds; }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float end_;
-		public WaitForSecondsRealtime(float time) { end_ = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < end_; } }
-	}
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> p_;
-		public WaitUntil(Func<bool> predicate) { p_ = predicate; }
-		public override bool keepWaiting { get { return !p_(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> p_;
-		public WaitWhile(Func<bool> predicate) { p_ = predicate; }
-		public override bool keepWaiting { get { return p_(); } }
-	}
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed;
-		internal void finish() { isDone = true; completed?.Invoke(this); }
+		internal void finish() { isDone = true; }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -60,7 +30,6 @@ namespace UnityEngine
 		internal int waitFrame_;
 		internal float waitUntil_;
 		internal bool done_;
-		internal IEnumerator root_;
 		internal bool ready()
 		{
 			switch (wait_)
@@ -91,8 +60,7 @@ namespace UnityEngine
 					continue;
 				}
 				object y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack_.Push(nested); continue; }
-				if (y is CustomYieldInstruction cy) { if (!cy.keepWaiting) continue; stack_.Push(waitCustom(cy)); continue; }
+				if (y is IEnumerator nested) { stack_.Push(nested); continue; }
 				wait_ = y;
 				waitFrame_ = Engine.frame_;
 				if (y is WaitForSeconds w) waitUntil_ = Time.time + w.seconds_;
@@ -102,14 +70,10 @@ namespace UnityEngine
 			}
 			Engine.coroutines_.Remove(this);
 		}
-		static IEnumerator waitCustom(CustomYieldInstruction cy) { while (cy.keepWaiting) yield return null; }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return startCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -119,7 +83,6 @@ namespace UnityEngine
 			var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
 			return startCoroutine(e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		Coroutine startCoroutine(IEnumerator routine, string name)
 		{
 			if (routine == null) return null;
@@ -128,7 +91,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner_ = this, methodName_ = name, root_ = routine };
+			var c = new Coroutine { owner_ = this, methodName_ = name };
 			c.stack_.Push(routine);
 			Engine.coroutines_.Add(c);
 			c.step();
@@ -138,22 +101,6 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in Engine.coroutines_.Where(c => c.owner_ == this && c.methodName_ == methodName).ToList()) Engine.stop(c);
 		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Engine.coroutines_.Where(c => c.owner_ == this && c.root_ == routine).ToList()) Engine.stop(c);
-		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.stop(routine); }
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in Engine.coroutines_.Where(c => c.owner_ == this).ToList()) Engine.stop(c);
-		}
-
-		public void Invoke(string methodName, float time) { Engine.invokes_.Add(new Engine.Invocation { target = this, method = methodName, time = Time.time + time, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes_.Add(new Engine.Invocation { target = this, method = methodName, time = Time.time + time, repeat = repeatRate }); }
-		public void CancelInvoke() { Engine.invokes_.RemoveAll(i => i.target == this); }
-		public void CancelInvoke(string methodName) { Engine.invokes_.RemoveAll(i => i.target == this && i.method == methodName); }
-		public bool IsInvoking() { return Engine.invokes_.Any(i => i.target == this); }
-		public bool IsInvoking(string methodName) { return Engine.invokes_.Any(i => i.target == this && i.method == methodName); }
 	}
 
 	/// <summary>
@@ -169,13 +116,10 @@ namespace UnityEngine
 		internal static readonly List<(Object obj, float time)> destroys_ = new List<(Object, float)>();
 		internal static readonly HashSet<MonoBehaviour> awoken_ = new HashSet<MonoBehaviour>();
 		internal static readonly HashSet<MonoBehaviour> started_ = new HashSet<MonoBehaviour>();
-		internal static readonly List<Invocation> invokes_ = new List<Invocation>();
-		internal class Invocation { public MonoBehaviour target; public string method; public float time; public float repeat; }
 		/// <summary>Called when a scene (re)load has destroyed the old roots: builds the scene's objects.</summary>
 		public static Action<string> SceneBuilder;
 		/// <summary>Set when Application.Quit is called.</summary>
 		public static bool QuitRequested { get; internal set; }
-		public static int FrameCount { get { return frame_; } }
 		/// <summary>When set, each frame waits for the wall clock, so code that reads DateTime.Now keeps pace with game time.</summary>
 		public static bool RealTime;
 		static readonly System.Diagnostics.Stopwatch clock_ = System.Diagnostics.Stopwatch.StartNew();
@@ -234,7 +178,6 @@ namespace UnityEngine
 				if (wasActive && mb.enabled && awoken_.Contains(mb)) call(mb, "OnDisable");
 				if (awoken_.Contains(mb)) call(mb, "OnDestroy");
 				foreach (Coroutine co in coroutines_.Where(x => x.owner_ == mb).ToList()) stop(co);
-				invokes_.RemoveAll(i => i.target == mb);
 				awoken_.Remove(mb);
 				started_.Remove(mb);
 			}
@@ -257,9 +200,7 @@ namespace UnityEngine
 				{
 					if (c is Animator a && a.enabled) a.tick(Time.deltaTime);
 					else if (c is AudioSource s) s.tick(Time.unscaledDeltaTime);
-					else if (c is Animation an && an.enabled) an.tick(Time.deltaTime);
 				}
-			runInvokes();
 			runCoroutines(false);
 			foreach (MonoBehaviour mb in activeBehaviours()) if (mb.isActiveAndEnabled && started_.Contains(mb)) call(mb, "LateUpdate");
 			GUI.beginFrame();
@@ -294,15 +235,6 @@ namespace UnityEngine
 		{
 			return objects_.Where(g => !g.destroyed_ && g.activeInHierarchy).SelectMany(g => behaviours(g)).ToList();
 		}
-		static void runInvokes()
-		{
-			foreach (Invocation i in invokes_.Where(i => i.time <= Time.time).ToList())
-			{
-				if (i.target == null) { invokes_.Remove(i); continue; }
-				if (i.repeat < 0) invokes_.Remove(i); else i.time += Math.Max(i.repeat, FrameTime);
-				if (i.target.isActiveAndEnabled) Messages.send(i.target.gameObject, i.method, null);
-			}
-		}
 		static void runCoroutines(bool endOfFrame)
 		{
 			for (int pass = 0; pass < 100; pass++)
@@ -324,7 +256,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects_.ToList()) if (go.transform.parent == null) go.destroyNow();
-			objects_.Clear(); coroutines_.Clear(); destroys_.Clear(); awoken_.Clear(); started_.Clear(); invokes_.Clear();
+			objects_.Clear(); coroutines_.Clear(); destroys_.Clear(); awoken_.Clear(); started_.Clear();
 			QuitRequested = false;
 			frame_ = 0;
 			Time.reset();

@@ -7,9 +7,8 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, NotEditable = 8, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Object
 	{
@@ -19,7 +18,6 @@ namespace UnityEngine
 		string name_ = "";
 		public virtual string name { get { return name_; } set { name_ = value ?? ""; } }
 		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return id_; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		static bool isNull(Object o) { return ReferenceEquals(o, null) || o.destroyed_; }
@@ -57,17 +55,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Prefab.instantiate(original, null, false); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Prefab.instantiate(original, null, false); }
-		public static Object Instantiate(Object original, Transform parent) { return Prefab.instantiate(original, parent, false); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Prefab.instantiate(original, parent, false); }
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Prefab.instantiate(original, parent, worldPositionStays); }
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Prefab.instantiate(original, null, false);
-			Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-			if (t != null) { t.position = position; t.rotation = rotation; }
-			return o;
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -109,10 +97,8 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components_[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public string tag { get { return tag_; } set { tag_ = value ?? "Untagged"; } }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public bool activeSelf { get { return activeSelf_; } }
 		public bool activeInHierarchy
 		{
@@ -123,8 +109,6 @@ namespace UnityEngine
 				return !destroyed_;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public bool CompareTag(string tag) { return tag_ == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -133,11 +117,6 @@ namespace UnityEngine
 			activeSelf_ = value;
 			bool now = activeInHierarchy;
 			if (was != now) Engine.activeChanged(this, now);
-		}
-		public void SetActiveRecursively(bool state)
-		{
-			SetActive(state);
-			foreach (Transform c in transform.children_.ToArray()) c.gameObject.SetActiveRecursively(state);
 		}
 
 		public Component AddComponent(Type type)
@@ -149,8 +128,7 @@ namespace UnityEngine
 				return transform.becomeRect();
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (r != null && GetComponent(r) == null) AddComponent(r);
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject_ = this;
 			components_.Add(c);
@@ -165,15 +143,8 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components_) if (!c.destroyed_ && c.GetType().Name == type) return c;
-			return null;
-		}
-		public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
 		public Component[] GetComponents(Type type) { return components_.Where(c => !c.destroyed_ && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
 		internal IEnumerable<GameObject> selfAndDescendants(bool includeInactive)
 		{
@@ -182,18 +153,15 @@ namespace UnityEngine
 			foreach (Transform c in transform.children_.ToArray())
 				foreach (GameObject g in c.gameObject.selfAndDescendants(includeInactive)) yield return g;
 		}
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			return selfAndDescendants(includeInactive || isAsset_).SelectMany(g => g.GetComponents(type)).ToArray();
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
 		public Component GetComponentInParent(Type type)
 		{
 			for (Transform t = transform; t != null; t = t.parent)
@@ -204,13 +172,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			var list = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent) list.AddRange(t.gameObject.GetComponents<T>());
-			return list.ToArray();
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -219,21 +180,6 @@ namespace UnityEngine
 		{
 			if (!Messages.send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (GameObject g in selfAndDescendants(false).ToList()) any |= Messages.send(g, methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool any = false;
-			for (Transform t = transform; t != null; t = t.parent) any |= Messages.send(t.gameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
@@ -251,13 +197,11 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Engine.liveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
 
 		internal override void destroyNow()
 		{
@@ -279,39 +223,17 @@ namespace UnityEngine
 		public GameObject gameObject { get { return gameObject_; } }
 		public Transform transform { get { return gameObject_?.transform; } }
 		public override string name { get { return gameObject_ != null ? gameObject_.name : base.name; } set { if (gameObject_ != null) gameObject_.name = value; else base.name = value; } }
-		public string tag { get { return gameObject_.tag; } set { gameObject_.tag = value; } }
-		public bool CompareTag(string tag) { return gameObject_.CompareTag(tag); }
 
 		public Component GetComponent(Type type) { return gameObject_.GetComponent(type); }
 		public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
-		public Component GetComponent(string type) { return gameObject_.GetComponent(type); }
-		public bool TryGetComponent<T>(out T component) { return gameObject_.TryGetComponent(out component); }
-		public Component[] GetComponents(Type type) { return gameObject_.GetComponents(type); }
 		public T[] GetComponents<T>() { return gameObject_.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { gameObject_.GetComponents(results); }
-		public Component GetComponentInChildren(Type t) { return gameObject_.GetComponentInChildren(t); }
-		public Component GetComponentInChildren(Type t, bool includeInactive) { return gameObject_.GetComponentInChildren(t, includeInactive); }
 		public T GetComponentInChildren<T>() { return gameObject_.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject_.GetComponentInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type t) { return gameObject_.GetComponentsInChildren(t); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return gameObject_.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObject_.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject_.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { gameObject_.GetComponentsInChildren(includeInactive, results); }
-		public Component GetComponentInParent(Type t) { return gameObject_.GetComponentInParent(t); }
 		public T GetComponentInParent<T>() { return gameObject_.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>() { return gameObject_.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return gameObject_.GetComponentsInParent<T>(includeInactive); }
 
-		public void SendMessage(string methodName) { gameObject_.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject_.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject_.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject_.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { gameObject_.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { gameObject_.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject_.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject_.BroadcastMessage(methodName, parameter, options); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject_.SendMessageUpwards(methodName, value, options); }
 
 		internal override void destroyNow()
 		{

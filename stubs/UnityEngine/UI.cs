@@ -10,10 +10,10 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-	public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
+	public enum RenderMode { ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum HorizontalWrapMode { Wrap = 0 }
 
-	[RequireComponent(typeof(RectTransform)), DisallowMultipleComponent]
+	[RequireComponent(typeof(RectTransform))]
 	public sealed class Canvas : Behaviour
 	{
 		public RenderMode renderMode { get; set; }
@@ -72,30 +72,24 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-	public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
+	public enum CanvasUpdate { }
 
 	public interface ICanvasElement
 	{
 	}
 
-	/// <summary>Collects what OnPopulateMesh adds; nothing draws it.</summary>
-	public class VertexHelper : IDisposable
+	/// <summary>What OnPopulateMesh fills: nothing is kept, as nothing draws it.</summary>
+	public class VertexHelper
 	{
-		readonly List<Vector3> positions_ = new List<Vector3>();
-		readonly List<Color32> colors_ = new List<Color32>();
-		readonly List<Vector2> uvs_ = new List<Vector2>();
-		readonly List<int> indices_ = new List<int>();
-		public void Clear() { positions_.Clear(); colors_.Clear(); uvs_.Clear(); indices_.Clear(); }
-		public void Dispose() { Clear(); }
+		public void Clear() { }
 	}
 
 	//------------------------------------------------------------------ graphics
 
-	[DisallowMultipleComponent, RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
+	[RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
 	public abstract class Graphic : UIBehaviour, ICanvasElement
 	{
 		static Material defaultMaterial_;
-		static Texture2D whiteTexture_;
 		public static Material defaultGraphicMaterial { get { return defaultMaterial_ ?? (defaultMaterial_ = new Material(Shader.Find("UI/Default"))); } }
 		[SerializeField] protected Material m_Material;
 		[SerializeField] Color m_Color = Color.white;
@@ -123,14 +117,9 @@ namespace UnityEngine.UI
 
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+		public enum Type { Sliced = 1 }
 		[SerializeField] Sprite m_Sprite;
-		[NonSerialized] Sprite m_OverrideSprite;
-		float fillAmount_ = 1f;
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-		/// <summary>Reads back the sprite shown: the override if set, else sprite.</summary>
-		public Sprite overrideSprite { get { return activeSprite; } set { m_OverrideSprite = value; } }
-		Sprite activeSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } }
 		public Type type { get; set; }
 		public bool fillCenter { get; set; } = true;
 	}
@@ -192,7 +181,7 @@ namespace UnityEngine.UI
 	}
 	public class Outline : Shadow { }
 
-	[DisallowMultipleComponent, RequireComponent(typeof(RectTransform))]
+	[RequireComponent(typeof(RectTransform))]
 	public class Mask : UIBehaviour
 	{
 		public bool showMaskGraphic { get; set; } = true;
@@ -222,18 +211,17 @@ namespace UnityEngine.UI
 	[Serializable]
 	public struct SpriteState
 	{
-		public Sprite highlightedSprite, pressedSprite, selectedSprite, disabledSprite;
+		public Sprite highlightedSprite, pressedSprite, disabledSprite;
 	}
 
 	/// <summary>
 	/// Base of the interactive controls: interactable (and CanvasGroup.interactable on the parents), selection through
-	/// EventSystem.current, and the state transition (ColorTint sets the target graphic's CanvasRenderer colour,
-	/// SpriteSwap the Image's overrideSprite) done at once.
+	/// EventSystem.current, and the state transition (ColorTint sets the target graphic's CanvasRenderer colour) done at
+	/// once.
 	/// </summary>
-	[DisallowMultipleComponent]
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		public enum Transition { ColorTint = 1, SpriteSwap = 2 }
 		protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 		[SerializeField] Transition m_Transition = Transition.ColorTint;
 		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
@@ -246,7 +234,6 @@ namespace UnityEngine.UI
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
 		public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; OnSetProperty(); } }
 		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; OnSetProperty(); } }
-		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 		public bool interactable
 		{
 			get { return m_Interactable; }
@@ -293,16 +280,14 @@ namespace UnityEngine.UI
 		{
 			if (gameObject == null || !gameObject.activeInHierarchy) return;
 			Color tint = m_Colors.normalColor;
-			Sprite sprite = null;
 			switch (state)
 			{
-				case SelectionState.Highlighted: tint = m_Colors.highlightedColor; sprite = m_SpriteState.highlightedSprite; break;
-				case SelectionState.Pressed: tint = m_Colors.pressedColor; sprite = m_SpriteState.pressedSprite; break;
-				case SelectionState.Selected: tint = m_Colors.selectedColor; sprite = m_SpriteState.selectedSprite; break;
-				case SelectionState.Disabled: tint = m_Colors.disabledColor; sprite = m_SpriteState.disabledSprite; break;
+				case SelectionState.Highlighted: tint = m_Colors.highlightedColor; break;
+				case SelectionState.Pressed: tint = m_Colors.pressedColor; break;
+				case SelectionState.Selected: tint = m_Colors.selectedColor; break;
+				case SelectionState.Disabled: tint = m_Colors.disabledColor; break;
 			}
 			if (m_Transition == Transition.ColorTint && m_TargetGraphic != null) m_TargetGraphic.CrossFadeColor(tint * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
-			else if (m_Transition == Transition.SpriteSwap && image != null) image.overrideSprite = sprite;
 		}
 		public virtual void OnPointerDown(PointerEventData eventData)
 		{
@@ -344,9 +329,7 @@ namespace UnityEngine.UI
 	/// <summary>Flips isOn on a click; in a group, turning one on turns the others off.</summary>
 	public class Toggle : Selectable, IPointerClickHandler
 	{
-		public enum ToggleTransition { None, Fade }
 		public class ToggleEvent : UnityEvent<bool> { }
-		public ToggleTransition toggleTransition = ToggleTransition.Fade;
 		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		[SerializeField] ToggleGroup m_Group;
@@ -379,7 +362,6 @@ namespace UnityEngine.UI
 		public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) internalToggle(); }
 	}
 
-	[DisallowMultipleComponent]
 	public class ToggleGroup : UIBehaviour
 	{
 		readonly List<Toggle> toggles_ = new List<Toggle>();
@@ -413,39 +395,29 @@ namespace UnityEngine.UI
 	{
 		public class SliderEvent : UnityEvent<float> { }
 		[SerializeField] float m_MinValue, m_MaxValue = 1f;
-		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] protected float m_Value;
 		SliderEvent m_OnValueChanged = new SliderEvent();
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-		public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
+		public virtual float value { get { return m_Value; } set { Set(value); } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		protected virtual void Set(float input, bool sendCallback = true)
 		{
-			float v = Mathf.Clamp(input, minValue, maxValue);
-			if (m_WholeNumbers) v = Mathf.Round(v);
+			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
 			if (m_Value == v) return;
 			m_Value = v;
 			if (sendCallback) m_OnValueChanged.Invoke(v);
 		}
 	}
 
-	public class Scrollbar : Selectable
-	{
-		public class ScrollEvent : UnityEvent<float> { }
-		[SerializeField] float m_Value;
-		[SerializeField] float m_Size = 0.2f;
-		ScrollEvent m_OnValueChanged = new ScrollEvent();
-	}
+	public class Scrollbar : Selectable { }
 
 	/// <summary>
 	/// Holds the scroll settings. The normalized positions use Unity's bounds math (the content's rect in the view's space,
 	/// padded to the view's size when smaller) and move content at once; there is no dragging, inertia or elasticity.
 	/// </summary>
-	[DisallowMultipleComponent, RequireComponent(typeof(RectTransform))]
+	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour
 	{
-		public enum MovementType { Unrestricted, Elastic, Clamped }
+		public enum MovementType { Unrestricted, Elastic }
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 		ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 		[NonSerialized] Vector2 velocity_;
@@ -509,32 +481,6 @@ namespace UnityEngine.UI
 	public class InputField : Selectable
 	{
 		public class SubmitEvent : UnityEvent<string> { }
-		public class OnChangeEvent : UnityEvent<string> { }
-		[SerializeField] string m_Text = "";
-		SubmitEvent m_OnEndEdit = new SubmitEvent();
-		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-		[NonSerialized] bool focused_;
-		public Text textComponent { get; set; }
-		public int characterLimit { get; set; }
-		/// <summary>Sets the text (cut to characterLimit), shows it on textComponent and invokes onValueChanged.</summary>
-		public string text { get { return m_Text; } set { setText(value, true); } }
-		void setText(string value, bool sendCallback)
-		{
-			value = value ?? "";
-			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-			if (m_Text == value) return;
-			m_Text = value;
-			if (textComponent != null) textComponent.text = value;
-			if (sendCallback) m_OnValueChanged.Invoke(value);
-		}
-		/// <summary>Ends editing: invokes onEndEdit with the text if the field was focused.</summary>
-		public void DeactivateInputField()
-		{
-			if (!focused_) return;
-			focused_ = false;
-			m_OnEndEdit.Invoke(m_Text);
-		}
-		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
 	}
 
 	//------------------------------------------------------------------ layout (settings only)
@@ -555,7 +501,7 @@ namespace UnityEngine.UI
 		public FitMode verticalFit { get; set; }
 	}
 
-	[DisallowMultipleComponent, RequireComponent(typeof(RectTransform))]
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
@@ -571,11 +517,11 @@ namespace UnityEngine.UI
 
 	//------------------------------------------------------------------ canvas helpers
 
-	[RequireComponent(typeof(Canvas)), DisallowMultipleComponent]
+	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-		public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
+		public enum ScaleMode { ScaleWithScreenSize = 1 }
+		public enum ScreenMatchMode { MatchWidthOrHeight = 0 }
 		public ScaleMode uiScaleMode { get; set; }
 		public float referencePixelsPerUnit { get; set; } = 100f;
 		public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
@@ -585,7 +531,7 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
+		public enum BlockingObjects { None = 0, TwoD = 1 }
 		public bool ignoreReversedGraphics { get; set; } = true;
 		public BlockingObjects blockingObjects { get; set; } = BlockingObjects.None;
 	}
