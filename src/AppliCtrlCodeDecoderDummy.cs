@@ -4,10 +4,6 @@
 /// </summary>
 public class AppliCtrlCodeDecoderDummy : AppliCtrlCodeDecoderBase
 {
-	public AppliCtrlCodeDecoderDummy()
-	{
-	}
-
 	// app依存の値参照処理（何もしない）
 	protected override bool decodeAppliData(ref AppliCtrlCode code, out string outMessage)
 	{

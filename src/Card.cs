@@ -4,7 +4,7 @@
 public class Card
 {
 	/// <summary>
-	/// レアリティ (CardData.rarity and the collection's tab index use the same 0–4)
+	/// レアリティ (CardData.rarityと図鑑のタブ番号も同じ0〜4)
 	/// </summary>
 	public enum CARD_RAREITY
 	{

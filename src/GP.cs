@@ -4,13 +4,13 @@ using System.Collections.Generic;
 using Param.Game;
 
 /// <summary>
-/// ゲームパラメータ: the game's data tables (read once from Resources/Data) and the player's save data
-/// (localSaveData, written by localSave and read back when GP starts). Made on first use of Instance.
+/// ゲームパラメータ: ゲームのデータテーブル (Resources/Dataから一度だけ読む) とプレイヤーのセーブデータ
+/// (localSaveData. localSaveで書き、GPの開始時に読み戻す). Instanceの最初の使用時に作られる.
 /// </summary>
 public class GP
 {
 	/// <summary>
-	/// プレイヤーのセーブデータ (XML through SaveLoad)
+	/// プレイヤーのセーブデータ (SaveLoadでXMLとして保存)
 	/// </summary>
 	public class LocalSaveData
 	{
@@ -21,9 +21,9 @@ public class GP
 		public List<int> seen_card_ids = new List<int>();
 		// カードごとのガチャ排出重み (引くたびに下がる)
 		public List<GachaSceneManager.GachaProbabilitySaveData> cards_probability = new List<GachaSceneManager.GachaProbabilitySaveData>();
-		// ログインボーナスを最後に受け取った日 (yyyyMMdd, empty when never)
+		// ログインボーナスを最後に受け取った日 (yyyyMMdd, 未受取なら空)
 		public string login_bonus_date = string.Empty;
-		// ログインボーナスの連続日数 (0 on the first day)
+		// ログインボーナスの連続日数 (初日は0)
 		public int login_bonus_startup_count = 0;
 		// レビュー依頼までの残り回数
 		public int evaluation_count = Configs.EVALUATION_MAX_COUNT;
@@ -101,8 +101,8 @@ public class GP
 	}
 
 	/// <summary>
-	/// Resources/Data/{tableName} の {"tableName":{"num_results":N,"entry":[…]}} を読む. A missing or broken
-	/// file gives an empty table.
+	/// Resources/Data/{tableName} の {"tableName":{"num_results":N,"entry":[…]}} を読む. ファイルがないか
+	/// 壊れていれば空のテーブル.
 	/// </summary>
 	private static List<T> loadTable<T>(string tableName) where T : JsonParamBase
 	{
@@ -252,7 +252,7 @@ public class GP
 	//----------------------------------------------------- セーブデータ
 
 	/// <summary>
-	/// セーブデータを書き込む (SaveLoad.DocumentPath, encrypted)
+	/// セーブデータを書き込む (SaveLoad.DocumentPathに暗号化して)
 	/// </summary>
 	public bool localSave()
 	{
@@ -260,7 +260,7 @@ public class GP
 	}
 
 	/// <summary>
-	/// セーブデータを読み込む. No file or an unreadable one starts a new player.
+	/// セーブデータを読み込む. ファイルがないか読めなければ新規プレイヤーで始める.
 	/// </summary>
 	private void localLoad()
 	{
@@ -293,7 +293,7 @@ public class GP
 	//----------------------------------------------------- 所持カード
 
 	/// <summary>
-	/// カードを所持にする (owning it twice keeps one entry)
+	/// カードを所持にする (二度目も一件のまま)
 	/// </summary>
 	public void setCardIds(int card_id)
 	{
@@ -314,7 +314,7 @@ public class GP
 	}
 
 	/// <summary>
-	/// まだ所持していないカードか (asked before setCardIds)
+	/// まだ所持していないカードか (setCardIdsの前に聞く)
 	/// </summary>
 	public bool isNewCardId(int card_id)
 	{
@@ -332,7 +332,7 @@ public class GP
 	}
 
 	/// <summary>
-	/// NEW表示するか: true while the card has not been seen in the collection yet.
+	/// NEW表示するか: 図鑑でまだ見ていないカードならtrue.
 	/// </summary>
 	public bool isAlreadySeenCardIds(int card_id)
 	{
@@ -340,7 +340,7 @@ public class GP
 	}
 
 	/// <summary>
-	/// 図鑑で見た (the NEW mark goes away)
+	/// 図鑑で見た (NEW表示が消える)
 	/// </summary>
 	public void setAlreadySeenCardIds(int card_id)
 	{
@@ -353,7 +353,7 @@ public class GP
 	//----------------------------------------------------- ガチャ排出重み
 
 	/// <summary>
-	/// 保存されたカードの排出重み, -1 when none is stored
+	/// 保存されたカードの排出重み (保存されていなければ-1)
 	/// </summary>
 	public int getCardsProbabilityByCardId(int card_id)
 	{
@@ -382,8 +382,8 @@ public class GP
 	//----------------------------------------------------- ログインボーナス
 
 	/// <summary>
-	/// 今日初めてならtrue (once a day). The day is then marked as taken; coming back on the day after the last
-	/// bonus day counts up the run of days, any later day starts it again from 0. Saved by the caller.
+	/// 今日初めてならtrue (一日一回). その日を受取済みにする. 前回のボーナス日の翌日なら連続日数を一つ増やし、
+	/// それより後の日なら0からやり直す. 保存は呼び出し側.
 	/// </summary>
 	public bool checkShowLoginBonus()
 	{
@@ -410,7 +410,7 @@ public class GP
 	}
 
 	/// <summary>
-	/// ログインボーナスの連続日数 (0 on the first day)
+	/// ログインボーナスの連続日数 (初日は0)
 	/// </summary>
 	public int getLoginBonusStartupCount()
 	{
@@ -418,7 +418,7 @@ public class GP
 	}
 
 	/// <summary>
-	/// デバッグ: 次の checkShowLoginBonus で必ず表示 (as if the last bonus was yesterday)
+	/// デバッグ: 次の checkShowLoginBonus で必ず表示 (前回のボーナスを昨日にする)
 	/// </summary>
 	public void forceLoginBonus()
 	{
@@ -439,7 +439,7 @@ public class GP
 	//----------------------------------------------------- レビュー
 
 	/// <summary>
-	/// レビュー依頼のカウントダウン: true every Configs.EVALUATION_MAX_COUNT calls, then it starts again.
+	/// レビュー依頼のカウントダウン: Configs.EVALUATION_MAX_COUNT回ごとにtrue, そして数え直す.
 	/// </summary>
 	public bool setEvaluationCountCountDown()
 	{

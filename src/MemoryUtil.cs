@@ -7,7 +7,7 @@ using System.Text;
 public static class MemoryUtil
 {
 	/// <summary>
-	/// UTF-8のバイト列を文字列に (null gives null)
+	/// UTF-8のバイト列を文字列に (nullはnullのまま)
 	/// </summary>
 	public static string ToStringUTF8(byte[] bytes)
 	{
@@ -16,7 +16,7 @@ public static class MemoryUtil
 	}
 
 	/// <summary>
-	/// 文字列をUTF-8のバイト列に (null gives null)
+	/// 文字列をUTF-8のバイト列に (nullはnullのまま)
 	/// </summary>
 	public static byte[] ToByte(string str)
 	{
@@ -25,16 +25,12 @@ public static class MemoryUtil
 	}
 
 	/// <summary>
-	/// バイト列をデータに戻す. byte[] is returned as it is and string is read as UTF-8; any other type is read as
-	/// the XML that Xml.SerializeObject writes (.NET no longer ships a binary formatter). Unreadable bytes give
-	/// default(T), so a damaged save file reads as no save.
+	/// バイト列をデータに戻す. Xml.SerializeObjectが書くXMLとして読む(.NETにはもうバイナリフォーマッタがない).
+	/// 読めないバイト列はdefault(T)になるので、壊れたセーブファイルはセーブなしとして読まれる.
 	/// </summary>
 	public static T ToData<T>(byte[] bytes)
 	{
 		if (bytes == null)	return default(T);
-
-		if (typeof(T) == typeof(byte[]))	return (T)(object)bytes;
-		if (typeof(T) == typeof(string))	return (T)(object)ToStringUTF8(bytes);
 
 		try
 		{
@@ -48,7 +44,7 @@ public static class MemoryUtil
 	}
 
 	/// <summary>
-	/// 型からインスタンスを生成 (non-public constructors included)
+	/// 型からインスタンスを生成 (非公開のコンストラクタも使う)
 	/// </summary>
 	public static object New(Type type)
 	{

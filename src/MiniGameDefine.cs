@@ -24,7 +24,6 @@ public enum JankenPattern
 public enum Continue
 {
 	CONINUE = 0,
-	STOP = 1,
 }
 
 /// <summary>

@@ -12,13 +12,10 @@ public class WWW2
 {
 	public enum eMode
 	{
-		Get,
 		Post,
 	}
 
 	public string text = string.Empty;
-	public byte[] bytes = new byte[0];
-	public string error = null;
 }
 
 /// <summary>
@@ -26,7 +23,7 @@ public class WWW2
 /// </summary>
 public static class URL
 {
-	public static string SERVER
+	static string SERVER
 	{
 		get
 		{
@@ -76,29 +73,19 @@ public class WWWManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 通信を開始する. 終わるとcbに結果を渡す.
+	/// POST通信を開始する. 終わるとcbに結果を渡す.
 	/// </summary>
 	public void send(string url, WWW2.eMode mode, Dictionary<string, string> posts, Dictionary<string, string> headers, Action<WWW2> cb)
 	{
-		StartCoroutine(sendCoroutine(url, mode, posts, headers, cb));
+		StartCoroutine(sendCoroutine(url, posts, cb));
 	}
 
-	IEnumerator sendCoroutine(string url, WWW2.eMode mode, Dictionary<string, string> posts, Dictionary<string, string> headers, Action<WWW2> cb)
+	IEnumerator sendCoroutine(string url, Dictionary<string, string> posts, Action<WWW2> cb)
 	{
-		var request = new HttpRequestMessage(mode == WWW2.eMode.Post ? HttpMethod.Post : HttpMethod.Get, url);
-		if(mode == WWW2.eMode.Post)
-		{
-			var fields = new Dictionary<string, string>(posts ?? new Dictionary<string, string>());
-			fields["data_version"] = data_version_.ToString();
-			request.Content = new FormUrlEncodedContent(fields);
-		}
-		if(headers != null)
-		{
-			foreach(var h in headers)
-			{
-				request.Headers.TryAddWithoutValidation(h.Key, h.Value);
-			}
-		}
+		var request = new HttpRequestMessage(HttpMethod.Post, url);
+		var fields = new Dictionary<string, string>(posts ?? new Dictionary<string, string>());
+		fields["data_version"] = data_version_.ToString();
+		request.Content = new FormUrlEncodedContent(fields);
 		Task<HttpResponseMessage> task = client_.SendAsync(request);
 		while(!task.IsCompleted)
 		{
@@ -106,23 +93,14 @@ public class WWWManager : MonoBehaviour
 		}
 
 		WWW2 result = new WWW2();
-		if(task.IsFaulted)
-		{
-			result.error = task.Exception.GetBaseException().Message;
-		}
-		else
+		if(!task.IsFaulted)
 		{
 			Task<byte[]> body = task.Result.Content.ReadAsByteArrayAsync();
 			while(!body.IsCompleted)
 			{
 				yield return null;
 			}
-			result.bytes = body.Result;
-			result.text = System.Text.Encoding.UTF8.GetString(result.bytes);
-			if(!task.Result.IsSuccessStatusCode)
-			{
-				result.error = ((int)task.Result.StatusCode).ToString();
-			}
+			result.text = System.Text.Encoding.UTF8.GetString(body.Result);
 		}
 		if(cb != null)
 		{

@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 public static class Xml
 {
 	/// <summary>
-	/// データをXML文字列に (UTF-8 declaration, no byte order mark)
+	/// データをXML文字列に (UTF-8宣言付き, BOMなし)
 	/// </summary>
 	public static string SerializeObject<T>(T data)
 	{
@@ -29,7 +29,7 @@ public static class Xml
 	}
 
 	/// <summary>
-	/// XML文字列をデータに. Text that is not XML of T throws (SaveLoad catches it).
+	/// XML文字列をデータに. TのXMLでない文字列は例外を投げる (SaveLoadが受け止める).
 	/// </summary>
 	public static T DeserializeObject<T>(string xml)
 	{

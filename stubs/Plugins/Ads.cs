@@ -48,12 +48,9 @@ public class IMobileSdkAdsUnityPlugin
 	public static readonly List<string> Shown = new List<string>();
 	static readonly List<string> observers_ = new List<string>();
 	static readonly Dictionary<string, string> spots_ = new Dictionary<string, string>();
-	static readonly Dictionary<int, (string spot, bool visible)> views_ = new Dictionary<int, (string, bool)>();
+	static readonly Dictionary<int, string> views_ = new Dictionary<int, string>();
 	static int nextView_;
 	static bool testMode_;
-
-	/// <summary>Whether the inline or native view is there and set visible.</summary>
-	public static bool IsVisible(int adViewId) { return views_.TryGetValue(adViewId, out var v) && v.visible; }
 
 	static void log(string s) { UnityEngine.Debug.Log("[i-mobile] " + s + (testMode_ ? " (test mode)" : "")); }
 	/// <summary>Sends a spot notification to the observer objects by name on a later frame, as the SDK does.</summary>
@@ -91,23 +88,20 @@ public class IMobileSdkAdsUnityPlugin
 	public static int show(string spotId, AdType adType, AdAlignPosition alignPosition, AdValignPosition valignPosition, bool sizeAdjust)
 	{
 		int id = ++nextView_;
-		views_[id] = (spotId, true);
+		views_[id] = spotId;
 		record(adType + " ad, spot " + spotId + ", " + alignPosition + " " + valignPosition + ", view " + id);
 		notify("imobileSdkAdsSpotDidShow", spotId);
 		return id;
 	}
 	static void record(string s) { Shown.Add(s); log("show " + s); }
 
-	public static void setVisibility(int adViewId, bool visible)
-	{
-		if (views_.TryGetValue(adViewId, out var v)) views_[adViewId] = (v.spot, visible);
-	}
+	public static void setVisibility(int adViewId, bool visible) { }
 
 	/// <summary>Asks for native ad data: the callback gets one placeholder ad on a later frame. Answers the view id.</summary>
 	public static int getNativeAdData(string spotId, Action<IMobileNativeAdObject[]> callback, bool sendImpression)
 	{
 		int id = ++nextView_;
-		views_[id] = (spotId, true);
+		views_[id] = spotId;
 		log("native ad data asked for spot " + spotId + ", view " + id);
 		string receiver = observers_.Count > 0 ? observers_[observers_.Count - 1] : "";
 		AdsStandInRunner.Later(2, () =>
@@ -128,7 +122,7 @@ public class IMobileSdkAdsUnityPlugin
 
 	internal static void clicked(string receiver, int adViewId, int index)
 	{
-		string spotId = views_.TryGetValue(adViewId, out var v) ? v.spot : "";
+		string spotId = views_.TryGetValue(adViewId, out var v) ? v : "";
 		log("native ad clicked: view " + adViewId + ", ad " + index);
 		if (string.IsNullOrEmpty(receiver)) return;
 		AdsStandInRunner.Later(1, () => GameObject.Find(receiver)?.SendMessage("imobileSdkAdsSpotDidClick", spotId, SendMessageOptions.DontRequireReceiver));
@@ -168,15 +162,13 @@ public class AdfurikunMovieRewardUtility
 	public static AdfurikunMovieRewardUtility instance { get { return instance_ ?? (instance_ = new AdfurikunMovieRewardUtility()); } }
 
 	/// <summary>Frames between two reported states.</summary>
-	public static int FramesPerState = 10;
-	/// <summary>How many reward movies were played to the end.</summary>
-	public static int PlayCount { get; private set; }
+	const int FramesPerState = 10;
 
 	GameObject src_;
 	AdsStandInRunner runner_;
 	int endFrame_;
 	/// <summary>True while a movie's states are still to be reported (a reset engine drops them).</summary>
-	public bool isPlaying { get { return runner_ != null && Time.frameCount < endFrame_; } }
+	bool isPlaying { get { return runner_ != null && Time.frameCount < endFrame_; } }
 
 	public void setMovieRewardSrcObject(GameObject obj) { src_ = obj; }
 
@@ -188,11 +180,7 @@ public class AdfurikunMovieRewardUtility
 		for (int i = 0; i < states.Length; i++)
 		{
 			ADF_MovieStatus s = states[i];
-			runner_ = AdsStandInRunner.Later(FramesPerState * (i + 1), () =>
-			{
-				if (s == ADF_MovieStatus.FinishedPlaying) PlayCount++;
-				report(s);
-			});
+			runner_ = AdsStandInRunner.Later(FramesPerState * (i + 1), () => report(s));
 		}
 		endFrame_ = Time.frameCount + FramesPerState * states.Length;
 	}

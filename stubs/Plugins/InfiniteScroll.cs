@@ -1,4 +1,4 @@
-// Stand-in for the third-party uGUI control InfiniteScroll (a recycling scroll list); not the real package.
+// Stand-in for the third-party uGUI control InfiniteScroll (a recycling scroll list, vertical here); not the real package.
 // A small working replacement: on Start it makes a pool of items from its prototype under itself, handing each to
 // OnUpdateItem of the IInfiniteScrollSetup components beside it, calls their OnPostSetupItems, then reports every item
 // through onUpdateItem, and again for each item it moves to the other end as the content (this object's RectTransform)
@@ -14,13 +14,11 @@ public class InfiniteScroll : MonoBehaviour
 	/// <summary>(item index, item object): the item now stands for that index.</summary>
 	[Serializable]
 	public class OnItemPositionChange : UnityEvent<int, GameObject> { }
-	public enum Direction { Vertical, Horizontal }
 
 	/// <summary>The item to copy; it is hidden once the pool is made.</summary>
 	public RectTransform itemPrototype;
 	/// <summary>How many items the pool has (enough to cover the view).</summary>
 	public int instantiateItemCount = 9;
-	public Direction direction = Direction.Vertical;
 	public OnItemPositionChange onUpdateItem = new OnItemPositionChange();
 
 	readonly List<RectTransform> items_ = new List<RectTransform>();
@@ -28,12 +26,12 @@ public class InfiniteScroll : MonoBehaviour
 	[NonSerialized] Vector2 origin_;
 	[NonSerialized] float scale_ = -1f;
 
-	/// <summary>Height (vertical) or width (horizontal) of one item: the prototype's size.</summary>
+	/// <summary>Height of one item: the prototype's.</summary>
 	public float ItemScale
 	{
 		get
 		{
-			if (scale_ < 0f && itemPrototype != null) scale_ = direction == Direction.Vertical ? itemPrototype.sizeDelta.y : itemPrototype.sizeDelta.x;
+			if (scale_ < 0f && itemPrototype != null) scale_ = itemPrototype.sizeDelta.y;
 			return Mathf.Max(0f, scale_);
 		}
 	}
@@ -75,16 +73,14 @@ public class InfiniteScroll : MonoBehaviour
 
 	void place(RectTransform item, int index)
 	{
-		item.anchoredPosition = direction == Direction.Vertical ? new Vector2(0f, -ItemScale * index) : new Vector2(ItemScale * index, 0f);
+		item.anchoredPosition = new Vector2(0f, -ItemScale * index);
 	}
 
-	/// <summary>The index of the item at the top (left) edge, from how far the content has scrolled.</summary>
+	/// <summary>The index of the item at the top edge, from how far the content has scrolled.</summary>
 	int firstIndex()
 	{
 		if (ItemScale <= 0f) return 0;
-		Vector2 d = contentPosition - origin_;
-		float scrolled = direction == Direction.Vertical ? d.y : -d.x;
-		return Mathf.FloorToInt(scrolled / ItemScale);
+		return Mathf.FloorToInt((contentPosition.y - origin_.y) / ItemScale);
 	}
 
 	void Update()

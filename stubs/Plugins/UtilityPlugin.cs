@@ -1,14 +1,10 @@
 // Stand-in for the game's native device plug-in (UtilityPlugin); not the real plug-in. No other apps are installed
-// here, and notification and SDK requests are printed and kept in Requests.
-using System.Collections.Generic;
+// here, and notification and SDK requests are printed.
 using UnityEngine;
 
 public static class UtilityPlugin
 {
-	/// <summary>What the plug-in was asked, newest last.</summary>
-	public static readonly List<string> Requests = new List<string>();
-
-	static void ask(string s) { Requests.Add(s); UnityEngine.Debug.Log("[UtilityPlugin] " + s); }
+	static void ask(string s) { UnityEngine.Debug.Log("[UtilityPlugin] " + s); }
 
 	/// <summary>No app is installed on the stand-in, so the game opens the browser URL instead.</summary>
 	public static bool isExistsAppli(string packageName)

@@ -13,22 +13,18 @@ public class iTween : MonoBehaviour
 	public enum LoopType { none, loop, pingPong }
 
 	/// <summary>"value", "audio" or "shake".</summary>
-	public string type;
-	public string tweenName;
-	public float time = 1f;
-	public float delay;
-	public EaseType easeType = EaseType.easeOutExpo;
-	public LoopType loopType = LoopType.none;
-	public bool ignoreTimeScale;
-	/// <summary>True once the delay has passed.</summary>
-	public bool isRunning;
+	string type;
+	float time = 1f;
+	EaseType easeType = EaseType.easeOutExpo;
+	LoopType loopType = LoopType.none;
+	bool ignoreTimeScale;
 
 	Hashtable args_;
 	float elapsed_;
-	bool reverse_, done_;
+	bool started_, reverse_, done_;
 	object from_, to_;
 	AudioSource audio_;
-	float fromVolume_, toVolume_, fromPitch_, toPitch_;
+	float fromVolume_, toVolume_;
 	Vector3 shakeAmount_, shakeOrigin_;
 
 	//------------------------------------------------------------------ making tweens
@@ -54,7 +50,7 @@ public class iTween : MonoBehaviour
 		else throw new ArgumentException("iTween.ValueTo can't tween " + from?.GetType().Name + " to " + to?.GetType().Name + ".");
 	}
 
-	/// <summary>Fades an AudioSource's volume and/or pitch ("audiosource", or the target's own AudioSource).</summary>
+	/// <summary>Fades an AudioSource's volume ("audiosource", or the target's own AudioSource).</summary>
 	public static void AudioTo(GameObject target, Hashtable args)
 	{
 		args = clean(args);
@@ -91,9 +87,7 @@ public class iTween : MonoBehaviour
 		iTween t = target.AddComponent<iTween>();
 		t.type = type;
 		t.args_ = args;
-		t.tweenName = args["name"] as string;
 		if (args.ContainsKey("time")) t.time = Convert.ToSingle(args["time"]);
-		if (args.ContainsKey("delay")) t.delay = Convert.ToSingle(args["delay"]);
 		if (args.ContainsKey("easetype")) t.easeType = parse<EaseType>(args["easetype"]);
 		if (args.ContainsKey("looptype")) t.loopType = parse<LoopType>(args["looptype"]);
 		if (args.ContainsKey("ignoretimescale")) t.ignoreTimeScale = Convert.ToBoolean(args["ignoretimescale"]);
@@ -111,12 +105,11 @@ public class iTween : MonoBehaviour
 
 	void begin()
 	{
-		isRunning = true;
+		started_ = true;
 		if (type == "audio" && audio_ != null)
 		{
-			fromVolume_ = audio_.volume; fromPitch_ = audio_.pitch;
+			fromVolume_ = audio_.volume;
 			toVolume_ = args_.ContainsKey("volume") ? Convert.ToSingle(args_["volume"]) : fromVolume_;
-			toPitch_ = args_.ContainsKey("pitch") ? Convert.ToSingle(args_["pitch"]) : fromPitch_;
 		}
 		else if (type == "shake") shakeOrigin_ = transform.localPosition;
 	}
@@ -127,13 +120,7 @@ public class iTween : MonoBehaviour
 		// A copy made by Instantiate has no arguments (they are not serialized): it has nothing to run.
 		if (args_ == null) { Destroy(this); return; }
 		float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		if (!isRunning)
-		{
-			if (delay > dt) { delay -= dt; return; }
-			dt -= delay;
-			delay = 0f;
-			begin();
-		}
+		if (!started_) begin();
 		elapsed_ += dt;
 		bool finished = time <= 0f || elapsed_ >= time;
 		float p = time <= 0f ? 1f : Mathf.Clamp01(elapsed_ / time);
@@ -151,7 +138,7 @@ public class iTween : MonoBehaviour
 			default:
 				done_ = true;
 				if (type == "shake") transform.localPosition = shakeOrigin_;
-				send("oncomplete", args_["oncompleteparams"]);
+				send("oncomplete", null);
 				Destroy(this);
 				break;
 		}
@@ -173,7 +160,6 @@ public class iTween : MonoBehaviour
 			case "audio":
 				if (audio_ == null) break;
 				audio_.volume = fromVolume_ + (toVolume_ - fromVolume_) * e;
-				audio_.pitch = fromPitch_ + (toPitch_ - fromPitch_) * e;
 				break;
 			case "shake":
 				float fade = 1f - p;
@@ -183,21 +169,19 @@ public class iTween : MonoBehaviour
 					UnityEngine.Random.Range(-shakeAmount_.z, shakeAmount_.z) * fade);
 				break;
 		}
-		if (args_.ContainsKey("onupdate")) send("onupdate", value ?? args_["onupdateparams"]);
+		if (args_.ContainsKey("onupdate")) send("onupdate", value);
 	}
 
-	/// <summary>Sends the callback named by args[key] to args[key + "target"], or to this object.</summary>
+	/// <summary>Sends the callback named by args[key] to this object.</summary>
 	void send(string key, object value)
 	{
 		string method = args_[key] as string;
-		if (string.IsNullOrEmpty(method)) return;
-		GameObject target = args_[key + "target"] as GameObject ?? gameObject;
-		if (target != null) target.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+		if (!string.IsNullOrEmpty(method)) gameObject.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
 	}
 
 	//------------------------------------------------------------------ easing curves (t from 0 to 1)
 
-	public static float ease(EaseType type, float t)
+	static float ease(EaseType type, float t)
 	{
 		switch (type)
 		{

@@ -8,26 +8,14 @@ namespace TMPro
 	public class TMP_TextInfo
 	{
 		public int characterCount;
-		public int lineCount;
 		public TMP_CharacterInfo[] characterInfo = new TMP_CharacterInfo[0];
 	}
 
-	/// <summary>One laid-out character: its box corners in the text's local space, its baseline and line.</summary>
+	/// <summary>One laid-out character: its box corners in the text's local space.</summary>
 	public struct TMP_CharacterInfo
 	{
-		public char character;
-		/// <summary>Index of the character in the text as set (tags included).</summary>
-		public int index;
-		public int lineNumber;
-		public float pointSize;
-		/// <summary>False for white space and for characters past maxVisibleCharacters.</summary>
-		public bool isVisible;
-		public float baseLine;
-		/// <summary>Where the next character starts.</summary>
-		public float xAdvance;
 		public Vector3 bottomLeft;
 		public Vector3 topLeft;
-		public Vector3 topRight;
 		public Vector3 bottomRight;
 	}
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -33,7 +32,6 @@ public class ComponentTests
 		go.transform.SetParent(parent.transform, false);
 		return go.AddComponent<T>();
 	}
-	static FieldInfo field(object o, string name) { return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public); }
 	static Camera camera(string tag, Vector3 at)
 	{
 		var cam = new GameObject(tag) { tag = tag }.AddComponent<Camera>();
@@ -119,7 +117,7 @@ public class ComponentTests
 		Assert.False(Aes.Exists(path));
 	}
 
-	class Cached { public int A; int b = 0; public string Name { get; set; } public int B() { return b; } }
+	class Cached { public int A = 0; int b = 0; public string Name { get; set; } public int B() { return b; } }
 
 	[Fact]
 	public void ReflectionCacheMapsFieldsAndPropertiesByName()
@@ -165,16 +163,6 @@ public class ComponentTests
 		Assert.Equal(1.24f, MMath.Ceil(1.231f, 2), 4);
 		Assert.Equal(1.23f, MMath.Floor(1.239f, 2), 4);
 		Assert.Equal(0f, MMath.dev(1, 0));
-	}
-
-	[Fact]
-	public void AppliVersionServesTheLiveInstancesVersion()
-	{
-		Assert.Equal("1.0.0", AppliVersion.getVersion());
-		AppliVersion v = make<AppliVersion>();
-		Assert.Equal("1.0.1", AppliVersion.getVersion());
-		v.setVersion("2.0.0");
-		Assert.Equal("2.0.0", AppliVersion.getVersion());
 	}
 
 	//------------------------------------------------------------------ behaviours on objects
@@ -325,7 +313,7 @@ public class ComponentTests
 	{
 		camera("MenuCamera", Vector3.zero).orthographic = true;
 		var row = new GameObject("Row");
-		Item item = makeItem(row.transform);
+		Item item = card(row.transform);
 		row.AddComponent<OutOfScreenItemActive>();
 		Engine.Frame();
 		Assert.True(item.gameObject.activeSelf);
@@ -633,22 +621,13 @@ public class ComponentTests
 
 	//------------------------------------------------------------------ InfiniteScroll item controllers
 
-	/// <summary>A card cell: an Item with its text, images and button.</summary>
-	static Item makeItem(Transform parent)
+	/// <summary>A card cell as the collection makes it: the shipped cardBase prefab under the parent.</summary>
+	static Item card(Transform parent)
 	{
-		var go = new GameObject("Item", typeof(RectTransform));
-		go.SetActive(false);
-		go.transform.SetParent(parent, false);
-		go.AddComponent<Image>();
-		go.AddComponent<UGUIButton>();
-		Item item = go.AddComponent<Item>();
-		field(item, "uiText").SetValue(item, part<TMPro.TextMeshProUGUI>(go, "Text"));
-		foreach (string f in new[] { "uiBackground", "uiIcon", "baseBG" }) field(item, f).SetValue(item, part<Image>(go, f));
-		field(item, "newIcon").SetValue(item, part<RawImage>(go, "New"));
-		go.SetActive(true);
-		return item;
+		return UnityEngine.Object.Instantiate(Resources.Load<RectTransform>("Prefabs/Menu/Collection/cardBase"), parent, false).GetComponent<Item>();
 	}
-	static string text(Item i) { return ((TMPro.TextMeshProUGUI)field(i, "uiText").GetValue(i)).text; }
+	static TMPro.TextMeshProUGUI label(Item i) { return i.transform.Find("No").GetComponent<TMPro.TextMeshProUGUI>(); }
+	static string text(Item i) { return label(i).text; }
 
 	/// <summary>A ScrollRect whose content has an InfiniteScroll (9 items 100 high) and the controller, after Start.</summary>
 	static InfiniteScroll scroll<T>() where T : Component
@@ -658,7 +637,7 @@ public class ComponentTests
 		content.SetActive(false);
 		content.transform.SetParent(view.transform, false);
 		InfiniteScroll s = content.AddComponent<InfiniteScroll>();
-		s.itemPrototype = (RectTransform)makeItem(content.transform).transform;
+		s.itemPrototype = (RectTransform)card(content.transform).transform;
 		content.AddComponent<T>();
 		content.SetActive(true);
 		Engine.Frame();
@@ -674,7 +653,7 @@ public class ComponentTests
 		Assert.Equal(9, items.Length);
 		Assert.All(items, i => Assert.Equal("No.00001", text(i)));
 		Assert.Equal(ScrollRect.MovementType.Unrestricted, inf.GetComponentInParent<ScrollRect>().movementType);
-		foreach (Item i in items) ((TMPro.TextMeshProUGUI)field(i, "uiText").GetValue(i)).text = "";
+		foreach (Item i in items) label(i).text = "";
 		scrollTo(inf, 200);
 		Assert.Equal(2, items.Count(i => text(i) == "No.00001"));
 

@@ -2,7 +2,7 @@ namespace Param.Game
 {
 	/// <summary>
 	/// 実績データ (Data/achievement の1行)
-	/// The arrays are read from key_name_1, judge_type_1, judge_value_1 and so on; the Nth entries make one condition.
+	/// 配列は key_name_1, judge_type_1, judge_value_1 … から読み、N番目同士で一つの条件になる.
 	/// </summary>
 	public class AchievementData : JsonParamBase
 	{

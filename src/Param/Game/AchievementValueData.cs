@@ -2,7 +2,7 @@ namespace Param.Game
 {
 	/// <summary>
 	/// 実績の評価値データ (Data/achievement_value の1行)
-	/// An empty key name means the row has no int or no bool value.
+	/// キー名が空ならその行にintまたはboolの値はない.
 	/// </summary>
 	public class AchievementValueData : JsonParamBase
 	{

@@ -2,7 +2,7 @@ namespace Param.Game
 {
 	/// <summary>
 	/// カードデータ (Data/card の1行)
-	/// rarity is 0–4 (Card.CARD_RAREITY); disp_id picks the art and the seen flag in the collection list.
+	/// rarityは0〜4 (Card.CARD_RAREITY). disp_idは図鑑リストの絵と既読フラグを選ぶ.
 	/// </summary>
 	public class CardData : JsonParamBase
 	{

@@ -2,7 +2,7 @@ namespace Param.Game
 {
 	/// <summary>
 	/// ガチャ排出データ (Data/gacha_discharge_card の1行)
-	/// emission_probability is the card's base weight within its rarity, used until a draw stores its own weight.
+	/// emission_probabilityはレアリティ内でのカードの基本の重み. 引いて重みが保存されるまで使う.
 	/// </summary>
 	public class GachaDischargeCardData : JsonParamBase
 	{

@@ -2,8 +2,8 @@ namespace Param.Game
 {
 	/// <summary>
 	/// じゃんけん勝敗データ (Data/janken の1行)
-	/// judge_id is a JudgeResult value; probability is its weight for double_up_num double-ups, lowered by
-	/// probability_rate_dec in double-up rounds.
+	/// judge_idはJudgeResultの値. probabilityはダブルアップdouble_up_num回目でのその重みで、
+	/// ダブルアップの回ではprobability_rate_decだけ下がる.
 	/// </summary>
 	public class JankenData : JsonParamBase
 	{

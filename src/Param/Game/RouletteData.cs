@@ -2,7 +2,7 @@ namespace Param.Game
 {
 	/// <summary>
 	/// ルーレットデータ (Data/roulette の1行)
-	/// board_eyes_id is the lamp 0–11; probability is its weight for double_up_num double-ups.
+	/// board_eyes_idはランプ0〜11. probabilityはダブルアップdouble_up_num回目でのその重み.
 	/// </summary>
 	public class RouletteData : JsonParamBase
 	{
