@@ -58,13 +58,9 @@ public class BinaryStream
 		this.write(System.BitConverter.GetBytes(v));
 	}
 	
-	/// <summary>
-	/// A byte is widened to short and takes two bytes, while readByte reads only one, so the two do
-	/// not pair up.
-	/// </summary>
 	public void write(byte v)
 	{
-		this.write(System.BitConverter.GetBytes((short)(v)));
+		this.write(new byte[] { v });
 	}
 	
 	public void write(double v)

@@ -45,9 +45,10 @@ public class ComponentTests
 	public void BinaryStreamReadsBackWhatItWrote()
 	{
 		var w = new BinaryStream(64);
-		w.write(7); w.write("äb"); w.write(2.5); w.write(-3L); w.write(true); w.write('x');
+		w.write(7); w.write((byte)200); w.write("äb"); w.write(2.5); w.write(-3L); w.write(true); w.write('x');
 		var r = new BinaryStream(w.getBuffer());
 		Assert.Equal(7, r.readInt());
+		Assert.Equal(200, r.readByte());
 		Assert.Equal("äb", r.readString(3));
 		Assert.Equal(2.5, r.readDouble());
 		Assert.Equal(-3L, r.readLong());
