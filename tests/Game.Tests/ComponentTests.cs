@@ -142,6 +142,10 @@ public class ComponentTests
 		Assert.Equal(raw, Libs.base64url_decode("-_8B"));
 		Assert.Equal(raw, Libs.base64_decode(Libs.base64_encode(raw)));
 		Assert.Equal(new[] { 4, 0, 9, 6 }, Libs.separateNum(4096));
+		Assert.Equal(new[] { 1, 2, -1, 2, 5 }, Libs.separateNumF(12.25f, 2));
+		Assert.Equal(new[] { 1, 2 }, Libs.separateNumF(12f, 1));
+		Assert.Equal(2, Libs.getCountString("aaaa", "aa"));
+		Assert.Equal("カード 1", Libs.ConvertEncoding("カード 1", System.Text.Encoding.UTF8));
 		Assert.Equal(86400, Libs.calcDateToUnix(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc)));
 		Assert.InRange(Libs.getNowLocalUnixTime() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -2, 2);
 		Assert.Equal("2001/02/3 04:05:06", Libs.createTimePerSlashString(new DateTime(2001, 2, 3, 4, 5, 6)));
@@ -149,6 +153,39 @@ public class ComponentTests
 		Assert.True(Libs.isStringNone(" 　\t"));
 		Assert.Equal(3687, Libs.getHashID("ab"));
 		Assert.Equal(8, Libs.convertLayerBit(256));
+
+		var near = new Libs.SortedArray<int, int>();
+		Libs.SortedArray<int, int>.CompFunc diff = (e, k) => e - k;
+		foreach (int v in new[] { 10, 20, 30, 40, 50 }) near.Insert(v, v, diff);
+		Assert.Equal(30, near.FindOfNear(29, diff));
+		Assert.Equal(50, near.FindOfNear(49, diff));
+
+		Camera cam = camera("Untagged", Vector3.zero);
+		IEnumerator capture = Libs.screenCapture(cam, 8, 4);
+		while (capture.MoveNext()) { }
+		Assert.NotNull(Libs.LastCaptureTex);
+		Assert.Null(RenderTexture.active);
+		Assert.Null(cam.targetTexture);
+	}
+
+	/// <summary>Unix time is the same instant in every zone: checked with the process in Tokyo (UTC+9).</summary>
+	[Fact]
+	public void LibsUnixTimesHoldOutsideUtc()
+	{
+		string tz = Environment.GetEnvironmentVariable("TZ");
+		try
+		{
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
+			Assert.Equal(TimeSpan.FromHours(9), TimeZoneInfo.Local.BaseUtcOffset);
+			Assert.Equal(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc), Libs.calcUnixToDate(86400));
+			Assert.InRange(Libs.getNowLocalTime() - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() * 0.001, -2.0, 2.0);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", tz);
+			TimeZoneInfo.ClearCachedData();
+		}
 	}
 
 	[Fact]
