@@ -103,15 +103,15 @@ public class MMath
   
   
   /// 2進数を10進数に変換
-  public static int two2Ten(int twoVal)
+  public static long two2Ten(int twoVal)
   {
-    int tenVal = 0;
+    long tenVal = 0;
     
     for(int i = 0; i < 16; ++i)
     {
 		// Each set bit i becomes a decimal 1 at 10^i: 5 (binary 101) gives 101. Only the low 16
-		// bits are read.
-		tenVal += ((twoVal & (1 << (i % 32))) != 0) ? (int)Mathf.Pow(10, i) : 0;
+		// bits are read, so the result reaches 10^15, past the int range and float's exact powers.
+		tenVal += ((twoVal & (1 << (i % 32))) != 0) ? (long)System.Math.Pow(10, i) : 0;
     }
     return tenVal;
   }

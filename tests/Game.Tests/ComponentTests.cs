@@ -198,6 +198,7 @@ public class ComponentTests
 		Assert.Equal(15f, MMath.lerp(0, 10, 1.5f));
 		Assert.Equal(new Vector3(-5, 0, 0), MMath.lerpVector3(Vector3.zero, new Vector3(10, 0, 0), -0.5f));
 		Assert.Equal(101, MMath.two2Ten(5));
+		Assert.Equal(10000000101L, MMath.two2Ten(1029));
 		Assert.Equal(1.24f, MMath.Ceil(1.231f, 2), 4);
 		Assert.Equal(1.23f, MMath.Floor(1.239f, 2), 4);
 		Assert.Equal(0f, MMath.dev(1, 0));
