@@ -43,7 +43,7 @@ public class Countup_TimeLinear : MonoBehaviour
 		float to = (float)params_.end;
 		float start_time = Time.time;
 
-		// The loop exits before the final value, so end itself is only delivered by stop.
+		// The loop exits before the final value, so end itself is delivered after it.
 		while( params_.count_time > Time.time - start_time ){
 			float exp_time = Time.time - start_time;
 			float now = Mathf.Lerp( from, to, exp_time / params_.count_time );
@@ -53,6 +53,7 @@ public class Countup_TimeLinear : MonoBehaviour
 			if(ChangeCB != null ) { ChangeCB( now_i ); }
 			yield return null;
 		}
+		if(ChangeCB != null ) { ChangeCB( params_.end ); }
 		//------------------------------------------------
 		// 後片づけ
 		//------------------------------------------------

@@ -225,7 +225,7 @@ public class ComponentTests
 		Engine.Run(0.5f);
 		Assert.False(linear.IsCount);
 		Assert.Equal(seen.OrderBy(x => x), seen);
-		Assert.InRange(seen.Last(), 8, 9);
+		Assert.Equal(10, seen.Last());
 		linear.stop();
 		Assert.Equal(10, seen.Last());
 	}
