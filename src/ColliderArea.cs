@@ -42,6 +42,9 @@ public class ColliderArea : MonoBehaviour
 					continue;
 				}
 
+				// A disabled collider's bounds are empty at the origin, so it is enabled to read its
+				// real bounds before the decision below.
+				col.enabled = true;
 				Bounds col_b = col.bounds;
 				// Shrinking by half the collider size makes the collider count as inside only when
 				// it overlaps well into the area. The collider is disabled once it leaves.

@@ -68,8 +68,9 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
-		/// <summary>World bounds of the collider's box (center and size, scaled by the transform).</summary>
-		public Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); } }
+		/// <summary>World bounds of the collider's box (center and size, scaled by the transform); empty at the origin
+		/// while the collider is disabled, as Unity's.</summary>
+		public Bounds bounds { get { return enabled ? new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)) : new Bounds(); } }
 	}
 	public class BoxCollider : Collider { }
 

@@ -348,6 +348,23 @@ public class ComponentTests
 	}
 
 	[Fact]
+	public void ColliderAreaEnablesItsColliderAgainBackInside()
+	{
+		ColliderArea area = make<ColliderArea>(a =>
+		{
+			a.gameObject.AddComponent<BoxCollider>();
+			a.CheckBounds = new Bounds(new Vector3(10, 0, 0), new Vector3(10, 10, 10));
+		});
+		Collider col = area.GetComponent<Collider>();
+		area.transform.position = new Vector3(30, 0, 0);
+		Engine.Run(0.15f);
+		Assert.False(col.enabled);
+		area.transform.position = new Vector3(10, 0, 0);
+		Engine.Run(0.15f);
+		Assert.True(col.enabled);
+	}
+
+	[Fact]
 	public void OutOfScreenItemActiveHidesItsItemsOffScreen()
 	{
 		camera("MenuCamera", Vector3.zero).orthographic = true;
