@@ -160,20 +160,19 @@ public class UGUILibs
 		ToggleGroup toggle_gp = root.GetComponent<ToggleGroup>();
 		if (toggle_gp != null)
 		{
-			// ActiveToggles only yields toggles that are currently on, so toggles that are off get
-			// no callback here.
-			var toggles = toggle_gp.ActiveToggles();
+			// Every active toggle under the group gets the callback, whether it is on or off now.
+			var toggles = toggle_gp.GetComponentsInChildren<Toggle>();
 			foreach (Toggle toggle in toggles)
 			{
 				attachUpdateToggleCB(toggle.transform, arg, cb);
 			}
 
-			// Scans the same toggle set, so default_on_name must name a toggle that is already on,
-			// or nothing is notified.
+			// The toggle named default_on_name is turned on, and the group turns the others off.
 			foreach (Toggle toggle in toggles)
 			{
 				if (default_on_name == toggle.name)
 				{
+					toggle.isOn = true;
 					toggle_gp.NotifyToggleOn(toggle);
 					break;
 				}
@@ -476,7 +475,12 @@ public class UGUILibs
 			{
 				break;
 			}
-			int length = txt.IndexOf('>') - index + 1;
+			// A '<' with no later '>' is plain text, so stripping ends there.
+			int length = txt.IndexOf('>', index) - index + 1;
+			if (length <= 0)
+			{
+				break;
+			}
 			txt = txt.Remove(index, length);
 		}
 
@@ -517,7 +521,12 @@ public class UGUILibs
 
     public static Vector3 getTextTailPos(TMPro.TextMeshProUGUI label)
     {
-        // Reads the last laid-out character, so this needs at least one character in textInfo.
+        // Reads the last laid-out character; with none laid out, the label's own position stands in,
+        // as for a label without text.
+        if (label.textInfo.characterCount == 0)
+        {
+            return label.transform.position;
+        }
         TMP_CharacterInfo ch_info = label.textInfo.characterInfo[label.textInfo.characterCount - 1];
         Vector3 size = ch_info.bottomRight - ch_info.topLeft;
         Vector3 point = ch_info.bottomLeft;

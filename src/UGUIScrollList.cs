@@ -316,7 +316,8 @@ public class UGUIScrollList : MonoBehaviour
 				size.x = size.x * ndwidth * 2;
 				size.y = 0;
 
-				offset.x = size.x;
+				// Moving right by half keeps the left edge, where the list starts, in place.
+				offset.x = size.x * 0.5f;
 			}
 			else
 			{
@@ -329,8 +330,11 @@ public class UGUIScrollList : MonoBehaviour
                 offset.y = -size.y * 0.5f;
 			}
 
-			rt_.anchoredPosition += offset;
-			rt_.sizeDelta += size;
+			// The correction of the last rebuild is replaced, not added again.
+			rt_.anchoredPosition += offset - aspect_offset_;
+			rt_.sizeDelta += size - aspect_size_;
+			aspect_offset_ = offset;
+			aspect_size_ = size;
 
 			rt_.hideFlags = flag;
 			// Centered anchors make sizeDelta the actual size, so the additions above act about
@@ -403,13 +407,13 @@ public class UGUIScrollList : MonoBehaviour
         // 開始位置を取得
         if(ContentRoot != null)
         {
-            // Jumps to normalized 1 only to read the content position there, then restores the
-            // previous value in the same call; for vertical lists 1 is the top.
+            // Jumps to the start only to read the content position there, then restores the
+            // previous value in the same call: normalized 0 is the left end, 1 the top.
             float backup = 0.0f;
 
             if(IsHorizontal){
                 backup =  ugui_scroll_rect_.horizontalNormalizedPosition;
-                ugui_scroll_rect_.horizontalNormalizedPosition = 1.0f;
+                ugui_scroll_rect_.horizontalNormalizedPosition = 0.0f;
             }else{
                 backup =  ugui_scroll_rect_.verticalNormalizedPosition;
                 ugui_scroll_rect_.verticalNormalizedPosition = 1.0f;
@@ -467,6 +471,12 @@ public class UGUIScrollList : MonoBehaviour
 
 	// コンテンツの開始位置
 	Vector3 start_root_position_;
+
+	// 解像度補正で足した位置とサイズ（RectTransformと一緒に保存される）
+	[SerializeField]
+	Vector2 aspect_offset_;
+	[SerializeField]
+	Vector2 aspect_size_;
 
 	// スクロールビュー
 	ScrollRect ugui_scroll_rect_;

@@ -544,6 +544,24 @@ public class ComponentTests
 		Assert.Equal(new[] { "Toggle1True", "Slider2True" }, got);
 		Assert.Same(canvas.GetComponent<Canvas>(), UGUILibs.getMyCanvas(toggle.transform));
 
+		ToggleGroup tabs = part<ToggleGroup>(canvas, "Tabs");
+		Toggle member(string name, bool on)
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			go.transform.SetParent(tabs.transform, false);
+			Toggle t = go.AddComponent<Toggle>();
+			typeof(Toggle).GetField("m_Group", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(t, tabs);
+			t.isOn = on;
+			go.SetActive(true);
+			return t;
+		}
+		Toggle a = member("A", true), b = member("B", false);
+		got.Clear();
+		UGUILibs.attachUpdateToggleGroupCB(tabs.transform, 3, (o, arg, on) => got.Add(o.name + arg + on), "B");
+		Assert.True(b.isOn && !a.isOn);
+		Assert.Equal(new[] { "A3False", "B3True" }, got);
+
 		Text text = part<Text>(canvas, "Text");
 		CanvasGroup group = canvas.AddComponent<CanvasGroup>();
 		CoroutinePlayer.Instance.StartCoroutine(UGUILibs.animText(text, 0.2f, "Card 1"));
@@ -559,6 +577,45 @@ public class ComponentTests
 		Vector2 ui = UGUILibs.convWorldToUIPosition(cam.ViewportToWorldPoint(new Vector3(0.75f, 0.5f, 0)), cam, new Vector2(1280, 720));
 		Assert.Equal(320f, ui.x, 3);
 		Assert.Equal(0f, ui.y, 3);
+	}
+
+	[Fact]
+	public void UGUILibsFindsTheTailOfPlainAndEmptyText()
+	{
+		var canvas = new GameObject("Canvas", typeof(Canvas));
+		Text text = part<Text>(canvas, "Text");
+		text.text = "Card 1\n1 < 2";
+		UGUILibs.getTextTailPos(text);
+		Assert.Equal("Card 1\n1 < 2", text.text);
+		TMPro.TextMeshProUGUI tmp = part<TMPro.TextMeshProUGUI>(canvas, "Tmp");
+		Assert.Equal(tmp.transform.position, UGUILibs.getTextTailPos(tmp));
+	}
+
+	/// <summary>A horizontal list 400 wide on the stand-in's screen, narrower than the base: the viewport shrinks.</summary>
+	[Fact]
+	public void UGUIScrollListFitsTheScreenOnceFromItsLeadingEdge()
+	{
+		var go = new GameObject("List", typeof(RectTransform));
+		go.SetActive(false);
+		UGUIScrollList list = go.AddComponent<UGUIScrollList>();
+		list.IsHorizontal = true;
+		list.RectSize = new Vector2(400, 100);
+		var rt = (RectTransform)go.transform;
+		rt.sizeDelta = list.RectSize;
+		go.SetActive(true);
+		Engine.Frame();
+		Assert.True(rt.sizeDelta.x < 400f);
+		Assert.Equal(-200f, rt.anchoredPosition.x - rt.sizeDelta.x * 0.5f, 2);
+		ScrollRect scroll = go.GetComponent<ScrollRect>();
+		scroll.horizontalNormalizedPosition = 1f;
+		list.resetPosition();
+		Assert.Equal(0f, scroll.horizontalNormalizedPosition, 3);
+
+		Vector2 size = rt.sizeDelta, at = rt.anchoredPosition;
+		list.IsShowDebug = true;
+		Engine.Frame();
+		Assert.Equal(size, rt.sizeDelta);
+		Assert.Equal(at, rt.anchoredPosition);
 	}
 
 	[Fact]
