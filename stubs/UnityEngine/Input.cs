@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input: keys, mouse buttons and touches that a host sets for a frame. Not the real engine.
+// Stand-in for Unity's Input: keys, mouse buttons and touches that a host sets for a frame, and axes it sets until changed. Not the real engine.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -20,6 +20,7 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> pressNext_ = new HashSet<KeyCode>(), releaseNext_ = new HashSet<KeyCode>(), tapped_ = new HashSet<KeyCode>();
 		static readonly List<Touch> touches_ = new List<Touch>();
 		static readonly List<Touch> touchesNext_ = new List<Touch>();
+		static readonly Dictionary<string, float> axes_ = new Dictionary<string, float>();
 		public static Vector3 mousePosition { get; set; }
 
 		/// <summary>Host: the key goes down at the next frame and up at the frame after.</summary>
@@ -37,6 +38,8 @@ namespace UnityEngine
 
 		/// <summary>Host: the touches (fingers, positions, phases) of the next frame, in place of any set before.</summary>
 		public static void SetTouches(params Touch[] touches) { touchesNext_.Clear(); touchesNext_.AddRange(touches); }
+		/// <summary>Host: a named axis (stick, wheel, mouse move) reads this value until set again.</summary>
+		public static void SetAxis(string axisName, float value) { axes_[axisName] = value; }
 
 		internal static void beginFrame()
 		{
@@ -57,7 +60,7 @@ namespace UnityEngine
 		}
 		internal static void reset()
 		{
-			held_.Clear(); down_.Clear(); up_.Clear(); pressNext_.Clear(); releaseNext_.Clear(); tapped_.Clear(); touches_.Clear(); touchesNext_.Clear();
+			held_.Clear(); down_.Clear(); up_.Clear(); pressNext_.Clear(); releaseNext_.Clear(); tapped_.Clear(); touches_.Clear(); touchesNext_.Clear(); axes_.Clear();
 			mousePosition = Vector3.zero;
 		}
 
@@ -67,8 +70,8 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		/// <summary>Named axes (joystick, mouse) are never moved here.</summary>
-		public static float GetAxis(string axisName) { return 0f; }
+		/// <summary>Named axes (joystick, mouse) read what the host set, 0 otherwise.</summary>
+		public static float GetAxis(string axisName) { float v; return axes_.TryGetValue(axisName, out v) ? v : 0f; }
 		public static int touchCount { get { return touches_.Count; } }
 		public static Touch[] touches { get { return touches_.ToArray(); } }
 	}
