@@ -199,10 +199,14 @@ namespace Jalrinex {
 				// its touches array is shared with the stored copy.
 				TouchBuffer result = touch_buffer_[upd_key_frame];
 				result.now_touch_cnt = Input.touchCount <= JalrinexConfigs.MULTI_TOUCH_MAX ? Input.touchCount : JalrinexConfigs.MULTI_TOUCH_MAX;
-				// When input is disabled the count is still stored, but the touch slots keep their
-				// older coordinates.
+				// The touch slots keep their older coordinates, so only the touches written below are
+				// counted: none while input is disabled.
 				if( is_enable_ )
 				{
+					// 解像度を変えてるときはタッチ位置の補正。
+					float res_w = (float)JalrinexConfigs.BASE_RESOLUTION[0] / (float)JalrinexLibs.getScreenWidth();
+					float res_h = (float)JalrinexConfigs.BASE_RESOLUTION[1] / (float)JalrinexLibs.getScreenHeight();
+					
 					// A single touch takes the mouse path below, so on a touch device one finger
 					// is read through mouse button 0.
 					if( result.now_touch_cnt > 1 )
@@ -210,8 +214,9 @@ namespace Jalrinex {
 						for( int i=0; i<result.now_touch_cnt; ++i )
 						{
 							UnityEngine.Touch touch = Input.touches[i];	// なんかInput.touched[i]毎回やると重くなるみたいやからここでとっておこう。
-							result.touches[i].x = (int)touch.position.x;
-							result.touches[i].y = (int)touch.position.y;
+							// Flipped and scaled as the mouse path below does.
+							result.touches[i].x = (int)( (int)touch.position.x * res_w );
+							result.touches[i].y = (int)( ( JalrinexLibs.getScreenHeight() - (int)touch.position.y ) * res_h );
 							result.touches[i].state = 1;
 						}
 					}
@@ -219,6 +224,7 @@ namespace Jalrinex {
 					{
 						// マウスのクリック状態をタッチのクリック状態に置き換える（マウスしかなかったってやし）
 						bool isClick = Input.GetMouseButton( 0 );
+						result.now_touch_cnt = 0;
 						if( isClick )
 						{
 							Vector2 mousePoint = (Vector2)Input.mousePosition;
@@ -228,14 +234,14 @@ namespace Jalrinex {
 							result.touches[0].y = JalrinexLibs.getScreenHeight() - (int)mousePoint.y;
 							result.touches[0].state = 1;
 							
-							// 解像度を変えてるときはタッチ位置の補正。
-							float res_w = (float)JalrinexConfigs.BASE_RESOLUTION[0] / (float)JalrinexLibs.getScreenWidth();
-							float res_h = (float)JalrinexConfigs.BASE_RESOLUTION[1] / (float)JalrinexLibs.getScreenHeight();
-							
 							result.touches[0].x = (int)( result.touches[0].x * res_w );
 							result.touches[0].y = (int)( result.touches[0].y * res_h );
 						}
 					}
+				}
+				else
+				{
+					result.now_touch_cnt = 0;
 				}
 				touch_buffer_[upd_key_frame] = result;
 				
@@ -302,17 +308,19 @@ namespace Jalrinex {
 					{
 						appcode = JalrinexConfigs.INPUT_RIGHT_APPCODE;
 					}
-					else if( deg <= 225.0f || deg >= 136.0f )
+					else if( deg <= 225.0f && deg >= 136.0f )
 					{
 						appcode = JalrinexConfigs.INPUT_DOWN_APPCODE;
 					}
-					else if( deg <= 315.0f || deg >= 226.0f )
+					else if( deg <= 315.0f && deg >= 226.0f )
 					{
 						appcode = JalrinexConfigs.INPUT_LEFT_APPCODE;
 					}
-					if( appcode != -1 )
+					// A tilt past the dead zone presses its direction on the key frame just written
+					// above (offset 1), which the next key update does not overwrite.
+					if( appcode != -1 && power > 0.0f )
 					{
-						setKeyState( appcode, 0, true );
+						setKeyState( appcode, 1, true );
 					}
 					
 					joystick_buffer_[joy_num] = result;
@@ -455,11 +463,10 @@ namespace Jalrinex {
 				return false;
 			}
 			
-			// Checks the latest KEY_HOLD_FRAME frames; the -1 makes i=0 read the slot about to be
-			// written.
+			// Checks the latest KEY_HOLD_FRAME frames; offset 1 is the most recently written one.
 			for( int i=0; i<JalrinexConfigs.KEY_HOLD_FRAME; ++i )
 			{
-				int check_i = i-1-prev_frame;	// prev_frameは数にしては１大きいから、-1しとく
+				int check_i = i+1+prev_frame;
 				int frame = getKeyFrame( check_i );
 				if( buf.state[ frame ] == 0 )
 				{
@@ -515,7 +522,7 @@ namespace Jalrinex {
 			}
 			for( int i=0; i<JalrinexConfigs.KEY_REPEAT_FRAME; ++i )
 			{
-				int check_i = i-1;
+				int check_i = i+1;
 				int frame = getKeyFrame( check_i );
 				if( buf.state[ frame ] == 0 )
 				{
@@ -539,7 +546,7 @@ namespace Jalrinex {
 		// wheel取得
 		public short getWheelPower()
 		{
-			return getWheelPower( 0 );
+			return getWheelPower( 1 );
 		}
 		/// <summary>
 		/// Offset 0 here reads the slot about to be written; the latest wheel value is at offset 1.
@@ -550,7 +557,7 @@ namespace Jalrinex {
 		}
 		public float[] getMousePosition()
 		{
-			return getMousePosition( 0 );
+			return getMousePosition( 1 );
 		}
 		public float[] getMousePosition( int prevframe )
 		{
@@ -560,7 +567,7 @@ namespace Jalrinex {
 		}
 		public float[] getMouseMove()
 		{
-			return getMouseMove( 0 );
+			return getMouseMove( 1 );
 		}
 		public float[] getMouseMove( int prevframe )
 		{
@@ -629,7 +636,7 @@ namespace Jalrinex {
 		{
 			for( int i=0; i<JalrinexConfigs.TOUCH_HOLD_FRAME; ++i )
 			{
-				int check_i = i-1-prev_frame;	// prev_frameは数にしては１大きいから、-1しとく
+				int check_i = i+1+prev_frame;
 				if( getTouchStateRect( rx, ry, rw, rh, check_i ) != 2 )
 				{
 					return false;
@@ -663,6 +670,7 @@ namespace Jalrinex {
 		{
 			prev_frame = getTouchFrame( prev_frame );
 			TouchBuffer result = touch_buffer_[prev_frame];
+			byte state = 0;
 			for( int i=0; i<result.now_touch_cnt; ++i )
 			{
 				Touch touch = result.touches[i];
@@ -675,9 +683,9 @@ namespace Jalrinex {
 				{
 					return 2;
 				}
-				return 1;	// 何かタッチしてるけど矩形内じゃないっ
+				state = 1;	// 何かタッチしてるけど矩形内じゃないっ
 			}
-			return 0;	// マルチタッチのどれにもヒットしなかったよん
+			return state;	// マルチタッチのどれにもヒットしなかったよん
 		}
 		
 		//////////////////////////

@@ -245,4 +245,110 @@ Done[p][exit]
 		Assert.Contains(UnityEngine.Debug.Lines, l => l.Contains(log));
 		Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));
 	}
+
+	//------------------------------------------------------------------ JalrinexInput's buffers, one update a frame
+
+	/// <summary>A fresh input on the default key configs, in a fresh stand-in world.</summary>
+	static JalrinexInput freshInput()
+	{
+		Engine.Reset();
+		Engine.RealTime = false;
+		var input = new JalrinexInput();
+		input.registerConfigs(JalrinexConfigs.DEFAULT_INPUT_CONFIGS, JalrinexConfigs.DEFAULT_INPUT_CONFIGS.Length);
+		return input;
+	}
+
+	static void tick(JalrinexInput input, int frames = 1)
+	{
+		for (int i = 0; i < frames; ++i) { Engine.Frame(); input.update(); }
+	}
+
+	// The screen point (100, 1036) is (120, 100) in base-resolution points from the top left.
+	static readonly Vector2 inRect = new Vector2(100, 1036);
+	const int rx = 110, ry = 90, rw = 20, rh = 20;
+
+	static Touch finger(int id, Vector2 position, TouchPhase phase) { return new Touch { fingerId = id, position = position, phase = phase }; }
+
+	[Fact]
+	public void StickTiltPressesOnlyItsOwnDirectionAndAStickAtRestNothing()
+	{
+		var input = freshInput();
+		Input.SetAxis("LeftStick_Horizontal", 1f);
+		tick(input);
+		Assert.True(input.isPressKey((int)JalrinexConfigs.eInputAppCode.Left));
+		Assert.False(input.isPushKey((int)JalrinexConfigs.eInputAppCode.Down));
+		Input.SetAxis("LeftStick_Horizontal", 0f);
+		tick(input);
+		Assert.True(input.isReleaseKey((int)JalrinexConfigs.eInputAppCode.Left));
+		Assert.False(input.isPushKey((int)JalrinexConfigs.eInputAppCode.Up));
+		// Up and right, at about 45.5 degrees, between the up and right ranges.
+		Input.SetAxis("LeftStick_Horizontal", -0.713f);
+		Input.SetAxis("LeftStick_Vertical", 0.701f);
+		tick(input);
+		Assert.False(input.isPushKey((int)JalrinexConfigs.eInputAppCode.Left));
+	}
+
+	[Fact]
+	public void HoldAndRepeatReadTheLatestFramesOfAKeyAndATouch()
+	{
+		var input = freshInput();
+		int ok = (int)JalrinexConfigs.eInputAppCode.OK;
+		Input.mousePosition = inRect;
+		Input.Hold(KeyCode.Mouse0);
+		tick(input, JalrinexConfigs.TOUCH_HOLD_FRAME);
+		Assert.True(input.isTouchPushRect(rx, ry, rw, rh));
+		tick(input, JalrinexConfigs.KEY_HOLD_FRAME - JalrinexConfigs.TOUCH_HOLD_FRAME);
+		Assert.True(input.isHoldKey(ok));
+		tick(input, JalrinexConfigs.KEY_REPEAT_FRAME - JalrinexConfigs.KEY_HOLD_FRAME);
+		Assert.True(input.isRepeatKey(ok));
+		Input.Release(KeyCode.Mouse0);
+		tick(input);
+		Assert.False(input.isHoldKey(ok));
+		Assert.False(input.isTouchPushRect(rx, ry, rw, rh));
+	}
+
+	[Fact]
+	public void ASecondFingerInsideTheRectPressesItInBaseResolutionPoints()
+	{
+		var input = freshInput();
+		Input.SetTouches(finger(0, new Vector2(500, 100), TouchPhase.Began), finger(1, inRect, TouchPhase.Began));
+		tick(input);
+		Assert.True(input.isTouchPressRect(rx, ry, rw, rh));
+	}
+
+	[Fact]
+	public void TouchRectsCountOnlyTheTouchesOfTheirOwnFrame()
+	{
+		// A tap's last frame (the touch ended, the button up) lands on the slot of a tap eight updates before.
+		var input = freshInput();
+		Input.Click(new Vector2(500, 100));
+		tick(input, JalrinexConfigs.TOUCH_BUFFER_SIZE - 1);
+		Input.Click(inRect);
+		tick(input, 2);
+		Assert.True(input.isTouchReleaseRect(rx, ry, rw, rh));
+		// Fingers held while input is disabled are not read.
+		for (int i = 0; i < JalrinexConfigs.TOUCH_BUFFER_SIZE; ++i)
+		{
+			Input.SetTouches(finger(0, new Vector2(500, 100), TouchPhase.Moved), finger(1, inRect, TouchPhase.Moved));
+			tick(input);
+		}
+		Assert.True(input.isTouchPushRect(rx, ry, rw, rh));
+		input.setEnable(false);
+		Input.SetTouches(finger(0, new Vector2(500, 100), TouchPhase.Moved), finger(1, inRect, TouchPhase.Moved));
+		tick(input);
+		Assert.False(input.isTouchPushRect(rx, ry, rw, rh));
+	}
+
+	[Fact]
+	public void MouseAndWheelGettersReadTheLatestFrame()
+	{
+		var input = freshInput();
+		Input.mousePosition = new Vector3(12, 34);
+		Input.SetAxis("Mouse X", 0.5f);
+		Input.SetAxis("Mouse ScrollWheel", 0.1f);
+		tick(input);
+		Assert.Equal(new[] { 12f, 34f }, input.getMousePosition());
+		Assert.Equal(0.5f, input.getMouseMove()[0]);
+		Assert.Equal((short)1000, input.getWheelPower());
+	}
 }
