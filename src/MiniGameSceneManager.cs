@@ -873,9 +873,9 @@ public class MiniGameSceneManager : SceneManagerBase<MiniGameSceneManager>
             if (index == (int)Continue.CONINUE)
             {
                 var coin = GP.Instance.getCoin();
-                // With no coins left, the player must take the reward video to go on. Closing the
-                // popup (state 2) leaves the mini-game.
-                if (coin <= 0)
+                // With fewer coins than the stake, the player must take the reward video to go on.
+                // Closing the popup (state 2) leaves the mini-game.
+                if (coin < BET_DEFAULT)
                 {
                     var movieStateCoroutine = SetActiveMoviePopup();
                     yield return StartCoroutine(movieStateCoroutine);
@@ -911,10 +911,10 @@ public class MiniGameSceneManager : SceneManagerBase<MiniGameSceneManager>
 
             else
             {
-                // Quitting with no coins goes straight back to the gacha scene, skipping the
-                // restart.
+                // Quitting with fewer coins than the stake goes straight back to the gacha scene,
+                // skipping the restart.
                 var coin = GP.Instance.getCoin();
-                if (coin <= 0)
+                if (coin < BET_DEFAULT)
                 {
                     yield return StartCoroutine(backGachaScene());
 
@@ -948,8 +948,9 @@ public class MiniGameSceneManager : SceneManagerBase<MiniGameSceneManager>
         text = transforms[(int)JankenTransfroms.Coin].GetComponent<TextMeshProUGUI>();
         text.text = GP.Instance.getCoin().ToString();
 
-        // Continue starts the next round at once. Clearing the flag afterwards makes the next hand
-        // or tap charge a new bet.
+        // Continue starts the next round at once. After a loss, clearing the flag afterwards makes
+        // the next hand or tap charge a new bet; a double-up keeps its stake on the table, so the
+        // flag stays set.
         if (index == (int)Continue.CONINUE)
         {
             ButtonReset(true);
@@ -958,7 +959,7 @@ public class MiniGameSceneManager : SceneManagerBase<MiniGameSceneManager>
             yield return StartCoroutine(StartUp());
 
             yield return null;
-            is_betted_nowgame_ = false;
+            is_betted_nowgame_ = double_up_count > 0;
         }
     }
 
@@ -1343,9 +1344,9 @@ public class MiniGameSceneManager : SceneManagerBase<MiniGameSceneManager>
     public int LotteryToInt(Dictionary<string, int> dict)
     {
         var rndata = new System.Random();
-        // System.Random.Next throws if the upper bound is below zero, so the weights must not sum
-        // to a negative number. The upper bound is exclusive, so rnd is always less than the sum.
-        var rnd = rndata.Next(0, dict.Values.Sum());
+        // Only positive weights are summed, as only they are drawn below. The upper bound is
+        // exclusive, so rnd is always less than the sum.
+        var rnd = rndata.Next(0, dict.Values.Where(v => v > 0).Sum());
 
         var strs = new string[dict.Keys.Count];
         dict.Keys.CopyTo(strs, 0);

@@ -85,6 +85,9 @@ public class MiniGameTests
 		Run.Click("ContenueBtn/contenue");
 		Run.Until(() => enabled("JankenButtons/gu"), 3f, "the double-up round");
 		Assert.Equal("40", label("coin/Bet"));
+		Input.Tap(KeyCode.Escape);
+		Engine.Run(1.5f);
+		Assert.True(inScene("Scene_MiniGame"));
 		typeof(MiniGameSceneManager).GetField("bet_coin", Private).SetValue(manager, 2500);
 		Run.Click("JankenButtons/gu");
 		Run.Until(() => inScene("Scene_Gacha"), 6f, "the return to Gacha");
@@ -138,10 +141,12 @@ public class MiniGameTests
 		Assert.Equal("80", label("coin/Coin"));
 	}
 
-	[Fact]
-	public void LossAtZeroCoinsReturnsToGachaOnClosingTheMoviePanelOrOnEnd()
+	[Theory]
+	[InlineData(10)]
+	[InlineData(15)]
+	public void LossBelowTheStakeReturnsToGachaOnClosingTheMoviePanelOrOnEnd(int coins)
 	{
-		boot(10);
+		boot(coins);
 		janken((0, (int)JudgeResult.LOSE, 1, 0));
 		lose();
 		Run.Click("ContenueBtn/contenue");
@@ -149,7 +154,7 @@ public class MiniGameTests
 		Run.Click("CloseButton/CloseButton");
 		Run.Until(() => inScene("Scene_Gacha"), 3f, "the return to Gacha");
 
-		boot(10);
+		boot(coins);
 		janken((0, (int)JudgeResult.LOSE, 1, 0));
 		lose();
 		Run.Click("ContenueBtn/end");
