@@ -314,9 +314,8 @@ public class AchievementBase<T> : MonoBehaviour where T : MonoBehaviour
 			
 			if(key_name == string.Empty)break;
 			
-			// Values are read only from the int key list, so a condition that names only a bool
-			// key reads 0.
-			value = GetValueByIntKeyName(key_name);
+			// A name in the int key list is read from there; any other name is read as a bool key.
+			value = m_int_key_data_list.Exists(k => k.name == key_name) ? GetValueByIntKeyName(key_name) : GetValueByBoolKeyName(key_name);
 			
 			if(!CheckAchievementValue(value , check_value , type))
 			{

@@ -38,6 +38,14 @@ public class AchievementTests
 	}
 
 	[Fact]
+	public void ABoolKeySetTrueEnablesItsAchievement()
+	{
+		boot();
+		AchievementManager.Instance.UpdateValue("is_complete", true);
+		Assert.True(enabled(7));	// is_complete = 1
+	}
+
+	[Fact]
 	public void ASecondAchievementManagerRemovesItself()
 	{
 		boot();
