@@ -135,6 +135,7 @@ public class JsonDic
 
 	private IDictionary getIDictionary(String key)
 	{
+		if(jsonObj == null){return null;}
 		return jsonObj[key] as IDictionary;
 	}
 

@@ -284,10 +284,10 @@ public abstract class JsonParamBase
 					else
 					{
 						// Any other field type is read as a nested table in the same
-						// entry/num_results form.
+						// entry/num_results form; a field that is not an array takes its first record.
 						JsonDic memberTable = elm.getJsonDic(memberInfo.Name);
 						is_find_table = parce_basic(ref newJsonParam, memberType, memberTable);
-						parceInfo = newJsonParam;
+						parceInfo = newJsonParam != null && newJsonParam.Length > 0 ? newJsonParam[0] : null;
 					}
 
 					if (is_find_table)

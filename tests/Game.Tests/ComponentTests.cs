@@ -56,6 +56,17 @@ public class ComponentTests
 		Assert.Equal(w.getPos(), r.getPos());
 	}
 
+	class Inner : JsonParamBase { public int v; }
+	class Outer : JsonParamBase { public int id; public Inner inner; }
+
+	[Fact]
+	public void JsonTableReadsANestedTableIntoASingleRecordField()
+	{
+		Outer[] dat;
+		Assert.True(JsonParamBase.parce_basic(out dat, "{\"t\":{\"num_results\":1,\"entry\":[{\"id\":1,\"inner\":{\"num_results\":1,\"entry\":[{\"v\":5}]}}]}}", "t"));
+		Assert.Equal(5, dat.Single().inner.v);
+	}
+
 	[Fact]
 	public void BitArraySetsClearsAndReverses()
 	{
