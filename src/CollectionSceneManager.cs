@@ -421,7 +421,7 @@ public class CollectionSceneManager : SceneManagerBase<CollectionSceneManager>
         // When the selected ad belongs to the big top-banner scene, that ad view is shown while
         // the popup is open.
         AdManager adManager = AdManager.GetInstance();
-        if (adManager.SelectedAdInfo.SceneName == "BigBannerTopScene") {
+        if (adManager.SelectedAdInfo != null && adManager.SelectedAdInfo.SceneName == "BigBannerTopScene") {
             IMobileSdkAdsUnityPlugin.setVisibility(adManager.SelectedAdInfo.AdViewId.Value, true);
 		}
 
@@ -639,7 +639,7 @@ public class CollectionSceneManager : SceneManagerBase<CollectionSceneManager>
 	public IEnumerator startGachaScene()
 	{
         AdManager adManager = AdManager.GetInstance();
-        if (adManager.SelectedAdInfo.SceneName == "BigBannerTopScene") {
+        if (adManager.SelectedAdInfo != null && adManager.SelectedAdInfo.SceneName == "BigBannerTopScene") {
             IMobileSdkAdsUnityPlugin.setVisibility(adManager.SelectedAdInfo.AdViewId.Value, false);
         }
 		// The half-second pauses before and after the fade give the ad view time to hide before

@@ -197,7 +197,7 @@ public class GachaSceneManager : SceneManagerBase<GachaSceneManager>
 		yield return new WaitForSeconds(0f);
 		AdManager adManager = AdManager.GetInstance();
 		// The big banner is hidden during the reveal.
-		if (adManager.SelectedAdInfo.SceneName == "BigBannerScene")
+		if (adManager.SelectedAdInfo != null && adManager.SelectedAdInfo.SceneName == "BigBannerScene")
 		{
 			IMobileSdkAdsUnityPlugin.setVisibility(adManager.SelectedAdInfo.AdViewId.Value, false);
 		}
@@ -302,7 +302,7 @@ public class GachaSceneManager : SceneManagerBase<GachaSceneManager>
 		Main.Instance.ad_full_screen.Show();
 		AdManager adManager = AdManager.GetInstance();
 		// The big banner is shown again only if it was hidden when the draw started.
-		if (adManager.SelectedAdInfo.SceneName == "BigBannerScene")
+		if (adManager.SelectedAdInfo != null && adManager.SelectedAdInfo.SceneName == "BigBannerScene")
 		{
 			IMobileSdkAdsUnityPlugin.setVisibility(adManager.SelectedAdInfo.AdViewId.Value, true);
 		}

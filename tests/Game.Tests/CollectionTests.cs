@@ -123,6 +123,19 @@ public class CollectionTests
 		Assert.Null(Run.Panel<Menu_EvaluationLink>());
 	}
 
+	[Fact]
+	public void WithNoAdSelectedThePopupOpensAndEscapeReturnsToGacha()
+	{
+		boot(0);
+		waitLoaded();
+		AdManager.GetInstance().SelectedAdInfo = null;
+		Run.Click("List0/1");
+		Run.Click("Card_Popup/Buttons/CloseButton");
+		Input.Tap(KeyCode.Escape);
+		Run.Until(() => SceneBase.Next == SceneBase.eScene.Gacha, 3f, "the change to Gacha");
+		Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]

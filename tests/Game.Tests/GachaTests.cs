@@ -89,6 +89,22 @@ public class GachaTests
 	}
 
 	[Fact]
+	public void WithNoAdSelectedADrawAndTheWayBackEndIdle()
+	{
+		Run.Boot(SceneBase.eScene.Gacha);
+		waitIdle();
+		AdManager.GetInstance().SelectedAdInfo = null;
+		GP.Instance.setCoin(20);
+		draw("Buttons/GachaStartButton");
+		Run.Click("Card_Popup/Buttons/BackButton");
+		Run.Until(() => Program.FindPath("Buttons/GachaStartButton") != null, 5f, "the way back");
+		Engine.Run(1f);
+		Input.Tap(KeyCode.Escape);
+		Engine.Run(0.1f);
+		Assert.True(DialogManager.Instance.Answer(false));
+	}
+
+	[Fact]
 	public void TooFewCoinsOpenGetCoinAndTheMovieGivesEighty()
 	{
 		Run.Boot(SceneBase.eScene.Gacha);
