@@ -107,10 +107,10 @@ public class DebugMenuBase : MonoBehaviour
 
 		this.registerContents();
 
-		for( int i = 0 ; i < contens_list_.Count ; i++ )
+		for( int i = 0 ; i < contens_list_.Count && i < old_list.Count ; i++ )
 		{
-			// Restores press times by position, so this assumes the rebuilt list has at least as
-			// many rows as the old one and in the same order.
+			// Restores press times by position, so this assumes the rows keep their order; rows
+			// past the old count start with none.
 			contens_list_[i].press_time = old_list[i].press_time;
 		}
 	}

@@ -53,6 +53,34 @@ public class DebugTests
 		finally { Configs.IsDebug = false; }
 	}
 
+	/// <summary>A page whose toggle reveals one more row and rebuilds the page.</summary>
+	class Growing : DebugMenuBase
+	{
+		bool more = false;
+		public override string Name { get { return "Growing"; } }
+		protected override void registerContents()
+		{
+			base.registerContents();
+			toggle("more", more, (v) => { more = (bool)v; reload(); });
+			if (more) button("extra", (v) => { });
+		}
+	}
+
+	[Fact]
+	public void AToggleThatAddsRowsRebuildsThePage()
+	{
+		try
+		{
+			openMenu(SceneBase.eScene.Title);
+			DebugMenuManager.Instance.gotoMenu(typeof(Growing));
+			Engine.Run(0.1f);
+			press("more : False");
+			Assert.True(drawn("extra"));
+			Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));
+		}
+		finally { Configs.IsDebug = false; }
+	}
+
 	[Fact]
 	public void LogOverlayListsLogLines()
 	{
