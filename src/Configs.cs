@@ -17,7 +17,7 @@ public class Configs {
 
 		public float autoSpeed = SpeedDefault;
 		//速度Range  3倍 〜 0.2倍
-		public static RangeAttribute SpeedRange = new RangeAttribute(3f, 0.2f);
+		public static RangeAttribute SpeedRange = new RangeAttribute(0.2f, 3f);
 
 		//ページを送った時のWAIT
 		public const float PageWait = 1.0f;

@@ -225,7 +225,7 @@ public class AdBigBannerTop : MonoBehaviour {
 				IMobileSdkAdsUnityPlugin.AdType.BIG_BANNER, 		// これはバナー
 				IMobileSdkAdsUnityPlugin.AdAlignPosition.CENTER,	// 横はど真ん中表示
 				IMobileSdkAdsUnityPlugin.AdValignPosition.TOP,		// 縦は上側表示
-				false											// PreFactoryを使用する場合はtrue
+				true												// PreFactoryを使用する場合はtrue
 				);
 		}
 		else
