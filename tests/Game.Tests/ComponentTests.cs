@@ -56,8 +56,8 @@ public class ComponentTests
 		Assert.Equal(w.getPos(), r.getPos());
 	}
 
-	class Inner : JsonParamBase { public int v; }
-	class Outer : JsonParamBase { public int id; public Inner inner; }
+	class Inner : JsonParamBase { public int v = 0; }
+	class Outer : JsonParamBase { public int id = 0; public Inner inner = null; }
 
 	[Fact]
 	public void JsonTableReadsANestedTableIntoASingleRecordField()
