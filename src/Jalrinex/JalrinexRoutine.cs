@@ -234,7 +234,7 @@ namespace Jalrinex
 					{
 						current_index_ = reserve_jmp_[i].jmp_idx;
 						reserve_jmp_.RemoveAt(i);
-						i = 0;
+						i = -1;
 					}
 				}
 				
@@ -541,8 +541,7 @@ namespace Jalrinex
 			
 			var sys = JalrinexSystem.Instance();
 			var script = sys.getScript(id);
-			// The routine name passed here is always empty, whatever the caller supplied.
-			corecmd_call_inner(script, label_name, string.Empty, (int)type);
+			corecmd_call_inner(script, label_name, routine_name, (int)type);
 		}
 		
 		private int corecmd_load_script_inner(string script_name)
