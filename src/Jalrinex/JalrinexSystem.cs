@@ -260,9 +260,9 @@ namespace Jalrinex
 			}
 
 			// Walks every tree and stops each routine, including nested children, that runs this
-			// script before the script itself is released.
-			for (int i = 0; i < routine_trees_.Count; i++) {
-				JalrinexNode<JalrinexRoutine> routine = routine_trees_ [i];
+			// script before the script itself is released. A copy is walked, because releasing a
+			// root removes it from routine_trees_.
+			foreach (JalrinexNode<JalrinexRoutine> routine in routine_trees_.ToArray ()) {
 				_releaseRoutineOfScript (script_id, routine);
 			}
 
@@ -278,8 +278,9 @@ namespace Jalrinex
 				_releaseRoutine (routine);
 			}
 
-			for(int i = 0 ; i < routine.children.Count ; i++){
-				_releaseRoutineOfScript (script_id, routine.children [i]);
+			// A copy again, because releasing a child removes it from its parent's children.
+			foreach (JalrinexNode<JalrinexRoutine> child in routine.children.ToArray ()) {
+				_releaseRoutineOfScript (script_id, child);
 			}			
 		}
 
@@ -289,8 +290,7 @@ namespace Jalrinex
 		{
 			JalrinexScript target_script = null;
 			if (load_scripts_.TryGetValue (id, out target_script)) {
-				// A root name comes from the counter, which only advances for child routines, so
-				// two roots started in a row can share a name such as "root0".
+				// A root name comes from the counter, which advances for every routine started.
 				return _runRoutine (target_script, null, 0, 0, "root" + g_routine_idx_);
 			}
 			return null;
@@ -469,6 +469,9 @@ namespace Jalrinex
 
 					int tmp_scr = load (res.res as string, scr_name);
 					JalrinexScript scr = getScript (tmp_scr);
+					if (scr == null) {
+						continue;
+					}
 					JalrinexRoutine parent = getRoutine (caller_name);
 					// Runs with the saved name; a null parent makes the routine a new root tree.
 					_runRoutine (scr, parent , JalrinexLibs.sToI (start_id), JalrinexLibs.sToI (routine_type), routine_name);							
@@ -508,8 +511,6 @@ namespace Jalrinex
 		{
 			// 名前が指定されていない場合は自動で割り当てる
 			if (routine_name == string.Empty) {
-				// The counter rises only when a child is added, so unnamed roots can share a
-				// generated name.
 				routine_name = "_inner" + g_routine_idx_;
 			}
 
@@ -522,8 +523,8 @@ namespace Jalrinex
 			} else {
 				// Child routines hang under the caller's node; only roots go into routine_trees_.
 				new_node = call_stack.getNode ().addChildren (routine_name, new_routine);
-				g_routine_idx_++;
 			}
+			g_routine_idx_++;
 			new_routine.setNode (new_node);
 
 			if (call_stack != null) {
