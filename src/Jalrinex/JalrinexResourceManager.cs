@@ -61,13 +61,13 @@ namespace Jalrinex
 		
 		public bool isExistsFat(string name)
 		{
-			return resources_.ContainsKey(name);
+			return _getResource(name) != null;
 		}
 		
 		public bool isLoaded(string name)
 		{
-			ManageResource res = null;
-			if(!resources_.TryGetValue(name, out res))
+			ManageResource res = _getResource(name);
+			if(res == null)
 			{
 				return false;
 			}	
