@@ -177,9 +177,8 @@ namespace Jalrinex
 		{
 			if(tr != null)
 			{
-				// Rotate adds to the current rotation, while rotate_ stores only the latest
-				// argument.
-				tr.Rotate(SceneBase.MenuCamera.transform.forward,rotate_a);
+				// Rotate adds to the current rotation, so only the change from rotate_ is applied.
+				tr.Rotate(SceneBase.MenuCamera.transform.forward,rotate_a - rotate_);
 			}
 			this.rotate_ = rotate_a;
 		}

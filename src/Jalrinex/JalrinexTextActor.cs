@@ -104,12 +104,12 @@ namespace Jalrinex {
 
 			while(true) {
 				// Strips rich-text tags so preferredWidth measures only visible characters; a '<'
-				// with no later '>' makes Remove throw.
+				// with no later '>' is plain text and ends the stripping.
 				int len = text.IndexOf('<');
-				if(len < 0) {
+				if(len < 0 || text.IndexOf('>', len) < 0) {
 					break;
 				}
-				int l = text.IndexOf('>')-len+1;
+				int l = text.IndexOf('>', len)-len+1;
 				text = text.Remove(len, l);
 			}
 
@@ -364,9 +364,8 @@ namespace Jalrinex {
 		 * @param [in] rotate 設定角度.
 		 */
 		public override void setRotateZ(int rotate) {
-			// Rotate adds to the current rotation instead of setting it, so repeated calls
-			// accumulate.
-			tr.Rotate( SceneBase.MenuCamera.transform.forward, rotate );
+			// Rotate adds to the current rotation, so only the change from rotate_ is applied.
+			tr.Rotate( SceneBase.MenuCamera.transform.forward, rotate - rotate_ );
 			rotate_ = rotate;
 			reload();
 		}
