@@ -168,7 +168,8 @@ namespace Jalrinex {
 		}
 
 		public void setVolume(float volume){
-			if (category_ == (int)Sound.eCategory.BGM) { 
+			// Sound sets the playing BGM's volume, so only the actor whose track that is sets it.
+			if (category_ == (int)Sound.eCategory.BGM && isPlaying()) { 
 				Sound.Instance.setBGMVolume(sound_id_, volume);
 			}
 		}
@@ -189,7 +190,8 @@ namespace Jalrinex {
 		public float getVolume() {
 			switch(category_) {
 				case (int)Sound.eCategory.BGM: {
-					return Sound.Instance.getBGMVolume(sound_id_,1);
+					// A track that is not playing yet starts from silence.
+					return isPlaying() ? Sound.Instance.getBGMVolume(sound_id_,1) : 0;
 				}
 				case (int)Sound.eCategory.SE: {
 					// SE volume is not tracked, so a fade on an SE always starts from 1.0.
@@ -218,7 +220,10 @@ namespace Jalrinex {
 		public void stop() {
 			switch(category_) {
 				case (int)Sound.eCategory.BGM: {
-					Sound.Instance.stopBGM();
+					// Sound stops the playing BGM, which may already be another actor's track.
+					if(isPlaying()) {
+						Sound.Instance.stopBGM();
+					}
 				}break;
 				case (int)Sound.eCategory.SE: {
 					Sound.Instance.stopSE(sound_id_);
@@ -261,7 +266,8 @@ namespace Jalrinex {
 					vol = JalrinexLibs.lerp( JalrinexInternalLibs.iToF(cmd.parg1), JalrinexInternalLibs.iToF(cmd.arg1), t);
 					setVolume(vol);
 
-					// Reaching zero stops the BGM, which ends the outgoing track of a cross-fade.
+					// Reaching zero stops the BGM while it is still the one playing; a track replaced
+					// by a new one is faded out by Sound itself.
 					if(vol <= 0.0f) {
 						stop();
 					}

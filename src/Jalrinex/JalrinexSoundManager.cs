@@ -60,12 +60,13 @@ namespace Jalrinex {
 			JalrinexSoundActor last = actor_manager.getActor(parent, last_bgm_actor_id_) as JalrinexSoundActor;
 			JalrinexSoundActor act = actor_manager.checkActor<JalrinexSoundActor>(parent, actor_id);
 			act.setResourceByName(bgm_name);
+			float start_volume = volume;
 			if (last != null && last.isPlaying()) {
 				if (fade_time > 0) {
 					last.stackJalrinexActorCommand( JalrinexSoundActor.createFadeCommandArg( 0, fade_time, 0.0f ) );
 					// The new track starts silent and fades in once the configured cross-fade wait
 					// has elapsed.
-					act.setVolume(0);
+					start_volume = 0;
 					act.stackJalrinexActorCommand( JalrinexSoundActor.createFadeCommandArg( volume, fade_time, fade_time+JalrinexConfigs.SOUND_CROSSFADE_WAIT_TIME) ); 
 				} else {
 
@@ -74,7 +75,7 @@ namespace Jalrinex {
 			} else if (fade_time > 0) {
 				act.stackJalrinexActorCommand( JalrinexSoundActor.createFadeCommandArg( volume, fade_time, 0.0f ) );
 			}
-			act.play(volume);
+			act.play(start_volume);
 
 			// Remembered so the next playBGM can fade this track out and stopBGM can delete it.
 			last_bgm_actor_id_ = actor_id;
