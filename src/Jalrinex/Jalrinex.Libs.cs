@@ -261,10 +261,8 @@ public class JalrinexLibs
         // 現在時刻を取得
         System.DateTime now = System.DateTime.Now;
 
-        // The epoch is built with Unspecified kind, so ToLocalTime treats it as UTC and converts
-        // it to local time. The subtraction then mixes a UTC value with a local value, and
-        // DateTime subtraction ignores Kind.
-        System.DateTime fixed_time = UNIX_EPOCH.ToLocalTime();
+        // The epoch is a UTC time, and so is the time it is taken from.
+        System.DateTime fixed_time = UNIX_EPOCH;
 
         // 調整済み現在時刻からUnix時間をミリsecで取得する
         return (long)((now.ToUniversalTime() - fixed_time).TotalMilliseconds);
@@ -305,8 +303,8 @@ public class JalrinexLibs
 
     public static void saveFile(string path, byte[] bytes)
     {
-        // CreateNew throws if the file already exists, so this never overwrites an existing file.
-        FileStream fs = new FileStream(path, FileMode.CreateNew);
+        // Create replaces an existing file, so a later save overwrites the earlier one.
+        FileStream fs = new FileStream(path, FileMode.Create);
         fs.Write(bytes, 0, bytes.Length);
         fs.Close();
         fs.Dispose();

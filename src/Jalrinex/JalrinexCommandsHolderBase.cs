@@ -92,6 +92,10 @@ namespace Jalrinex
 				caller.corecmd_put_error_log ("[Variable Err!] [Name:" + (null != v ? v.name : "Unknown") + "]" + err_msg);	
 				return false;
 			}
+            if(v.type == 2)
+            {
+                return v.dat_i != 0;
+            }
 			return v.dat_b;	
 		}
 

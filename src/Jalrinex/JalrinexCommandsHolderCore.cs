@@ -42,6 +42,7 @@ namespace Jalrinex
 			new JalrinexDataCommandInfo ("skip", cmd_skip),
 			new JalrinexDataCommandInfo ("del", cmd_del),
 			new JalrinexDataCommandInfo ("log", cmd_log),
+			new JalrinexDataCommandInfo ("rnd", cmd_rnd),
 			new JalrinexDataCommandInfo (CMD_IF, cmd_if),
 			new JalrinexDataCommandInfo (CMD_ELIF, cmd_elif),
 			new JalrinexDataCommandInfo (CMD_ELSE, cmd_else),
@@ -184,8 +185,8 @@ namespace Jalrinex
 
 		private static void cmd_rnd(JalrinexRoutine caller, JalrinexCommand command)
 		{
-			// arg1 is read both as the variable name and as the lower bound of the range.
-			JalrinexVariable ret = JalrinexSystem._createVariable (JalrinexCommandsHolderBase.getStringND (caller, command.arg1, string.Empty), JalrinexLibs.getRand (JalrinexCommandsHolderBase.getInt (command.arg1,0), JalrinexCommandsHolderBase.getInt (command.arg2,0)).ToString());
+			// arg1 is the variable name, arg2 and arg3 the lower and (excluded) upper bound.
+			JalrinexVariable ret = JalrinexSystem._createVariable (JalrinexCommandsHolderBase.getStringND (caller, command.arg1, string.Empty), JalrinexLibs.getRand (JalrinexCommandsHolderBase.getInt (command.arg2,0), JalrinexCommandsHolderBase.getInt (command.arg3,0)).ToString());
 			caller.setVariable (ret);
 		}
 		
