@@ -94,6 +94,40 @@ Done[p][exit]
 	}
 
 	[Fact]
+	public void AnInnerIfEndingAtTheOuterElseSkipsTheOuterElse()
+	{
+		play("[if,1,==,1][if,1,==,1]A[else]X[endif][else]B[endif]C[p]");
+		untilWaitShows("AC");
+	}
+
+	[Fact]
+	public void TwoRunsOfAScriptAreTwoRoutinesAndReleasingTheScriptEndsBoth()
+	{
+		boot();
+		int id = sys.load("[wt,5]", "w");
+		string first = sys.run(id), second = sys.run(id);
+		sys.releaseRoutine(second);
+		Assert.NotNull(sys.getRoutine(first));
+		Assert.Null(sys.getRoutine(second));
+
+		string third = sys.run(id);
+		sys.release(id);
+		Assert.Null(sys.getRoutine(first));
+		Assert.Null(sys.getRoutine(third));
+	}
+
+	[Fact]
+	public void ACoroutineCalledInAScriptRunsAndStopsUnderItsName()
+	{
+		playFromTable("[sccall,t,co,c2]A[p][stop,c2]B[p][exit][lb,co][wt,5][return]");
+		untilWaitShows("A");
+		Assert.NotNull(sys.getRoutine("c2"));
+		next();
+		untilWaitShows("B");
+		Assert.Null(sys.getRoutine("c2"));
+	}
+
+	[Fact]
 	public void TextTagsAndButtonWaitsFollowTheNextKey()
 	{
 		play("[spd,0.01]A[n]B[c,1]C[c,d][b]D[bn]E[p][cl][t,SUB]sub[t]F[p]");
@@ -109,6 +143,16 @@ Done[p][exit]
 		next();
 		untilWaitShows("F");
 		Assert.Equal("sub", text("SUB"));
+	}
+
+	[Fact]
+	public void AStrayAngleBracketIsShownAsText()
+	{
+		play("1<2[p]3>4[c,1]5[p]");
+		untilWaitShows("1<2");
+		next();
+		untilWaitShows("3>45");
+		Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));
 	}
 
 	[Fact]
@@ -141,6 +185,37 @@ Done[p][exit]
 	}
 
 	[Fact]
+	public void RotateCommandsTurnImageAndTextToTheGivenAngle()
+	{
+		play("[im,pic,cover][ar,pic,90,0.3]A[ar," + JalrinexNovelManager.MAIN_TEXT_ACTOR_NAME + ",45,0.3][wt,0.5][p]");
+		untilWaitShows("A");
+		var pic = (Jalrinex2DActor)JalrinexActorManager.Instance().getActor(routine(), "pic");
+		var label = (JalrinexTextActor)JalrinexActorManager.Instance().getActor(routine(), JalrinexNovelManager.MAIN_TEXT_ACTOR_NAME);
+		Assert.Equal(new[] { 90, 45 }, new[] { pic.getRotateZ(), label.getRotateZ() });
+		Assert.Equal(90, System.Math.Round(pic.getUnityPanelGameObject().transform.Find("pic").localEulerAngles.z));
+		Assert.Equal(45, System.Math.Round(label.label.rectTransform.localEulerAngles.z));
+	}
+
+	[Fact]
+	public void AnEndedScriptReleasesEveryActorItMade()
+	{
+		play("[im,a,cover][im,b,cover][wt,0.2]");
+		Run.Until(() => routine() == null, 1f, "the end of the script");
+		Assert.Empty(JalrinexActorManager.Instance().findTagActors(0));
+	}
+
+	[Fact]
+	public void WithoutTheResourceTableImagesAndSoundsAreSkippedAndTheScriptRuns()
+	{
+		boot();
+		JalrinexResourceManager.Instance().destroy();
+		start("[im,pic,cover][snd_se,se_0001]A[p]");
+		untilWaitShows("A");
+		Assert.Null(JalrinexActorManager.Instance().getActor(routine(), "pic"));
+		Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));
+	}
+
+	[Fact]
 	public void SoundCommandsReachTheGamesSound()
 	{
 		play("[snd_bgm,bgm_002][snd_se,se_0001][p][snd_bgm_stop][p]");
@@ -149,6 +224,25 @@ Done[p][exit]
 		Assert.True(Sound.Instance.isPlayingSE("se_0001"));
 		next();
 		Run.Until(() => !Sound.Instance.isPlayingBGM("bgm_002"), 1f, "the BGM to stop");
+	}
+
+	static float bgmVolume(string name) { return System.Array.Find(Sound.Instance.BGMClip, s => s.clip != null && s.clip.name == name).volume; }
+
+	[Fact]
+	public void ACrossFadeStartsTheNewBGMSilentAndFadesItIn()
+	{
+		// The fade takes 0.5 s after a wait of the fade time and the cross-fade wait (1 s).
+		play("[snd_bgm,bgm_002][wt,1.5][snd_bgm,bgm_001,0.5][p]");
+		untilWaitShows("");
+		Engine.Run(0.2f);
+		Assert.True(Sound.Instance.isPlayingBGM("bgm_001"));
+		Assert.Equal(0f, bgmVolume("bgm_001"));
+		Run.Until(() => bgmVolume("bgm_001") > 0, 2f, "the fade-in");
+		float full = Sound.Instance.getBGMVolume("bgm_001", 1f);
+		Assert.True(bgmVolume("bgm_001") < full, "fades in");
+		Run.Until(() => bgmVolume("bgm_001") == full, 1f, "the end of the fade-in");
+		Engine.Run(1f);
+		Assert.True(Sound.Instance.isPlayingBGM("bgm_001"));
 	}
 
 	[Fact]
@@ -230,6 +324,32 @@ Done[p][exit]
 		Run.Until(() => plain() == "Te", 1f, "the taken branch's text");
 		sys.loadNormalizeData(sys.saveNormalizeData());
 		untilWaitShows("TenSum");
+	}
+
+	[Fact]
+	public void ARestoreLeavesOutARoutineWhoseScriptNoLongerLoads()
+	{
+		playFromTable("A[p]B[p]");
+		untilWaitShows("A");
+		string save = sys.saveNormalizeData();
+		string dir = Application.persistentDataPath;
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "fat.txt"), "script\n{\nt," + System.IO.Path.Combine(dir, "gone") + "\n}\n");
+		JalrinexResourceManager.Instance().initialize(System.IO.Path.Combine(dir, "fat.txt"));
+
+		sys.loadNormalizeData(save);
+		Engine.Run(0.3f);
+		Assert.Null(routine());
+		Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));
+	}
+
+	[Fact]
+	public void SaveFileOverwritesAnEarlierSave()
+	{
+		string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalrinex-save-" + System.Guid.NewGuid().ToString("N"));
+		JalrinexLibs.saveFile(path, new byte[] { 1, 2 });
+		JalrinexLibs.saveFile(path, new byte[] { 3 });
+		Assert.Equal(new byte[] { 3 }, JalrinexLibs.loadFile(path));
+		System.IO.File.Delete(path);
 	}
 
 	[Theory]
