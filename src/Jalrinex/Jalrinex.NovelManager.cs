@@ -284,6 +284,10 @@ public class JalrinexNovelManager
         // メインのノベルルーチンを選択する。
         setMainNovelRoutine(caller);
 
+        if( novel_selector_instance_ == null ){
+            return;
+        }
+
         novel_selector_instance_.setSelectorName(selector_name);
     }
 
