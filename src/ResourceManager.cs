@@ -778,6 +778,7 @@ public class ResourceManager : MonoBehaviour {
 										"now-offset\t\t: "					+ offset		+ "\n"+
 										"file-cfk-size\t: "					+ file.ckf_size+ "\n"+
 										e.ToString());
+					file.is_skip	= true;
 				}
 
 				System.Threading.Thread.Sleep(1);

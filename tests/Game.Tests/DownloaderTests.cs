@@ -131,6 +131,17 @@ public class DownloaderTests : IDisposable
 	}
 
 	[Fact]
+	public void FileFailingItsCheckIsLeftAndTheDownloadEnds()
+	{
+		drive(rm_.downloadFileList(true));
+		put("pack_b/card_3.txt", System.Text.Encoding.UTF8.GetBytes("Card 9"));
+		drive(rm_.downloadAll(false));
+		Assert.Single(requestsFrom(0), r => r == "GET /pack/pack_b");
+		Assert.False(rm_.isExistsLocal("card_3.txt"));
+		Assert.True(rm_.isExistsLocal("bundle.unity3d"));
+	}
+
+	[Fact]
 	public void SceneRebuiltMidDownloadWaitsForItsWorkers()
 	{
 		rm_.StartCoroutine(rm_.downloadAll(true));
