@@ -118,7 +118,7 @@ public abstract class SceneBase : LoadObjectsHolder {
 		{
 			IsTransitScene = true;
 			// コルーチン呼び出し
-			CoroutinePlayer.Instance.StartCoroutine( nextScene(scene, fade_type, isGC) );
+			nextSceneRoutine_ = CoroutinePlayer.Instance.StartCoroutine( nextScene(scene, fade_type, isGC) );
 			return true;
 		}
 		return false;
@@ -150,8 +150,12 @@ public abstract class SceneBase : LoadObjectsHolder {
 		// down.
 		StateSystem.Instance.stopStateAll();
 
-		// When a transition is still in progress, the scene it was leaving is ended and destroyed
-		// here before the new transition starts.
+		// When a transition is still in progress, it is stopped, and the scene it was leaving is
+		// ended and destroyed here before the new transition starts.
+		if(nextSceneRoutine_ != null)
+		{
+			CoroutinePlayer.Instance.StopCoroutine( nextSceneRoutine_ );
+		}
 		if(IsTransitScene && prev_scene_ != null)
 		{
 			yield return CoroutinePlayer.Instance.StartCoroutine( prev_scene_.end() );
@@ -166,7 +170,7 @@ public abstract class SceneBase : LoadObjectsHolder {
 		
 		IsTransitScene = true;
 		// コルーチン呼び出し
-		CoroutinePlayer.Instance.StartCoroutine( nextScene(scene, fade_type, isGC) );
+		nextSceneRoutine_ = CoroutinePlayer.Instance.StartCoroutine( nextScene(scene, fade_type, isGC) );
 	}
 	
 	//シーン変更処理
@@ -328,6 +332,7 @@ public abstract class SceneBase : LoadObjectsHolder {
 	static SceneBase next_scene_tmp_ = null;
 	static bool isTransitScene_;
 	static SceneBase prev_scene_;
+	static Coroutine nextSceneRoutine_;
 	
 	
 	public static void bindMenuRoot(GameObject obj){

@@ -101,6 +101,7 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in Engine.coroutines_.Where(c => c.owner_ == this && c.methodName_ == methodName).ToList()) Engine.stop(c);
 		}
+		public void StopCoroutine(Coroutine routine) { if (routine.owner_ == this) Engine.stop(routine); }
 	}
 
 	/// <summary>

@@ -619,6 +619,22 @@ public class ComponentTests
 		Assert.Equal(SceneBase.eScene.Title, SceneBase.Prev);
 	}
 
+	[Fact]
+	public void StartNextSceneForceStopsTheTransitionUnderWay()
+	{
+		Run.Boot(SceneBase.eScene.Title);
+		Run.Until(() => Run.Panel<Menu_Title>() != null && !SceneBase.IsTransitScene, 5f, "the title panel");
+		var loads = new List<string>();
+		SceneBase.OnNextSceneAwake += () => loads.Add(SceneBase.NowScene.GetType().Name);
+		SceneBase.startNextScene(SceneBase.eScene.Collection, FadeSystem.eType.Global);
+		Engine.Frame();
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Test, FadeSystem.eType.Global));
+		Run.Until(() => Run.Panel<Menu_Test>() != null && !SceneBase.IsTransitScene, 5f, "the test menu");
+		Engine.Run(1f);
+		Assert.Equal(new[] { "Scene_Test" }, loads);
+		Assert.Equal("Scene_Test", SceneBase.NowScene.GetType().Name);
+	}
+
 	//------------------------------------------------------------------ InfiniteScroll item controllers
 
 	/// <summary>A card cell as the collection makes it: the shipped cardBase prefab under the parent.</summary>
