@@ -557,6 +557,7 @@ public class ResourceManager : MonoBehaviour {
 		{
 			save_thread_pool_	= new List<System.Threading.Thread>();
 		}
+		if (now_downloading_packs_ == null)	now_downloading_packs_	= new List<string>();
 
 		while(true)
 		{
@@ -575,22 +576,22 @@ public class ResourceManager : MonoBehaviour {
 						addSaveThread(ref pack, pack_num);
 					}
 
-					if (save_thread_pool_.Count >= SAVE_THREAD_NUM_MAX)
+					if (now_downloading_packs_.Count >= SAVE_THREAD_NUM_MAX)
 					{
 						break;
 					}
 
-					if (save_thread_pool_.Count >= pack_num)
+					if (now_downloading_packs_.Count >= pack_num)
 						break;
 				}
 			// The coroutine waits here while all worker slots are taken; threadCheckCoroutine
-			// frees a slot when its thread ends.
-			while (save_thread_pool_.Count >= SAVE_THREAD_NUM_MAX)
+			// holds a slot from its signed URL request until its pack is done.
+			while (now_downloading_packs_.Count >= SAVE_THREAD_NUM_MAX)
 			{
 				yield return 0;
 			}
 
-			while (save_thread_pool_.Count >= pack_num)
+			while (now_downloading_packs_.Count >= pack_num)
 			{
 				yield return 0;
 			}
@@ -633,12 +634,12 @@ public class ResourceManager : MonoBehaviour {
 			save_thread_pool_	= new List<System.Threading.Thread>();
 		}
 
-		if (save_thread_pool_.Count >= ResourceManager.SAVE_THREAD_NUM_MAX)
+		if (now_downloading_packs_.Count >= ResourceManager.SAVE_THREAD_NUM_MAX)
 		{
 			return;
 		}
 
-		if (save_thread_pool_.Count >= now_all_pack_num)
+		if (now_downloading_packs_.Count >= now_all_pack_num)
 		{
 			return;
 		}
@@ -858,7 +859,7 @@ public class ResourceManager : MonoBehaviour {
 				yield return 0;
 			}
 			t.Join();
-			// Frees the worker slot that downloadAll waits on.
+			// Drops the thread that OnDestroy would wait for.
 			save_thread_pool_.Remove(t);
 
 			bool	is_continue	= false;

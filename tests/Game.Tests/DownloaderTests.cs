@@ -131,6 +131,15 @@ public class DownloaderTests : IDisposable
 	}
 
 	[Fact]
+	public void OneWorkerFetchesThePacksOneAfterTheOther()
+	{
+		typeof(ResourceManager).GetField("SAVE_THREAD_NUM_MAX", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 1);
+		drive(rm_.downloadAll(true));
+		Assert.Equal(new[] { "POST /signed_url", "GET /pack/pack_a", "POST /signed_url", "GET /pack/pack_b" },
+			requestsFrom(0).Skip(1).Select(r => string.Join(" ", r.Split(" ").Take(2))));
+	}
+
+	[Fact]
 	public void FileFailingItsCheckIsLeftAndTheDownloadEnds()
 	{
 		drive(rm_.downloadFileList(true));
