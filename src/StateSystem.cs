@@ -50,7 +50,8 @@ public class StateSystem : MonoBehaviour
 		StateBase state = getState(type);
 		
 		
-		// Only one state of each type exists; running it again only resumes it if it is paused.
+		// Only one state of each type exists; running it again only resumes it if it is paused,
+		// starting its action again since pausing stopped it.
 		if (state == null)
 		{
 			// 存在しなければ新規実行
@@ -61,6 +62,7 @@ public class StateSystem : MonoBehaviour
 			if ( state.isPause() )
 			{
 				state.resume();
+				state.startAction();
 			}
 		}
 	}
@@ -149,7 +151,8 @@ public class StateSystem : MonoBehaviour
 		msg.srcState = srcState;
 		
 		// 全てのステートにメッセージを配送する
-		foreach (StateBase state in g_stateList)
+		// A copy, as a handler may run or stop states while the message goes round.
+		foreach (StateBase state in g_stateList.ToArray())
 		{
 			// The sender also gets its own message.
 			state.onRecvMessage(msg);

@@ -608,6 +608,32 @@ public class ComponentTests
 		Assert.False(receiver.isPause());
 	}
 
+	class Ticker : StateBase
+	{
+		public int ticks;
+		protected override IEnumerator stateAction() { while (true) { ticks++; yield return null; } }
+		public override void onRecvMessage(StateMessage msg) { StateSystem.Instance.stopState(typeof(Ticker)); }
+	}
+
+	[Fact]
+	public void PausedStateActsAgainWhenRunAndAHandlerMayStopAState()
+	{
+		StateSystem states = StateSystem.createInstance();
+		states.runState(typeof(Ticker));
+		var ticker = (Ticker)states.getState(typeof(Ticker));
+		states.pauseState(typeof(Ticker));
+		states.runState(typeof(Ticker));
+		int ticks = ticker.ticks;
+		Engine.Run(0.1f);
+		Assert.True(ticker.ticks > ticks, "ticks after the resume");
+
+		states.runState(typeof(Receiver));
+		states.runState(typeof(Sender));
+		Engine.Run(0.1f);
+		Assert.Null(states.getState(typeof(Ticker)));
+		Assert.Equal("hello", ((Receiver)states.getState(typeof(Receiver))).got?.msgCode);
+	}
+
 	[Fact]
 	public void StartNextSceneForceGoesToTheNextScene()
 	{
