@@ -65,6 +65,9 @@ public abstract class AppliCtrlCodeDecoderBase
 				for( i = 0; i < iMax; ++ i)
 				{
 					string codeStr = string.Empty;
+					// Each segment is read into a chain of its own.
+					root = new AppliCtrlCode();
+					nowCodeTop = root;
 					if(decodeCtrlCode(parsedCode[i],ref codeStr , ref nowCodeTop, ref root))
 					{
 						// A code that fails to decode stays as its inner text without the "[%" and

@@ -402,8 +402,8 @@ public class MessageObject : MonoBehaviour {
 				&&	( this.msgData_.drawMsgData[ nowDrawIndex ] == '[' ) ) {
 					// A bracketed span such as a colour tag is copied in one step without a
 					// per-character delay, and each copied character also advances i so the source
-					// count stays in step.
-					while( true ) {
+					// count stays in step. A bracket never closed copies the rest of the text.
+					while( nowDrawIndex < this.msgData_.drawMsgData.Length ) {
 						i++;
 						if( this.msgData_.drawMsgData[ nowDrawIndex ] == ']' ) {
 							if( nowDrawIndex < this.msgData_.drawMsgData.Length ) {

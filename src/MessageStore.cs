@@ -246,7 +246,8 @@ public class MessageStore {
 				++index;
 
 				// 制御コード内容取得
-				MessageSystem.eCtrlCode type = this.convCtrlCode( orgMsg[ index + 0 ] , orgMsg[ index + 1 ] , ref index );
+				// A bracket at the end of the text reads as no code.
+				MessageSystem.eCtrlCode type = this.convCtrlCode( ( index < msgLength ) ? orgMsg[ index + 0 ] : ' ' , ( index + 1 < msgLength ) ? orgMsg[ index + 1 ] : ' ' , ref index );
 
 				// An unrecognised code consumes only the bracket; its remaining characters are
 				// then read as plain text.

@@ -182,6 +182,9 @@ public class MessageSystem : MonoBehaviour {
 	/// <param name="msgID">メッセージＩＤ</param>
 	/// <param name="messageType">メッセージタイプ</param>
 	public void loadMessage( int msgID , Message.eMessageResource messageType ) {
+		if( store_ == null ) {
+			store_ = new MessageStore();
+		}
 		store_.loadMessage( msgID , messageType );
 	}
 
@@ -190,6 +193,9 @@ public class MessageSystem : MonoBehaviour {
 	/// </summary>
 	/// <param name="msgID">メッセージＩＤ</param>
 	public void loadMessage( int msgID ) {
+		if( store_ == null ) {
+			store_ = new MessageStore();
+		}
 		store_.loadMessage( msgID , Message.eMessageResource.MAX );
 	}
 
@@ -234,7 +240,9 @@ public class MessageSystem : MonoBehaviour {
 	/// </summary>
 	/// <param name="msgID">メッセージＩＤ</param>
 	public void unloadMessage( int msgID ) {
-		store_.unloadMessage( msgID );
+		if( store_ != null ) {
+			store_.unloadMessage( msgID );
+		}
 	}
 
 	/// <summary>
@@ -281,9 +289,10 @@ public class MessageSystem : MonoBehaviour {
 	/// <param name="out_data">変換後のメッセージ</param>
 	/// <param name="decode_message">変換するメッセージ</param>
 	public void messageDecode( ref MessageData out_data , ref string decode_message ) {
-		if( store_ != null ) {
-			store_.messageDecode( ref out_data , ref decode_message );
+		if( store_ == null ) {
+			store_ = new MessageStore();
 		}
+		store_.messageDecode( ref out_data , ref decode_message );
 	}
 
 	//=============================================================================

@@ -51,6 +51,48 @@ public class MessageTests
 	}
 
 	[Fact]
+	public void AnUnclosedBracketIsShownAndThePlayEnds()
+	{
+		boot();
+		MessageObject obj = MessageSystem.Instance.createMessage();
+		obj.setMessageData("Card [1");
+		obj.play(MessageSystem.eDrawMode.All);
+		Assert.False(obj.isPlay());
+		Assert.Equal("Card [1", obj.getDrawString());
+	}
+
+	[Fact]
+	public void MessagesStillLoadAndDecodeAfterAnotherMessageSystemIsDestroyed()
+	{
+		boot();
+		System.Action destroyAnother = () => Object.DestroyImmediate(new GameObject("Another").AddComponent<MessageSystem>().gameObject);
+		destroyAnother();
+		MessageSystem.Instance.unloadMessage(2);
+		destroyAnother();
+		MessageSystem.Instance.loadMessage(2);
+		destroyAnother();
+		Assert.Equal("B", play("A[P]B").getDrawString());
+	}
+
+	class ChainDecoder : AppliCtrlCodeDecoderBase
+	{
+		public override void loadMessageData() {}
+		protected override bool decodeAppliData(ref AppliCtrlCode code, out string outMessage)
+		{
+			outMessage = "";
+			for (AppliCtrlCode c = code; c != null; c = c.next) outMessage += "<" + c.thisCode + ">";
+			return true;
+		}
+	}
+
+	[Fact]
+	public void AppliDecoderReadsEachCodeOnItsOwn()
+	{
+		new ChainDecoder().decode("x[%a:b]y[%c]", out string decoded, false);
+		Assert.Equal("x<a><b>y<c>", decoded);
+	}
+
+	[Fact]
 	public void UGUILabelShowsItsMsgID()
 	{
 		boot();
