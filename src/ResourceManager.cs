@@ -1414,6 +1414,7 @@ public class ResourceManager : MonoBehaviour {
 	public static Sprite loadSpriteBySpriteName(string sprite_name, string path)
 	{
 		if (sprite_name == null)	return null;
+		if (cache_sprites_ == null)		cache_sprites_ = new Dictionary<string, Sprite>();
 		
 		if (!ResourceManager.cache_sprites_.ContainsKey(sprite_name) && path != null)
 		{
@@ -1428,6 +1429,7 @@ public class ResourceManager : MonoBehaviour {
 		Sprite sprite = null;
 		// ResourceからSpriteをロード
 		sprite = Resources.Load<Sprite> (path);
+		if (cache_sprites_ == null)		cache_sprites_ = new Dictionary<string, Sprite>();
 		if (sprite != null)
 			cache_sprites_.Add(System.IO.Path.GetFileNameWithoutExtension(sprite.name),sprite);
 		return sprite;
@@ -1521,8 +1523,10 @@ public class ResourceManager : MonoBehaviour {
 		
 		if (cache_sprites_ == null)		cache_sprites_ = new Dictionary<string, Sprite>();
 		
+		// Named after its file, as Sprite.Create leaves the name empty; a file made again replaces it.
+		sprite.name	= System.IO.Path.GetFileNameWithoutExtension(path);
 		if (sprite != null)
-			cache_sprites_.Add(System.IO.Path.GetFileNameWithoutExtension(sprite.name),sprite);
+			cache_sprites_[System.IO.Path.GetFileNameWithoutExtension(sprite.name)] = sprite;
 		return sprite;
 	}
 	

@@ -151,6 +151,25 @@ public class DownloaderTests : IDisposable
 	}
 
 	[Fact]
+	public void SpritesLoadIntoAnEmptyCacheAndPngFilesMakeOneEach()
+	{
+		const string cover = "Textures/Common/Collection/cover";
+		ResourceManager.clearSpriteCache();
+		Assert.Equal("cover", ResourceManager.loadSpriteByPath("cover", cover).name);
+		ResourceManager.clearSpriteCache();
+		Assert.Equal("cover", ResourceManager.loadSpriteBySpriteName("cover", cover).name);
+
+		string png = Path.Combine(Application.dataPath, "Resources", cover + ".png");
+		put("card_a.png", File.ReadAllBytes(png));
+		put("card_b.png", File.ReadAllBytes(png));
+		ResourceManager.CreateSprite(Path.Combine(folder_, "card_a.png"));
+		Sprite b = ResourceManager.CreateSprite(Path.Combine(folder_, "card_b.png"));
+		Sprite a = ResourceManager.CreateSprite(Path.Combine(folder_, "card_a.png"));
+		Assert.Same(a, ResourceManager.loadSpriteBySpriteName("card_a"));
+		Assert.Same(b, ResourceManager.loadSpriteBySpriteName("card_b"));
+	}
+
+	[Fact]
 	public void SceneRebuiltMidDownloadWaitsForItsWorkers()
 	{
 		rm_.StartCoroutine(rm_.downloadAll(true));
