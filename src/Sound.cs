@@ -102,6 +102,7 @@ public class Sound : MonoBehaviour
 	const	float	BGM_FADE_TIME = 1.0f;
 	
 	AudioSource[]	bgm_audio = new AudioSource[BGM_SOURCE_NUM];
+	Coroutine[]		bgm_stop_routine = new Coroutine[BGM_SOURCE_NUM];
 	int				bgm_audio_index = 0;
 	
 	public AudioSource[] BGMClip
@@ -480,6 +481,11 @@ public class Sound : MonoBehaviour
 
 		this.LastPlayingBGM = name;
 		AudioSource au = this.bgm_audio[ this.bgm_audio_index ];
+		// A fade-out still running on this source would clear the new track when it ends.
+		if( this.bgm_stop_routine[ this.bgm_audio_index ] != null )
+		{
+			StopCoroutine( this.bgm_stop_routine[ this.bgm_audio_index ] );
+		}
 		
 		au.clip = dat.clip;
 		// Seek is limited to the clip, e.g. 200 on a 120 s clip starts at 120.
@@ -567,7 +573,7 @@ public class Sound : MonoBehaviour
 		// The old source fades on its own while the next play uses the other source.
 		if( this.isPlayingBGM() )
 		{
-			StartCoroutine(this.stopBGMCoroutine( this.bgm_audio[ this.bgm_audio_index ] ));
+			this.bgm_stop_routine[ this.bgm_audio_index ] = StartCoroutine(this.stopBGMCoroutine( this.bgm_audio[ this.bgm_audio_index ] ));
 			this.bgm_audio_index = (this.bgm_audio_index+1) % this.bgm_audio.Length;
 		}
 	}

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The start: Main boots the first scene; the logos lead to Title; Title's buttons and quit dialog.</summary>
+/// <summary>The start: Main boots the first scene; the logos lead to Title; Title's buttons, BGM and quit dialog.</summary>
 public class BootTests
 {
 	static void skipLogoToTitle()
@@ -40,6 +40,20 @@ public class BootTests
 		Engine.Run(0.1f);
 		Assert.True(DialogManager.Instance.Answer(true));
 		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void BGMPlayedWhileItsSourceStillFadesOutKeepsPlaying()
+	{
+		Run.Boot(SceneBase.eScene.Title);
+		Run.Until(() => Run.Panel<Menu_Title>() != null && !SceneBase.IsTransitScene, 5f, "the title panel");
+		Engine.Run(1.1f);
+		Sound.Instance.playBGM(Sound.eBGMRoot.bgm_002, true);
+		Engine.Run(0.3f);
+		Sound.Instance.playBGM(Sound.eBGMRoot.bgm_001, true);
+		Engine.Run(1f);
+		Assert.Equal("bgm_001", Sound.Instance.getPlayBGM()?.name);
+		Assert.True(Sound.Instance.BGMClip.Single(a => a.clip == Sound.Instance.getPlayBGM()).isPlaying);
 	}
 
 	[Theory]
