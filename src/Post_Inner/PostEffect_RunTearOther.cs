@@ -86,7 +86,8 @@ public class PostEffect_RunTearOther : PostEffectBase {
 			float val = Mathf.Lerp(start_t, end_t, t);
 			core_cmp.setT(val);
 		}, null, START_FLASH_TIME, ease_type));
-		if (start_t < end_t) {
+		// An opening that ends after close began starts no loop, which nothing would remove.
+		if (start_t < end_t && !is_close_) {
 			var e = TweenObject.tweenValueTo(gameObject, (float t) => {
 				float sub_val = end_t - start_t;
 				sub_val *= 0.85f;

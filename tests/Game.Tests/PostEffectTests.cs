@@ -108,6 +108,19 @@ public class PostEffectTests
 	}
 
 	[Fact]
+	public void RunTearOtherRemovedWhileOpeningLeavesNoTweenRunning()
+	{
+		PostEffectManager m = boot(out Camera cam);
+		m.apply(ID.RunTearOther);
+		Engine.Run(0.3f);
+		m.remove(ID.RunTearOther);
+		Engine.Run(2f);
+		Assert.Null(cam.GetComponent<Post_Inner.PowerEffect_RunTearOther_Core>());
+		Assert.Null(cam.GetComponent<TweenObject>());
+		Assert.Null(cam.GetComponent<iTween>());
+	}
+
+	[Fact]
 	public void SharedCoresTakeEachEffectsValues()
 	{
 		PostEffectManager m = boot(out Camera cam);
