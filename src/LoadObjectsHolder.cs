@@ -76,11 +76,6 @@ public class LoadObjectsHolder : MonoBehaviour {
 				loaded_objects.Remove( key );
 			}
 		}
-
-
-		// Both tables are cleared after the loop, so cached entries are dropped as well.
-		loaded_objects.Clear();
-		key_continer.Clear();
 	}
 
 	//! 読み込んだオブジェクトの個別解放

@@ -530,7 +530,7 @@ public class ComponentTests
 
 	class Holder : LoadObjectsHolder
 	{
-		public int load(string name) { return loadObject(name, typeof(GameObject)); }
+		public int load(string name, bool cache = false) { return loadObject(name, typeof(GameObject), cache); }
 		public GameObject inst(int key) { return instantiateObject(key); }
 	}
 
@@ -547,6 +547,18 @@ public class ComponentTests
 		Assert.True(holder.clearLoadedObject(key));
 		Assert.Null(holder.getLoadedObject(key));
 		Assert.NotEqual(key, holder.load("Prefabs/Menu/fade"));
+	}
+
+	[Fact]
+	public void LoadObjectsHolderKeepsCachedObjectsWhenClearing()
+	{
+		Holder holder = new GameObject("Holder").AddComponent<Holder>();
+		int kept = holder.load("Prefabs/Menu/fade", true);
+		int dropped = holder.load("Prefabs/Menu/Collection/cardBase");
+		holder.clearLoadedObjects();
+		Assert.NotNull(holder.getLoadedObject(kept));
+		Assert.Equal(kept, holder.load("Prefabs/Menu/fade", true));
+		Assert.Null(holder.getLoadedObject(dropped));
 	}
 
 	class Routines : RoutineBase
