@@ -78,11 +78,14 @@ public class FadeSystem : MonoBehaviour
 						}
 					}
 					Transform fade_trans = fade.transform;
-					// The default target puts the fade at the origin. Any other target has its
-					// local position copied.
+					if(isSetParent){
+						Libs.bindTransform(trans, fade_trans);
+					}
+					// The default target puts the fade at the origin. Another target has its local
+					// position copied when that is asked for.
 					if(trans == defaultBindTrans){
 						fade_trans.localPosition = Vector3.zero;
-					}else{
+					}else if(isSetLocalPosition){
 						fade_trans.localPosition = trans.localPosition;
 					}
 					if(trans != null && !isActive){

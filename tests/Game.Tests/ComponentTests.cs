@@ -673,6 +673,25 @@ public class ComponentTests
 		Assert.Equal("Scene_Test", SceneBase.NowScene.GetType().Name);
 	}
 
+	[Fact]
+	public void FadeBindsUnderItsTargetOrTakesItsPositionAsAsked()
+	{
+		camera("MenuCamera", Vector3.zero);
+		FadeSystem fades = new GameObject("FadeSystem").AddComponent<FadeSystem>();
+		Transform fade = fades.getFade(FadeSystem.eType.Global).transform;
+		Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
+		a.localPosition = new Vector3(1, 2, 0);
+		b.localPosition = new Vector3(3, 4, 0);
+		fades.bindTrans(FadeSystem.eType.Global, a);
+		Assert.Same(a, fade.parent);
+		Assert.Equal(Vector3.zero, fade.localPosition);
+		fades.bindTransNotParentSetting(FadeSystem.eType.Global, b, false);
+		Assert.Same(a, fade.parent);
+		Assert.Equal(Vector3.zero, fade.localPosition);
+		fades.bindTransNotParentSetting(FadeSystem.eType.Global, b, true);
+		Assert.Equal(b.localPosition, fade.localPosition);
+	}
+
 	//------------------------------------------------------------------ InfiniteScroll item controllers
 
 	/// <summary>A card cell as the collection makes it: the shipped cardBase prefab under the parent.</summary>
