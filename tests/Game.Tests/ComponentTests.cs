@@ -692,6 +692,17 @@ public class ComponentTests
 		Assert.Equal(b.localPosition, fade.localPosition);
 	}
 
+	[Fact]
+	public void FadeOutOverAFadedScreenEndsAtOnce()
+	{
+		camera("MenuCamera", Vector3.zero);
+		FadeSystem fades = new GameObject("FadeSystem").AddComponent<FadeSystem>();
+		fades.faded(FadeSystem.eType.Global);
+		CoroutinePlayer.Instance.StartCoroutine(fades.fadeOut(FadeSystem.eType.Global));
+		Engine.Frame();
+		Assert.False(fades.isFade(FadeSystem.eType.Global));
+	}
+
 	//------------------------------------------------------------------ InfiniteScroll item controllers
 
 	/// <summary>A card cell as the collection makes it: the shipped cardBase prefab under the parent.</summary>
