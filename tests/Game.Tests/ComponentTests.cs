@@ -654,7 +654,7 @@ public class ComponentTests
 
 	class Holder : LoadObjectsHolder
 	{
-		public int load(string name) { return loadObject(name, typeof(GameObject)); }
+		public int load(string name, bool cache = false) { return loadObject(name, typeof(GameObject), cache); }
 		public GameObject inst(int key) { return instantiateObject(key); }
 	}
 
@@ -671,6 +671,18 @@ public class ComponentTests
 		Assert.True(holder.clearLoadedObject(key));
 		Assert.Null(holder.getLoadedObject(key));
 		Assert.NotEqual(key, holder.load("Prefabs/Menu/fade"));
+	}
+
+	[Fact]
+	public void LoadObjectsHolderKeepsCachedObjectsWhenClearing()
+	{
+		Holder holder = new GameObject("Holder").AddComponent<Holder>();
+		int kept = holder.load("Prefabs/Menu/fade", true);
+		int dropped = holder.load("Prefabs/Menu/Collection/cardBase");
+		holder.clearLoadedObjects();
+		Assert.NotNull(holder.getLoadedObject(kept));
+		Assert.Equal(kept, holder.load("Prefabs/Menu/fade", true));
+		Assert.Null(holder.getLoadedObject(dropped));
 	}
 
 	class Routines : RoutineBase
@@ -732,6 +744,32 @@ public class ComponentTests
 		Assert.False(receiver.isPause());
 	}
 
+	class Ticker : StateBase
+	{
+		public int ticks;
+		protected override IEnumerator stateAction() { while (true) { ticks++; yield return null; } }
+		public override void onRecvMessage(StateMessage msg) { StateSystem.Instance.stopState(typeof(Ticker)); }
+	}
+
+	[Fact]
+	public void PausedStateActsAgainWhenRunAndAHandlerMayStopAState()
+	{
+		StateSystem states = StateSystem.createInstance();
+		states.runState(typeof(Ticker));
+		var ticker = (Ticker)states.getState(typeof(Ticker));
+		states.pauseState(typeof(Ticker));
+		states.runState(typeof(Ticker));
+		int ticks = ticker.ticks;
+		Engine.Run(0.1f);
+		Assert.True(ticker.ticks > ticks, "ticks after the resume");
+
+		states.runState(typeof(Receiver));
+		states.runState(typeof(Sender));
+		Engine.Run(0.1f);
+		Assert.Null(states.getState(typeof(Ticker)));
+		Assert.Equal("hello", ((Receiver)states.getState(typeof(Receiver))).got?.msgCode);
+	}
+
 	[Fact]
 	public void StartNextSceneForceGoesToTheNextScene()
 	{
@@ -741,6 +779,52 @@ public class ComponentTests
 		Run.Until(() => Run.Panel<Menu_Test>() != null && !SceneBase.IsTransitScene, 5f, "the test menu");
 		Assert.Equal("Scene_Test", SceneBase.NowScene.GetType().Name);
 		Assert.Equal(SceneBase.eScene.Title, SceneBase.Prev);
+	}
+
+	[Fact]
+	public void StartNextSceneForceStopsTheTransitionUnderWay()
+	{
+		Run.Boot(SceneBase.eScene.Title);
+		Run.Until(() => Run.Panel<Menu_Title>() != null && !SceneBase.IsTransitScene, 5f, "the title panel");
+		var loads = new List<string>();
+		SceneBase.OnNextSceneAwake += () => loads.Add(SceneBase.NowScene.GetType().Name);
+		SceneBase.startNextScene(SceneBase.eScene.Collection, FadeSystem.eType.Global);
+		Engine.Frame();
+		CoroutinePlayer.Instance.StartCoroutine(SceneBase.startNextSceneForce(SceneBase.eScene.Test, FadeSystem.eType.Global));
+		Run.Until(() => Run.Panel<Menu_Test>() != null && !SceneBase.IsTransitScene, 5f, "the test menu");
+		Engine.Run(1f);
+		Assert.Equal(new[] { "Scene_Test" }, loads);
+		Assert.Equal("Scene_Test", SceneBase.NowScene.GetType().Name);
+	}
+
+	[Fact]
+	public void FadeBindsUnderItsTargetOrTakesItsPositionAsAsked()
+	{
+		camera("MenuCamera", Vector3.zero);
+		FadeSystem fades = new GameObject("FadeSystem").AddComponent<FadeSystem>();
+		Transform fade = fades.getFade(FadeSystem.eType.Global).transform;
+		Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
+		a.localPosition = new Vector3(1, 2, 0);
+		b.localPosition = new Vector3(3, 4, 0);
+		fades.bindTrans(FadeSystem.eType.Global, a);
+		Assert.Same(a, fade.parent);
+		Assert.Equal(Vector3.zero, fade.localPosition);
+		fades.bindTransNotParentSetting(FadeSystem.eType.Global, b, false);
+		Assert.Same(a, fade.parent);
+		Assert.Equal(Vector3.zero, fade.localPosition);
+		fades.bindTransNotParentSetting(FadeSystem.eType.Global, b, true);
+		Assert.Equal(b.localPosition, fade.localPosition);
+	}
+
+	[Fact]
+	public void FadeOutOverAFadedScreenEndsAtOnce()
+	{
+		camera("MenuCamera", Vector3.zero);
+		FadeSystem fades = new GameObject("FadeSystem").AddComponent<FadeSystem>();
+		fades.faded(FadeSystem.eType.Global);
+		CoroutinePlayer.Instance.StartCoroutine(fades.fadeOut(FadeSystem.eType.Global));
+		Engine.Frame();
+		Assert.False(fades.isFade(FadeSystem.eType.Global));
 	}
 
 	//------------------------------------------------------------------ InfiniteScroll item controllers

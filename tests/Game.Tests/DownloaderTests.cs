@@ -131,6 +131,45 @@ public class DownloaderTests : IDisposable
 	}
 
 	[Fact]
+	public void OneWorkerFetchesThePacksOneAfterTheOther()
+	{
+		typeof(ResourceManager).GetField("SAVE_THREAD_NUM_MAX", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 1);
+		drive(rm_.downloadAll(true));
+		Assert.Equal(new[] { "POST /signed_url", "GET /pack/pack_a", "POST /signed_url", "GET /pack/pack_b" },
+			requestsFrom(0).Skip(1).Select(r => string.Join(" ", r.Split(" ").Take(2))));
+	}
+
+	[Fact]
+	public void FileFailingItsCheckIsLeftAndTheDownloadEnds()
+	{
+		drive(rm_.downloadFileList(true));
+		put("pack_b/card_3.txt", System.Text.Encoding.UTF8.GetBytes("Card 9"));
+		drive(rm_.downloadAll(false));
+		Assert.Single(requestsFrom(0), r => r == "GET /pack/pack_b");
+		Assert.False(rm_.isExistsLocal("card_3.txt"));
+		Assert.True(rm_.isExistsLocal("bundle.unity3d"));
+	}
+
+	[Fact]
+	public void SpritesLoadIntoAnEmptyCacheAndPngFilesMakeOneEach()
+	{
+		const string cover = "Textures/Common/Collection/cover";
+		ResourceManager.clearSpriteCache();
+		Assert.Equal("cover", ResourceManager.loadSpriteByPath("cover", cover).name);
+		ResourceManager.clearSpriteCache();
+		Assert.Equal("cover", ResourceManager.loadSpriteBySpriteName("cover", cover).name);
+
+		string png = Path.Combine(Application.dataPath, "Resources", cover + ".png");
+		put("card_a.png", File.ReadAllBytes(png));
+		put("card_b.png", File.ReadAllBytes(png));
+		ResourceManager.CreateSprite(Path.Combine(folder_, "card_a.png"));
+		Sprite b = ResourceManager.CreateSprite(Path.Combine(folder_, "card_b.png"));
+		Sprite a = ResourceManager.CreateSprite(Path.Combine(folder_, "card_a.png"));
+		Assert.Same(a, ResourceManager.loadSpriteBySpriteName("card_a"));
+		Assert.Same(b, ResourceManager.loadSpriteBySpriteName("card_b"));
+	}
+
+	[Fact]
 	public void SceneRebuiltMidDownloadWaitsForItsWorkers()
 	{
 		rm_.StartCoroutine(rm_.downloadAll(true));
