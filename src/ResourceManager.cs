@@ -1524,9 +1524,11 @@ public class ResourceManager : MonoBehaviour {
 		if (cache_sprites_ == null)		cache_sprites_ = new Dictionary<string, Sprite>();
 		
 		// Named after its file, as Sprite.Create leaves the name empty; a file made again replaces it.
-		sprite.name	= System.IO.Path.GetFileNameWithoutExtension(path);
 		if (sprite != null)
+		{
+			sprite.name	= System.IO.Path.GetFileNameWithoutExtension(path);
 			cache_sprites_[System.IO.Path.GetFileNameWithoutExtension(sprite.name)] = sprite;
+		}
 		return sprite;
 	}
 	

@@ -151,7 +151,7 @@ public abstract class SceneBase : LoadObjectsHolder {
 		StateSystem.Instance.stopStateAll();
 
 		// When a transition is still in progress, it is stopped, and the scene it was leaving is
-		// ended and destroyed here before the new transition starts.
+		// ended and destroyed here before the new transition starts, which then has no scene to end.
 		if(nextSceneRoutine_ != null)
 		{
 			CoroutinePlayer.Instance.StopCoroutine( nextSceneRoutine_ );
@@ -160,6 +160,7 @@ public abstract class SceneBase : LoadObjectsHolder {
 		{
 			yield return CoroutinePlayer.Instance.StartCoroutine( prev_scene_.end() );
 			GameObject.Destroy( prev_scene_.gameObject );
+			NowScene = null;
 		}
 		if( Sound.Instance != null ){
 			if(isStopBGM)

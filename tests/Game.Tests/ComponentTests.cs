@@ -795,6 +795,7 @@ public class ComponentTests
 		Engine.Run(1f);
 		Assert.Equal(new[] { "Scene_Test" }, loads);
 		Assert.Equal("Scene_Test", SceneBase.NowScene.GetType().Name);
+		Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.StartsWith("[Exception]"));	// the left scene ended once
 	}
 
 	[Fact]

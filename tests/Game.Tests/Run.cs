@@ -29,6 +29,7 @@ public static class Run
 		typeof(AdManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(AdManager), true));
 		typeof(SaveLoad).GetField("doc_path_", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, string.Empty);
 		ResourceManager.clearSpriteCache();
+		UnityEngine.Debug.Lines.Clear();
 		Type t = typeof(SceneBase);
 		const BindingFlags f = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 		t.GetField("next_", f).SetValue(null, SceneBase.eScene.MAX);
