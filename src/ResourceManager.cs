@@ -1527,7 +1527,7 @@ public class ResourceManager : MonoBehaviour {
 		if (sprite != null)
 		{
 			sprite.name	= System.IO.Path.GetFileNameWithoutExtension(path);
-			cache_sprites_[System.IO.Path.GetFileNameWithoutExtension(sprite.name)] = sprite;
+			cache_sprites_[sprite.name] = sprite;
 		}
 		return sprite;
 	}
