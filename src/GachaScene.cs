@@ -171,7 +171,7 @@ public class GachaSceneManager : SceneManagerBase<GachaSceneManager>
 			Main.Instance.ad_full_screen.Show();
 		}
 
-		AdfurikunMovieRewardUtility.instance.setMovieRewardSrcObject((GameObject)transforms[(int)GachaTransfroms.MovieObject].gameObject);
+		AdfurikunMovieRewardUtility.instance.setMovieRewardSrcObject(transforms[(int)GachaTransfroms.MovieObject].gameObject);
 
 		TMPro.TextMeshProUGUI sopa_coin = transforms[(int)GachaTransfroms.Coin].GetComponent<TMPro.TextMeshProUGUI>();
 		sopa_coin.text = GP.Instance.getCoin().ToString() ;
