@@ -23,8 +23,6 @@ public class Menu_NowLoading : MenuBase {
     protected override void Awake() {
         base.Awake();
 
-        Transform t = transform;
-
         is_finish = false;
 
         AdManager adManager = AdManager.GetInstance();
