@@ -19,7 +19,7 @@ public class MiniGameSceneState_Main : StateBase
 	protected override IEnumerator stateAction()
 	{
 		// メニューを開く.
-		var minigame = Singleton<MiniGameSceneManager>.Instance.setActivePanel(0, true) as Menu_MiniGame;
+		var minigame = Singleton<MiniGameSceneManager>.Instance.setActivePanel((int)MiniGameSceneManager.ePanel.MiniGame, true) as Menu_MiniGame;
 
 		// Wait for the global fade to finish first so a button press can't act while the screen is
 		// still fading in.
@@ -149,7 +149,7 @@ public class MiniGameSceneState_Main : StateBase
         // the panel.
         if (Singleton<MiniGameSceneManager>.Instance != null)
 		{
-			Singleton<MiniGameSceneManager>.Instance.setActivePanel(0, false);
+			Singleton<MiniGameSceneManager>.Instance.setActivePanel((int)MiniGameSceneManager.ePanel.MiniGame, false);
 		}
 		base.endAction();
 	}
