@@ -80,7 +80,7 @@ public class MiniGameSceneState_Main : StateBase
                             Sound.Instance.stopSE(Sound.eSERoot.se_1003);
                         }
                         // The argument picks the hand: 0 for Goo, 1 for Choki, 2 for Par.
-                        StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startPattern(0));
+                        StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startPattern((int)JankenPattern.GOO));
 						break;
 					}
 				case Menu_MiniGame.eBtn.Choki:
@@ -93,7 +93,7 @@ public class MiniGameSceneState_Main : StateBase
                         {
                             Sound.Instance.stopSE(Sound.eSERoot.se_1003);
                         }
-                        StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startPattern(1));
+                        StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startPattern((int)JankenPattern.CHOKI));
  						break;
 					}
 				case Menu_MiniGame.eBtn.Par:
@@ -106,13 +106,13 @@ public class MiniGameSceneState_Main : StateBase
                         {
                             Sound.Instance.stopSE(Sound.eSERoot.se_1003);
                         }
-                        StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startPattern(2));
+                        StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startPattern((int)JankenPattern.PA));
 						break;
 					}
 				case Menu_MiniGame.eBtn.Continue:
 					{
 						// Continue passes 0 and Stop passes 1 to the same routine.
-						StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startContinue(0));
+						StartCoroutine(Singleton<MiniGameSceneManager>.Instance.startContinue((int)Continue.CONINUE));
 						break;
 					}
 				case Menu_MiniGame.eBtn.Stop:
