@@ -173,8 +173,8 @@ public class GachaSceneManager : SceneManagerBase<GachaSceneManager>
 
 		AdfurikunMovieRewardUtility.instance.setMovieRewardSrcObject(transforms[(int)GachaTransfroms.MovieObject].gameObject);
 
-		TMPro.TextMeshProUGUI sopa_coin = transforms[(int)GachaTransfroms.Coin].GetComponent<TMPro.TextMeshProUGUI>();
-		sopa_coin.text = GP.Instance.getCoin().ToString() ;
+		TMPro.TextMeshProUGUI coin_label = transforms[(int)GachaTransfroms.Coin].GetComponent<TMPro.TextMeshProUGUI>();
+		coin_label.text = GP.Instance.getCoin().ToString() ;
 		gacha_data = new List<Param.Game.GachaDischargeCardData>();
 		gacha_data = GP.Instance.getGachaDischargeCardDataAll();
 		card_data = new Param.Game.CardData();
@@ -439,8 +439,8 @@ public class GachaSceneManager : SceneManagerBase<GachaSceneManager>
 		{
 			Sound.Instance.playBGM(Sound.eBGMRoot.bgm_001, true);
 		}
-		TMPro.TextMeshProUGUI sopa_coin = transforms[(int)GachaTransfroms.Coin].GetComponent<TMPro.TextMeshProUGUI>();
-		sopa_coin.text = GP.Instance.getCoin().ToString() ;
+		TMPro.TextMeshProUGUI coin_label = transforms[(int)GachaTransfroms.Coin].GetComponent<TMPro.TextMeshProUGUI>();
+		coin_label.text = GP.Instance.getCoin().ToString() ;
 
 		yield break;
 	}
