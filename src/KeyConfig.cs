@@ -72,10 +72,10 @@ public class KeyConfig
 	//-------------------------------------------------------
 	public void OverwriteInputConfig()
 	{
-		JalrinexInput cbcinpt = JalrinexInput.Instance();
+		JalrinexInput input = JalrinexInput.Instance();
 		// Applies this layout to the input singleton; remaps made after this call take effect only
 		// when it is called again.
-		cbcinpt.registerConfigs( _configKeyList, _configKeyList.Length );
+		input.registerConfigs( _configKeyList, _configKeyList.Length );
 	}
 
 }
