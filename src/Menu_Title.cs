@@ -78,7 +78,7 @@ public class Menu_Title : MenuBase
                 break;
             }
             // スキップ可能状態になって強制終了
-            if ((DateTime.Now - now).TotalMilliseconds >= 1000 && input.isRepeatKey(6))
+            if ((DateTime.Now - now).TotalMilliseconds >= 1000 && input.isRepeatKey(Jalrinex.JalrinexInput.Key.A))
             {
                 // After 1000 ms a repeat key can skip the opening; input is then blocked for 0.25
                 // s so the same press does not also count as a decision.
@@ -92,9 +92,9 @@ public class Menu_Title : MenuBase
         
         while (true)
 		{
-			// Once the opening is over this loop never ends; each press of key 0 calls decideMenu
+			// Once the opening is over this loop never ends; each press of Key.Circle calls decideMenu
 			// again.
-			if (input.isPressKey(0))
+			if (input.isPressKey(Jalrinex.JalrinexInput.Key.Circle))
 			{
 				decideMenu();
 			}
