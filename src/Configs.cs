@@ -49,7 +49,7 @@ public class Configs {
 
 		public const float CrossFadeTime = 0.5f;
 		public const float ProdWaitTime = 0.5f; //入場演出
-		public const float SlideTime = (float)60.0f; //TIPS: とてもおそい！
+		public const float SlideTime = 60.0f; //TIPS: とてもおそい！
 	}
 	//背景が近づくスケール
 	public class NovelBGScaleConsts {
@@ -57,8 +57,8 @@ public class Configs {
 		public static float ViewY = (int)(BASE_RESOLUTION.y * 0.5f);
 
 		public const float CrossFadeTime = 0.25f;
-		public const float ProdWaitTime = (float)0.0f; //入場演出
-		public const float ScaleTime = (float)0.5f;
+		public const float ProdWaitTime = 0.0f; //入場演出
+		public const float ScaleTime = 0.5f;
 	}
 	//背景が暗くなるフェード
 	public class NovelBGFadeConsts {

@@ -131,7 +131,7 @@ public class DebugDrawStrings
 				GUI.color = colors[i];
 				style.normal.textColor = colors[i];
 			}
-			text_rect.width = (float)text_size*text.Length;
+			text_rect.width = text_size*text.Length;
 			//描画
 			GUI.Label( text_rect, text, style);
 			//次の文章は下にさげて書く

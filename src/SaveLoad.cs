@@ -99,7 +99,7 @@ public class SaveLoad
 
         if (res != null)
         {
-            data = (Type)MemoryUtil.ToData<Type>(res.bytes);
+            data = MemoryUtil.ToData<Type>(res.bytes);
             return true;
         }
         return false;
