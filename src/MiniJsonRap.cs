@@ -21,8 +21,7 @@ public class MiniJsonRap
     if(ret == null){return null;}
 
 	// Base64url: '-' and '_' become '+' and '/'; '=' padding must already be present.
-	byte[] tmpRet =  Convert.FromBase64String(((string) ret).Replace('-', '+').Replace('_', '/'));
-    return tmpRet;
+	return Convert.FromBase64String(((string) ret).Replace('-', '+').Replace('_', '/'));
   }
   
   public static byte [] getBase64Bytes(IDictionary jsonObj, string key)
@@ -96,8 +95,6 @@ public class MiniJsonRap
     if(val == null){return String.Empty;}
     
     // Non-string values come back via ToString, so a number is returned as its digits.
-    string str = val.ToString();
-    
-    return str;
+    return val.ToString();
   }
 }
