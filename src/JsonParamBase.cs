@@ -163,7 +163,7 @@ public abstract class JsonParamBase
 		Array retArray = MemoryUtil.NewArray(elmType, array_end - array_begin);
 
 		// Element types not listed below keep their default values.
-		if (elmType == typeof(int) || elmType == typeof(int))
+		if (elmType == typeof(int))
 		{
 			for (int idx = array_begin; idx < array_end; ++idx)
 			{
@@ -252,10 +252,7 @@ public abstract class JsonParamBase
 					bool is_find_table = false;
 					object parceInfo = null;
 
-					if (memberInfo.FieldType.FullName == typeof(int).FullName
-					||  memberInfo.FieldType.FullName == typeof(int).FullName
-					||  memberInfo.FieldType.FullName == typeof(int).FullName
-					||  memberInfo.FieldType.FullName == typeof(int).FullName)
+					if (memberInfo.FieldType.FullName == typeof(int).FullName)
 					{
 						is_find_table = true;
 						parceInfo = elm.getInt(memberInfo.Name);
