@@ -617,7 +617,7 @@ public class CollectionSceneManager : SceneManagerBase<CollectionSceneManager>
 		// The New! icon is shown when this check returns true. In that case the card is also
 		// marked as seen and the save file is written right away, so the mark persists even if the
 		// game quits.
-		bool is_new = GP.Instance.isAlreadySeenCardIds(card.id) == true;
+		bool is_new = GP.Instance.isNotSeenCardIds(card.id) == true;
 		// New!アイコンの表示状態を更新！
 		if(is_new == true)
 		{

@@ -334,7 +334,7 @@ public class GP
 	/// <summary>
 	/// NEW表示するか: 図鑑でまだ見ていないカードならtrue.
 	/// </summary>
-	public bool isAlreadySeenCardIds(int card_id)
+	public bool isNotSeenCardIds(int card_id)
 	{
 		return !localSaveData.seen_card_ids.Contains(card_id);
 	}

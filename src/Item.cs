@@ -104,7 +104,7 @@ public class Item : UnityEngine.EventSystems.UIBehaviour
             baseBG.sprite = bg;
 
             // The new badge follows the seen flag for this card ID.
-            newIcon.enabled = GP.Instance.isAlreadySeenCardIds(id);
+            newIcon.enabled = GP.Instance.isNotSeenCardIds(id);
         }
     }
 

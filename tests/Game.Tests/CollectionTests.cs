@@ -66,7 +66,7 @@ public class CollectionTests
 		Assert.False(Program.FindPath("Card_Popup/Rea/rea2").GetComponent<RawImage>().enabled);
 		Assert.NotNull(Program.FindPath("Card_Popup/Card/CardItem").GetComponent<Image>().sprite);
 		Assert.True(Program.FindPath("Card_Popup/new").GetComponent<RawImage>().enabled);
-		Assert.False(GP.Instance.isAlreadySeenCardIds(0));
+		Assert.False(GP.Instance.isNotSeenCardIds(0));
 		Assert.False(Program.FindPath("Card_Popup/Buttons/BackButton").GetComponent<UGUIButton>().enabled);
 
 		Run.Click("Card_Popup/Buttons/NextButton");
