@@ -62,10 +62,10 @@ public class Message
 	
 	public static string getMessage(int msgID, int msgResourceID)
 	{
-		if(textAsset[(int)msgResourceID] == null)
+		if(textAsset[msgResourceID] == null)
 		{
 			//load
-			if(!load((int)msgResourceID))
+			if(!load(msgResourceID))
 			{
 				// A failed load leaves the slot null, so the next lookup tries again.
 				return null;
@@ -111,7 +111,7 @@ public class Message
 		// A null or empty callback result falls back to the bundled resource.
 		if (!string.IsNullOrEmpty(msgData)) {
 			// AssetBundle を使用した場合の処理
-			textAsset[(int)msgResourceID] = msgData;
+			textAsset[msgResourceID] = msgData;
 			return true;
 		}
 
@@ -125,8 +125,8 @@ public class Message
 			return false;
 		}
 		
-		textAsset[(int)msgResourceID] = tx.text;
-		if (textAsset[(int)msgResourceID] != null) {
+		textAsset[msgResourceID] = tx.text;
+		if (textAsset[msgResourceID] != null) {
 			Debug.Log("[load - message resource] "+ resourcePath);
 		}
 		return true;

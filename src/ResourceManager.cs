@@ -504,7 +504,7 @@ public class ResourceManager : MonoBehaviour {
 		real_progress_num_	= Mathf.Min(NowDownloadTotalCount, real_progress_num_);
 
 		// Example: 30 of 120 files done gives 0.25.
-		real_progress_rate_	= (float)((float)real_progress_num_ / (float)NowDownloadTotalCount);
+		real_progress_rate_	= (float)real_progress_num_ / NowDownloadTotalCount;
 	}
 
 

@@ -188,7 +188,7 @@ public abstract class SceneManagerBase<T> : Singleton<T>
 			// the new copy.
 			preAttachPanelComponent( panel, isActive, panels_[panel].prefab );
 			// パネルのエンティティ化
-			panels_[panel].panel = (GameObject)Object.Instantiate (panels_ [panel].prefab) as GameObject;
+			panels_[panel].panel = Object.Instantiate (panels_ [panel].prefab) as GameObject;
 			// エンティティをレンダリングの対象に登録
 			SceneBase.bindMenuRoot (panels_ [panel].panel);
 			// エンティティにコンポーネントアタッチ
