@@ -37,7 +37,7 @@ public class MessageStore {
 			// メッセージを取得できたら
 			if( encode_message != null ) {
 				// 取得データ不正
-				if( encode_message == "____Invalid" ) {
+				if( encode_message == Message.INVALID_MSG ) {
 					return false;
 				}
 
