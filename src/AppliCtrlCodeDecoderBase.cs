@@ -136,8 +136,8 @@ public abstract class AppliCtrlCodeDecoderBase
 			{
 				// Text after the last code goes into restStrings, so it normally holds one more
 				// entry than the code list.
-				int jj = code.Length - lastCtrlEndPos;
-				string lastString = code.Substring(lastCtrlEndPos , jj);
+				int lastStrLen = code.Length - lastCtrlEndPos;
+				string lastString = code.Substring(lastCtrlEndPos , lastStrLen);
 				restStrings.Add(lastString);
 				break;
 			}

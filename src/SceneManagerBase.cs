@@ -172,7 +172,7 @@ public abstract class SceneManagerBase<T> : Singleton<T>
 	/// <param name="isImmediate">すべて終了後に消すかどうか	(購入メニューはイレギュラー)</param>
 	public MenuBase setActivePanel(int panel, bool isActive, bool isImmediate) {
 		// Returns null when the panel is deactivated or is not registered.
-		MenuBase H = null;
+		MenuBase menu = null;
 		// panels_が生成されてない場合
 		if(panels_ == null)
 			return null;
@@ -192,7 +192,7 @@ public abstract class SceneManagerBase<T> : Singleton<T>
 			// エンティティをレンダリングの対象に登録
 			SceneBase.bindMenuRoot (panels_ [panel].panel);
 			// エンティティにコンポーネントアタッチ
-			H = attachPanelComponent (panel, isActive, panels_ [panel].panel);
+			menu = attachPanelComponent (panel, isActive, panels_ [panel].panel);
 			// アクティブにする
 			Libs.SetActive(panels_ [panel].panel, true);
 			// Startメソッドの呼び出し
@@ -213,7 +213,7 @@ public abstract class SceneManagerBase<T> : Singleton<T>
 				Object.Destroy( panels_[panel].panel );
 			panels_ [panel].panel = null;
 		}
-		return H;
+		return menu;
 	}
 
 	// パネルにコンポーネントをアタッチする
