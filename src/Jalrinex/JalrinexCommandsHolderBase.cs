@@ -79,7 +79,7 @@ namespace Jalrinex
 			if (isDefault (v)) {
 				return default_val;
 			}
-            if(v.type == 2)
+            if(v.type == JalrinexVariable.DAT_TYPE_INT)
             {
                 return v.dat_i != 0;
             }
@@ -92,7 +92,7 @@ namespace Jalrinex
 				caller.corecmd_put_error_log ("[Variable Err!] [Name:" + (null != v ? v.name : "Unknown") + "]" + err_msg);	
 				return false;
 			}
-            if(v.type == 2)
+            if(v.type == JalrinexVariable.DAT_TYPE_INT)
             {
                 return v.dat_i != 0;
             }
@@ -111,7 +111,7 @@ namespace Jalrinex
 			
 			switch (v.type) 
 			{
-            case 4:
+            case JalrinexVariable.DAT_TYPE_STR:
 				return ("d" == v.dat_s || string.Empty == v.dat_s);
 			default:
 				break;

@@ -167,7 +167,7 @@ namespace Jalrinex
 			
 			// Only a result of type 3 that is true causes the jump. Any other result type falls
 			// through with no jump and no log.
-			if(left.type == 3 && left.dat_b) {
+			if(left.type == JalrinexVariable.DAT_TYPE_BOOL && left.dat_b) {
 				caller.corecmd_jump (JalrinexCommandsHolderBase.getStringND (caller, command.arg4, " no input jump label "));					
 			}
 		}
@@ -175,7 +175,7 @@ namespace Jalrinex
 		{
 			JalrinexVariable left = checkIf (caller, command);
 			
-			if(left.type == 3 && left.dat_b) {
+			if(left.type == JalrinexVariable.DAT_TYPE_BOOL && left.dat_b) {
 				caller.corecmd_jumps (JalrinexCommandsHolderBase.getStringND (caller,
 					                                                    command.arg4,
 					                                                    " no input jump label "),
@@ -385,7 +385,7 @@ namespace Jalrinex
 				command.arg3.org);
 			// An if whose result is not type 3 is logged and taken as false, so the branch is
 			// skipped instead of stopping the script.
-			if (left.type != 3) {
+			if (left.type != JalrinexVariable.DAT_TYPE_BOOL) {
 				caller.corecmd_put_error_log("[Error: unknown if]  : " + command.arg1.toString()
 				                                           + " : " + command.arg2.toString()
 				                                           + " : " + command.arg3.toString());					     

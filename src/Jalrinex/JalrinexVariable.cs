@@ -64,16 +64,16 @@ namespace Jalrinex
 			dest.onDelete = src.onDelete;
 			switch (src.type) 
 			{
-            case 2:
+            case DAT_TYPE_INT:
 				dest.dat_i = src.dat_i;
 				break;
-            case 1:
+            case DAT_TYPE_FLOAT:
 				dest.dat_f = src.dat_f;
 				break;
-            case 3:
+            case DAT_TYPE_BOOL:
 				dest.dat_b = src.dat_b;
 				break;
-            case 4:
+            case DAT_TYPE_STR:
 				dest.dat_s = src.dat_s;
 				break;
 			default:
@@ -86,17 +86,17 @@ namespace Jalrinex
 			string ret = string.Empty;
 			switch (this.type) 
 			{
-            case 2:
+            case DAT_TYPE_INT:
 				ret = dat_i.ToString();
 				break;
-            case 1:
+            case DAT_TYPE_FLOAT:
 				// Uses ToString with the current culture, so the decimal separator can vary.
 				ret = dat_f.ToString();
 				break;
-            case 3:
+            case DAT_TYPE_BOOL:
 				ret = (dat_b) ? "true" : "false";
 				break;
-            case 4:
+            case DAT_TYPE_STR:
 				ret = dat_s;
 				break;
 			default:
@@ -110,17 +110,17 @@ namespace Jalrinex
 			int ret = 0;
 			switch (this.type) 
 			{
-            case 2:
+            case DAT_TYPE_INT:
 				ret = dat_i;
 				break;
-            case 1:
+            case DAT_TYPE_FLOAT:
 				// The cast truncates toward zero: 2.9 gives 2 and -2.9 gives -2.
 				ret = (int)dat_f;
 				break;
-            case 3:
+            case DAT_TYPE_BOOL:
 				ret = (dat_b) ? 1 : 0;
 				break;
-            case 4:
+            case DAT_TYPE_STR:
 				ret = 0;
 				break;
 			default:
@@ -134,16 +134,16 @@ namespace Jalrinex
 			float ret = 0;
 			switch (this.type) 
 			{
-            case 2:
+            case DAT_TYPE_INT:
 				ret = dat_i;
 				break;
-            case 1:
+            case DAT_TYPE_FLOAT:
 				ret = dat_f;
 				break;
-            case 3:
+            case DAT_TYPE_BOOL:
 				ret = (dat_b) ? 1 : 0;
 				break;
-            case 4:
+            case DAT_TYPE_STR:
 				ret = 0;
 				break;
 			default:
