@@ -507,12 +507,12 @@ namespace Jalrinex
 		/// <param name="label_name"></param>
 		public void corecmd_call(string label_name)
 		{
-			corecmd_call_inner(label_name, string.Empty, 0);
+			corecmd_call_inner(label_name, string.Empty, COMMAND);
 		}
 		
 		public void corecmd_ccall(string label_name, string routine_name)
 		{
-			corecmd_call_inner(label_name, routine_name, 1);
+			corecmd_call_inner(label_name, routine_name, SCRIPT);
 		}
 		
 		/// <summary>

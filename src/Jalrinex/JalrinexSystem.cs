@@ -291,7 +291,7 @@ namespace Jalrinex
 			JalrinexScript target_script = null;
 			if (load_scripts_.TryGetValue (id, out target_script)) {
 				// A root name comes from the counter, which advances for every routine started.
-				return _runRoutine (target_script, null, 0, 0, "root" + g_routine_idx_);
+				return _runRoutine (target_script, null, 0, JalrinexRoutine.COMMAND, "root" + g_routine_idx_);
 			}
 			return null;
 		}
