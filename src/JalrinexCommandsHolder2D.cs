@@ -25,14 +25,14 @@ public class JalrinexCommandsHolder2D : JalrinexCommandsHolderBase
 	 */
 	public static void cmd_im( JalrinexRoutine caller, JalrinexCommand command )
 	{
-		// arg3 is the wait before moving and arg4 the move duration; both default to 0.
-		int move_wait_time = getInt( command.arg3, 0 );
-		int move_time = getInt( command.arg4, 0 );
+		// arg3 and arg4 are the x and y position of the actor; both default to 0.
+		int x = getInt( command.arg3, 0 );
+		int y = getInt( command.arg4, 0 );
 		Jalrinex2DManager.Instance().setResource(
 			caller,
 			getStringND( caller, command.arg1, " no input actor name " ),
 			getStringND( caller, command.arg2, " no input resource name " ),
-			move_wait_time, move_time
+			x, y
 			);
 	}
 
