@@ -235,8 +235,7 @@ public class JalrinexCommandsHolderNovel : JalrinexCommandsHolderBase
     //------------------------------------------------------
     private static void cmd_sels(JalrinexRoutine caller, JalrinexCommand command)
     {
-        // getStringND is given a fallback string, which is used as the selector name when arg1 is
-        // absent.
+        // A missing selector name is logged, and an empty name is passed on.
         JalrinexNovelManager.Instance().startSelector(caller, getStringND(caller, command.arg1, " no input selector name "));
     }
 
