@@ -262,10 +262,8 @@ public class JalrinexLibs
         System.DateTime now = System.DateTime.Now;
 
         // The epoch is a UTC time, and so is the time it is taken from.
-        System.DateTime fixed_time = UNIX_EPOCH;
-
         // 調整済み現在時刻からUnix時間をミリsecで取得する
-        return (long)((now.ToUniversalTime() - fixed_time).TotalMilliseconds);
+        return (long)((now.ToUniversalTime() - UNIX_EPOCH).TotalMilliseconds);
     }
 
     //--------------------------------------------------------
