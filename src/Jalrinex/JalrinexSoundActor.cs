@@ -57,7 +57,7 @@ namespace Jalrinex {
 		/** getCollisionRect　実装なし. */
 		public override int[] getCollisionRect() {return new int[4]; }
 		/** getTypeID　実装なし. */
-		public override byte getTypeID() { return 2; }
+		public override byte getTypeID() { return (byte)eJalrinexActorType.Sound; }
 		/** setPivot　実装なし. */
 		public override void setPivot(float x, float y) {}
 		/** getPivotX　処理なし. */

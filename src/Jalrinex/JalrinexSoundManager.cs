@@ -152,7 +152,7 @@ namespace Jalrinex {
 		 */
 		public JalrinexActor generateByNormalizeData(byte type, string[] vs) {
 			// 2 is the type id JalrinexSoundActor.getTypeID returns.
-			if(type != 2) {
+			if(type != (byte)eJalrinexActorType.Sound) {
 				return null;
 			}
 			return JalrinexActorManager.Instance().generateByNormalizeDataBase<JalrinexSoundActor>(vs);

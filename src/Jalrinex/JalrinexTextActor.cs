@@ -469,7 +469,7 @@ namespace Jalrinex {
 		 * アクターの種別IDを取得します.
 		 * @return 種別ID.
 		 */
-		public override byte getTypeID() { return 0; }
+		public override byte getTypeID() { return (byte)eJalrinexActorType.Text; }
 
 		/**
 		 * セーブ用.

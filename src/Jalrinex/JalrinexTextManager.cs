@@ -72,7 +72,7 @@ namespace Jalrinex {
 		/// </summary>
 		public JalrinexActor generateByNormalizeData( byte type, string[] vs )
 		{
-			if( type != 0 )
+			if( type != (byte)eJalrinexActorType.Text )
 			{
 				return null;
 			}
