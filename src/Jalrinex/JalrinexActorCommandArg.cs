@@ -23,7 +23,7 @@ namespace Jalrinex
 			JalrinexActorCommandArg ret = new JalrinexActorCommandArg ();
 			ret.time = JalrinexLibs.secToMS(time);
 			ret.wait_time = JalrinexLibs.secToMS(wait);
-			ret.cmd = 0;
+			ret.cmd = (short)eJalrinexActorCommands.MOVE_POS;
             ret.arg1 = target_x;
 			ret.arg2 = target_y;
 			return ret;
@@ -34,7 +34,7 @@ namespace Jalrinex
 			JalrinexActorCommandArg ret = new JalrinexActorCommandArg ();
 			ret.time = JalrinexLibs.secToMS(time);
 			ret.wait_time = JalrinexLibs.secToMS(wait);
-			ret.cmd = 1;
+			ret.cmd = (short)eJalrinexActorCommands.ROTATE;
 			// Rotation is cast directly, which drops fractional degrees: 45.7 becomes 45.
 			ret.arg1 = (int)rotate_deg;
 			ret.arg2 = JalrinexInternalLibs.fToI(pivot_x);
@@ -47,7 +47,7 @@ namespace Jalrinex
 			JalrinexActorCommandArg ret = new JalrinexActorCommandArg ();
 			ret.time = JalrinexLibs.secToMS(time);
 			ret.wait_time = JalrinexLibs.secToMS(wait);
-			ret.cmd = 2;
+			ret.cmd = (short)eJalrinexActorCommands.SCALE_MAG;
 			ret.arg1 = JalrinexInternalLibs.fToI(w_factor);
 			ret.arg2 = JalrinexInternalLibs.fToI(h_factor);
 			ret.arg3 = JalrinexInternalLibs.fToI(pivot_x);
@@ -60,7 +60,7 @@ namespace Jalrinex
 			JalrinexActorCommandArg ret = new JalrinexActorCommandArg ();
 			ret.time = JalrinexLibs.secToMS(time);
 			ret.wait_time = JalrinexLibs.secToMS(wait);
-			ret.cmd = 3;
+			ret.cmd = (short)eJalrinexActorCommands.SCALE;
 			ret.arg1 = w;
 			ret.arg2 = h;
 			ret.arg3 = JalrinexInternalLibs.fToI(pivot_x);
@@ -73,7 +73,7 @@ namespace Jalrinex
 			JalrinexActorCommandArg ret = new JalrinexActorCommandArg ();
 			ret.time = JalrinexLibs.secToMS(time);
 			ret.wait_time = JalrinexLibs.secToMS(wait);
-			ret.cmd = 4;
+			ret.cmd = (short)eJalrinexActorCommands.COLOR;
 			ret.arg1 = r;
 			ret.arg2 = g;
 			ret.arg3 = b;
@@ -86,7 +86,7 @@ namespace Jalrinex
 			JalrinexActorCommandArg ret = new JalrinexActorCommandArg ();
 			ret.time = JalrinexLibs.secToMS(time);
 			ret.wait_time = JalrinexLibs.secToMS(wait);
-			ret.cmd = 5;
+			ret.cmd = (short)eJalrinexActorCommands.COLOR_A;
 			ret.arg1 = a;
 			return ret;
 		}
