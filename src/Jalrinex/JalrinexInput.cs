@@ -756,25 +756,25 @@ namespace Jalrinex {
 					switch( raw_keycode )
 					{
 						// カーソルキー
-					case 346:
+					case (int)KeyCode.JoystickButton16:
 						if( Input.GetAxis( "Cursor_Vertical" ) < 0 )
 						{
 							buf.state[ now_frame ] = 1;
 						}
 						break;
-					case 347:
+					case (int)KeyCode.JoystickButton17:
 						if( Input.GetAxis( "Cursor_Vertical" ) > 0 )
 						{
 							buf.state[ now_frame ] = 1;
 						}
 						break;
-					case 348:
+					case (int)KeyCode.JoystickButton18:
 						if( Input.GetAxis( "Cursor_Horizontal" ) > 0 )
 						{
 							buf.state[ now_frame ] = 1;
 						}
 						break;
-					case 349:
+					case (int)KeyCode.JoystickButton19:
 						if( Input.GetAxis( "Cursor_Horizontal" ) < 0 )
 						{
 							buf.state[ now_frame ] = 1;
