@@ -160,8 +160,7 @@ namespace Jalrinex
 		
 		public override bool update(long delta)
 		{
-			bool ret = base.update(delta);
-			return ret;
+			return base.update(delta);
 		}
 		
 		public override void setPosition(int x,int y)

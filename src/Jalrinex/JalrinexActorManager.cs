@@ -365,7 +365,7 @@ namespace Jalrinex {
 
 			JalrinexActor actor = JalrinexActorManager.Instance().createActor<T>(
 				routine, vs[2], res_manager.getResource(vs[3]), true
-			) as JalrinexActor;
+			);
 			actor.load(vs);
 			return actor;
 		}

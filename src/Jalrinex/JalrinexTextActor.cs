@@ -261,8 +261,7 @@ namespace Jalrinex {
 		 * trueでpool帰還へ移行、falseで処理維持します.
 		 */
 		public override bool update(long delta) {
-			bool base_ret = base.update(delta);
-			return base_ret;
+			return base.update(delta);
 		}
 
 		/**
@@ -544,8 +543,7 @@ namespace Jalrinex {
 		/** フォント */
 		public void setFont( object font )
 		{
-			var font_obj = font as UnityEngine.Font;
-			label.font = font_obj;
+			label.font = font as UnityEngine.Font;
 		}
 
 		/** テキストタグを追加 */
