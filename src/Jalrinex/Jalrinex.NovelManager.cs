@@ -238,8 +238,8 @@ public class JalrinexNovelManager
             return;
         }
 
-        var am = JalrinexTextManager.Instance();
-        am.setText(now_main_routine_, now_main_text_actor_name_, string.Empty);
+        var tm = JalrinexTextManager.Instance();
+        tm.setText(now_main_routine_, now_main_text_actor_name_, string.Empty);
     }
 
     /**

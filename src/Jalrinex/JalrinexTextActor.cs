@@ -105,12 +105,12 @@ namespace Jalrinex {
 			while(true) {
 				// Strips rich-text tags so preferredWidth measures only visible characters; a '<'
 				// with no later '>' is plain text and ends the stripping.
-				int len = text.IndexOf('<');
-				if(len < 0 || text.IndexOf('>', len) < 0) {
+				int tag_start = text.IndexOf('<');
+				if(tag_start < 0 || text.IndexOf('>', tag_start) < 0) {
 					break;
 				}
-				int l = text.IndexOf('>', len)-len+1;
-				text = text.Remove(len, l);
+				int tag_len = text.IndexOf('>', tag_start)-tag_start+1;
+				text = text.Remove(tag_start, tag_len);
 			}
 
 
@@ -333,14 +333,14 @@ namespace Jalrinex {
 				tags_.Clear();
 			}
 
-			string file_close = text;
+			string closed_text = text;
 			// Close tags are appended in reverse order so the nesting stays valid, e.g.
 			// "<color=..><size=..>abc</size></color>".
 			for(int i = tags_.Count-1; i >= 0; --i) {
-				file_close += tags_[i].close_tag;
+				closed_text += tags_[i].close_tag;
 			}
 
-			label.text = file_close;
+			label.text = closed_text;
 			text_ = text;
 			reload();
 		}
