@@ -150,8 +150,8 @@ public class JalrinexNovelManager
     public virtual void setNovelSelectorInstance(JalrinexNovelSelectorBase inst)
     {
         novel_selector_instance_ = inst;
-        // Passing null detaches the selector. After that, addSelector and runSelector do nothing,
-        // but startSelector would throw.
+        // Passing null detaches the selector. After that, startSelector, addSelector and
+        // runSelector do nothing.
         if( novel_selector_instance_!=null ){
             novel_selector_instance_.initialize();
         }
