@@ -182,14 +182,14 @@ namespace Jalrinex {
 		 * @return  取得アクター.
 		 */
 		public List<JalrinexActor> findTagActors(int tag) {
-			List<JalrinexActor> routine_list = new List<JalrinexActor>();
+			List<JalrinexActor> tag_actors = new List<JalrinexActor>();
 			foreach(JalrinexActor p in actors_.Values) {
 				if(p.getTag() == tag) {
-					routine_list.Add(p);
+					tag_actors.Add(p);
 				}
 			}
 
-			return routine_list;
+			return tag_actors;
 		}
 
 		
