@@ -152,7 +152,7 @@ public class UGUITMProControl : MonoBehaviour
 			text = String.Empty;
 
 		// アイコン置換
-		float scale=(float)tmpro_.fontSize;
+		float font_size=(float)tmpro_.fontSize;
 
 		UGUIManager mana=UGUIManager.Instance;
 		if(mana!=null && mana.TmpDatas != null){
@@ -160,7 +160,7 @@ public class UGUITMProControl : MonoBehaviour
 				var data=mana.TmpDatas[i];
 				// Entries apply in array order, each seeing earlier results. Example: scale 1.2 at
 				// font size 30 gives a size tag of 36.
-				string rep="<size="+data.scale*scale+">[f"+data.code+"]</size>";
+				string rep="<size="+data.scale*font_size+">[f"+data.code+"]</size>";
 				text=text.Replace(data.str, rep);
 			}
 		}
