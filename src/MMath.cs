@@ -111,7 +111,7 @@ public class MMath
     {
 		// Each set bit i becomes a decimal 1 at 10^i: 5 (binary 101) gives 101. Only the low 16
 		// bits are read, so the result reaches 10^15, past the int range and float's exact powers.
-		tenVal += ((twoVal & (1 << (i % 32))) != 0) ? (long)System.Math.Pow(10, i) : 0;
+		tenVal += ((twoVal & (1 << i)) != 0) ? (long)System.Math.Pow(10, i) : 0;
     }
     return tenVal;
   }

@@ -152,7 +152,7 @@ public class UGUITMProControl : MonoBehaviour
 			text = String.Empty;
 
 		// アイコン置換
-		float font_size=(float)tmpro_.fontSize;
+		float font_size=tmpro_.fontSize;
 
 		UGUIManager mana=UGUIManager.Instance;
 		if(mana!=null && mana.TmpDatas != null){
