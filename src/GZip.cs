@@ -22,12 +22,11 @@ public class GZip{
 	/// </summary>
 	public static IEnumerator decompressAsync(byte[] zipData)
 	{
-		byte[] data = zipData;
 		int len = 0;
 		byte[] buf = new byte[ONE_WRITE_SIZE];
 
 		//元データの保存ストリーム
-		MemoryStream inStream = new MemoryStream(data);
+		MemoryStream inStream = new MemoryStream(zipData);
 		//見るためにデータを変換するストリーム
 		Ionic.BZip2.BZip2InputStream decompStream = new Ionic.BZip2.BZip2InputStream(inStream);
 		//変換した後のデータを保存するストリーム
@@ -48,12 +47,11 @@ public class GZip{
 	/// </summary>
 	public static byte[] decompress(byte[] zipData)
 	{
-		byte[] data = zipData;
 		int len;
 		byte[] buf = new byte[ONE_WRITE_SIZE];
 
 		//元データの保存ストリーム
-		MemoryStream inStream = new MemoryStream(data);
+		MemoryStream inStream = new MemoryStream(zipData);
 		//見るためにデータを変換するストリーム
 		Ionic.BZip2.BZip2InputStream decompStream = new Ionic.BZip2.BZip2InputStream(inStream);
 		//変換した後のデータを保存するストリーム
