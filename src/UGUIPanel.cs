@@ -88,12 +88,12 @@ public class UGUIPanel : MonoBehaviour
 				case eDrawMode._2D:
 					canvas.worldCamera = SceneBase.MenuCamera;
 					canvas.renderMode = RenderMode.ScreenSpaceCamera;
-					setLayer("UI");
+					setLayer(Configs.UI_LAYER_NAME);
 					break;
 				case eDrawMode._3D:
 					canvas.worldCamera = SceneBase.Camera3D;
 					canvas.renderMode = RenderMode.WorldSpace;
-					setLayer("UI");
+					setLayer(Configs.UI_LAYER_NAME);
 					break;
 				case eDrawMode._Custom:
 					// The canvas is left unhidden so its camera and render mode can be set by
